@@ -1,0 +1,171 @@
+using System;
+using System.Windows.Forms;
+using System.ComponentModel;
+using System.Drawing.Drawing2D;
+using System.Drawing;
+using StringResources;
+
+namespace SELDABEX
+{
+    public class RoundLabel : Label
+    {
+        private Color BorderColorA = Color.Blue;
+        private int Radiana;
+        private IContainer components = null;
+
+        public RoundLabel(IContainer container)
+        {
+            container.Add(this);
+            InitializeComponent();
+        }
+
+        [Description("边框颜色"), DefaultValue(typeof(Color), "240, 240, 240")]
+        public Color BorderColor
+        {
+            get
+            {
+                return BorderColorA;
+            }
+            set
+            {
+                BorderColorA = value;
+                this.Invalidate();
+            }
+        }
+
+        [DefaultValue(typeof(int), "10"), Description("圆角弧度大小")]
+        public int Radian
+        {
+            get
+            {
+                return Radiana;
+            }
+            set
+            {
+                Radiana = value;
+                this.Invalidate();
+            }
+        }
+
+        protected override void OnCreateControl()
+        {
+            base.OnCreateControl();
+        }
+
+        protected override void OnSizeChanged(System.EventArgs e)
+        {
+            base.OnSizeChanged(e);
+        }
+
+        public void SetWindowRegion()
+        {
+            GraphicsPath mypath = new GraphicsPath();
+            Rectangle myarc = new Rectangle(0, 0, this.Width, this.Height);
+            mypath = DrawRoundRect(myarc, this.Radiana);
+            this.Region = new Region(mypath);
+        }
+
+        private GraphicsPath DrawRoundRect(Rectangle rect, int radius)
+        {
+            int diameter;        // 直径
+            Rectangle arc;// 圆角矩形的一个角相关的圆弧所在的矩形
+            GraphicsPath path, resultPath;
+            diameter = radius;
+            arc = new Rectangle(rect.Location, new Size(diameter, diameter));
+            path = new GraphicsPath();
+            // 左上角
+            path.AddArc(arc, 180, 90);
+            arc.X = rect.Right - diameter;
+            // 右上角
+            path.AddArc(arc, 260, 90);
+            arc.Y = rect.Bottom - diameter;
+            // 右下角
+            path.AddArc(arc, 0, 90);
+            arc.X = rect.Left;
+            // 左下角
+            path.AddArc(arc, 90, 90);
+            path.CloseFigure();
+            resultPath = path;
+            return resultPath;
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            Rectangle rect = default;
+            try
+            {
+                SetWindowRegion();
+                base.OnPaint(e);
+                rect = this.DisplayRectangle;
+                rect.Width -= 1;
+                rect.Height -= 1;
+
+                e.Graphics.DrawPath(new Pen(BorderColorA), GetRoundRectPath(rect, this.Radiana, false));
+            }
+            catch
+            {
+            }
+        }
+
+        GraphicsPath GetRoundRectPath(Rectangle rect, int radius, bool IsRight)
+        {
+            bool zeroRadius = radius <= 0;
+            GraphicsPath pRet, pathTemp;
+            pathTemp = new GraphicsPath();
+            if (zeroRadius)
+            {
+                pathTemp.AddRectangle(rect);
+            }
+            else
+            {
+                // 左上角
+                pathTemp.AddArc(rect.X, rect.Y, radius, radius, 180, 90);
+                // 右上角
+                pathTemp.AddArc(rect.Right - radius, rect.Y, radius, radius, 270, 90);
+                // 右下角
+                pathTemp.AddArc(rect.Right - radius, rect.Bottom - radius, radius, radius, 0, 90);
+                // 左下角
+                pathTemp.AddArc(rect.X, rect.Bottom - radius, radius, radius, 90, 90);
+            }
+            pathTemp.CloseFigure();
+            pRet = pathTemp;
+            return pRet;
+        }
+
+        private void DrawRoundRect(Graphics graphics, Rectangle rect, int radius)
+        {
+            rect.Width -= 1;
+            rect.Height -= 1;
+            using (GraphicsPath roundRectPath = GetRoundRectPath(rect, radius, false))
+            using (Pen borderPen = new Pen(BorderColor))
+            {
+                graphics.DrawPath(borderPen, roundRectPath);
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            bool hasComponents;
+            if (disposing)
+            {
+                hasComponents = components != null;
+            }
+            else
+            {
+                hasComponents = false;
+            }
+            if (hasComponents)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            components = new System.ComponentModel.Container();
+            this.ClientSize = new Size(800, 450);
+            this.Text = (string)ResourceStrings.KjgZeQ6CiF(8018);
+        }
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Windows.Forms;
+using System.Threading.Tasks;
+
+namespace HyperVManager
+{
+    /// <summary>
+    /// 主窗体类，作为整个批量管理工具的核心窗口
+    /// </summary>
+    public partial class MainForm
+    {
+        #region 事件处理程序
+
+        /// <summary>
+        /// 选择文件并在后台加载
+        /// </summary>
+        private async void btnLoadPage_Click (object sender, EventArgs e)
+        {
+            // 检查是否已加载
+            if (!IsLoaded)
+            {
+                RefreshStatus();
+                return;
+            }
+
+            using (OpenFileDialog fileDialog = new OpenFileDialog())
+            {
+                fileDialog.Filter = StringResources.ResourceStrings.KjgZeQ6CiF(14016);
+                fileDialog.Title = StringResources.ResourceStrings.KjgZeQ6CiF(14090);
+
+                if (fileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    PageLoadRequest request = new PageLoadRequest();
+                    request.Owner = this;
+                    request.ScriptText = fileDialog.FileName;
+
+                    try
+                    {
+                        // 显示等待对话框并在后台执行
+                        using (LoadingDialog loadingDialog = new LoadingDialog(StringResources.ResourceStrings.KjgZeQ6CiF(28180)))
+                        {
+                            loadingDialog.Show(this);
+                            await Task.Run(new Func<Task>(request.RunAsync));
+                            loadingDialog.Close();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(28212) + ex.Message, StringResources.ResourceStrings.KjgZeQ6CiF(12088), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// 创建检查点按钮点击事件
+        /// </summary>
+        private async void btnCheckpoint_Click (object sender, EventArgs e)
+        {
+            // 检查是否已加载
+            if (!IsLoaded)
+            {
+                RefreshStatus();
+                return;
+            }
+
+            using (CheckpointForm checkpointForm = new CheckpointForm())
+            {
+                // 检查是否已选中虚拟机
+                bool hasSelectedVms = vmGrid.SelectedRows.Count > 0;
+                if (!hasSelectedVms)
+                {
+                    MessageBox.Show (StringResources.ResourceStrings.KjgZeQ6CiF(28240));
+                }
+                else
+                {
+                    // 显示选中虚拟机的名称
+                    checkpointForm.lblVMName.Text = vmGrid.SelectedRows[0].Cells[2].Value.ToString();
+                }
+
+                checkpointForm.StartPosition = FormStartPosition.CenterParent;
+                var result = checkpointForm.ShowDialog(this);
+            }
+        }
+        #endregion
+
+    }
+}

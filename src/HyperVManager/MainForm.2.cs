@@ -1,0 +1,74 @@
+using System;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using StringResources;
+
+namespace HyperVManager
+{
+    public partial class MainForm : Form
+    {
+private async void CloseSelectedVms()
+{
+    if (!IsLoaded)
+    {
+        RefreshStatus();
+        return;
+    }
+    DialogResult result = MessageBox.Show(ResourceStrings.KjgZeQ6CiF(28414), "警告", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+    if (result == DialogResult.No)
+    {
+        return;
+    }
+    try
+    {
+        foreach (DataGridViewRow row in vmGrid.Rows)
+        {
+            bool value = Convert.ToBoolean(row.Cells["select"].Value);
+            if (value)
+            {
+                ConnectionTaskRunner runner = new ConnectionTaskRunner();
+                runner.Owner = this;
+                runner.HostName = row.Cells["name"].Value.ToString();
+                await Task.Run(new Func<Task>(runner.StartTask));
+            }
+        }
+    }
+    catch (Exception ex)
+    {
+        gWSceeXOeE.Text = gWSceeXOeE.Text + ResourceStrings.KjgZeQ6CiF(28562) + ex.Message + ResourceStrings.KjgZeQ6CiF(546) + Environment.NewLine;
+    }
+}
+
+private async void StartButton_Click(object sender, EventArgs e)
+{
+    if (!IsLoaded)
+    {
+        RefreshStatus();
+        return;
+    }
+    DialogResult result = MessageBox.Show("启动检查未完成（可能由于网络延迟等原因造成）不建议使用本按钮启动，是否继续？", "警告", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+    if (result == DialogResult.No)
+    {
+        return;
+    }
+    try
+    {
+        foreach (DataGridViewRow row in vmGrid.Rows)
+        {
+            bool value = Convert.ToBoolean(row.Cells["select"].Value);
+            if (value)
+            {
+                ConnectionTaskStarter models = new ConnectionTaskStarter();
+                models.Owner = this;
+                models.HostName = row.Cells["name"].Value.ToString();
+                await Task.Run(new Func<Task>(models.StartTask));
+            }
+        }
+    }
+    catch (Exception ex)
+    {
+        gWSceeXOeE.Text = gWSceeXOeE.Text + ResourceStrings.KjgZeQ6CiF(28620) + ex.Message + ResourceStrings.KjgZeQ6CiF(546) + Environment.NewLine;
+    }
+}
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Management;
+using System.Management.Automation;
+using System.Management.Automation.Runspaces;
+using System.Security.Principal;
+using System.Threading.Tasks;
+using System.Web.Script.Serialization;
+using System.Windows.Forms;
+using System.Media; // 引入系统声音类
+using Microsoft.VisualBasic;
+
+namespace HyperVManager
+{
+    public partial class MainForm : Form
+    {
+        private async void VmGrid_CellClick(object sender, DataGridViewCellEventArgs e)
+        {
+            CellEditContext context = new CellEditContext();
+            context.Owner = this;
+
+            DataGridView dataGridView = vmGrid;
+
+            if (e.RowIndex == -1) return;
+
+            context.HostName = dataGridView.Rows[e.RowIndex].Cells[StringResources.ResourceStrings.KjgZeQ6CiF(15954)].Value.ToString();
+
+            if (e.ColumnIndex == 14)
+            {
+                if (!IsLoaded)
+                {
+                    RefreshStatus();
+                    return;
+                }
+                DialogResult confirmResult = MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(26304) + context.HostName + StringResources.ResourceStrings.KjgZeQ6CiF(26324), StringResources.ResourceStrings.KjgZeQ6CiF(26334), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (confirmResult == DialogResult.Yes)
+                {
+                    await Task.Run(() => context.StartFirstTask());
+                }
+            }
+            else if (e.ColumnIndex == 15)
+            {
+                if (!IsLoaded)
+                {
+                    RefreshStatus();
+                    return;
+                }
+                DialogResult deletePromptResult = MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(26346) + context.HostName + StringResources.ResourceStrings.KjgZeQ6CiF(26324), StringResources.ResourceStrings.KjgZeQ6CiF(26366), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (deletePromptResult == DialogResult.Yes)
+                {
+                    await Task.Run(() => context.StartSecondTask());
+                }
+            }
+            else if (e.ColumnIndex == 16)
+            {
+                if (!IsLoaded)
+                {
+                    RefreshStatus();
+                    return;
+                }
+                DialogResult applyPromptResult = MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(26378) + context.HostName + StringResources.ResourceStrings.KjgZeQ6CiF(26324), StringResources.ResourceStrings.KjgZeQ6CiF(26398), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (applyPromptResult == DialogResult.Yes)
+                {
+                    await Task.Run(() => context.StartThirdTask());
+                }
+            }
+            else if (e.ColumnIndex == 17)
+            {
+                if (!IsLoaded)
+                {
+                    RefreshStatus();
+                    return;
+                }
+                DialogResult revertPromptResult = MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(26410) + context.HostName + StringResources.ResourceStrings.KjgZeQ6CiF(26324), StringResources.ResourceStrings.KjgZeQ6CiF(26430), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (revertPromptResult == DialogResult.Yes)
+                {
+                    await Task.Run(() => context.StartFourthTask());
+                }
+            }
+            else if (e.ColumnIndex == 18)
+            {
+                if (!IsLoaded)
+                {
+                    RefreshStatus();
+                    return;
+                }
+                using (CheckpointForm checkpointForm = new CheckpointForm())
+                {
+                    checkpointForm.lblVMName.Text = context.HostName;
+
+
+                    checkpointForm.StartPosition = FormStartPosition.CenterParent;
+
+                    DialogResult result = checkpointForm.ShowDialog(this);
+                }
+            }
+            else if (e.ColumnIndex == 19)
+            {
+                await Task.Run(() => context.RunOwnerAction());
+            }
+        }
+    }
+}

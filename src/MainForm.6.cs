@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.Management;
+using System.Security.Cryptography;
+using System.Security.Principal;
+using System.Threading.Tasks;
+using System.Web.Security;
+using System.Windows.Forms;
+using System.Xml.Xsl;
+using System.IO;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+using System.Runtime.CompilerServices;
+using static StringResources.ResourceStrings;
+using SystemProbe;
+using SELDABEX;
+
+namespace HyperVManager
+{
+    public partial class MainForm : Form
+    {
+        private async void MainForm_Load(object sender, EventArgs e)
+        {
+            if (!Directory.Exists(Application.StartupPath + GetString(27692)))
+            {
+                try
+                {
+                    Directory.CreateDirectory(Application.StartupPath + GetString(27692));
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            this.Text = this.Text + GetString(546) + AppGlobals.VerSion + GetString(27710);
+            AccentColor = this.BtnStop.BackColor;
+            SystemInfoReader.QueryWmiValue();
+            this.previewBrowser.Url = new Uri(GetString(27718));
+            this.previewBrowser.Refresh();
+
+            using (LoadingDialog loadingDialog = new LoadingDialog(GetString(27802)))
+            {
+                panduanzjuce();
+                loadingDialog.StartPosition = FormStartPosition.CenterParent;
+                loadingDialog.Show(this);
+                CenterLoadingDialog(loadingDialog);
+                await InitializeAsync();
+                loadingDialog.Close();
+                Send启动();
+            }
+        }
+
+        private async Task RefreshInBackgroundAsync()
+        {
+            try
+            {
+                await Task.Run(new Action(RefreshIfIdle));
+            }
+            catch (Exception ex)
+            {
+                TextBox logBox = this.txtLog;
+                logBox.Text = logBox.Text + GetString(27830) + ex.Message + GetString(546) + Environment.NewLine;
+            }
+        }
+
+        private async Task 同步数据to数据库(string hostName)
+        {
+            try
+            {
+                HostProbe hostProbe = new HostProbe();
+                hostProbe.Owner = this;
+                AppendOutput(GetString(27404) + hostName + GetString(27416));
+                hostProbe.Command = GetString(11804) + hostName + GetString(27444);
+                await Task.Run<List<PowerShellResult>>(new Func<List<PowerShellResult>>(hostProbe.ReadOutput));
+                AppendOutput(GetString(27404) + hostName + GetString(27858));
+            }
+            catch (Exception ex)
+            {
+                AppendOutput(GetString(27874) + hostName + GetString(27646) + ex.Message);
+            }
+        }
+    }
+}

@@ -1,0 +1,75 @@
+using System;
+using System.Windows.Forms;
+using Microsoft.VisualBasic.CompilerServices;
+using System.Linq;
+using Microsoft.VisualBasic;
+using System.Management.Automation;
+using System.Threading.Tasks;
+using System.Web.Script.Serialization;
+using Microsoft.VisualBasic.FileIO;
+using System.Resources;
+using System.Management;
+using HyperVManager;
+namespace HyperVManager
+{
+	public partial class MainForm : Form
+	{
+		private async void B_加载vhd_Click(object sender, EventArgs e)
+		{
+			TextBox textBox = this.txtLog;
+			textBox.Text = textBox.Text + "开始读取虚拟机vhd地址\r\n" + Environment.NewLine;
+			await Task.Run(new Action(this.PollUntilReady));
+			TextBox textBox2 = this.txtLog;
+			textBox2.Text = textBox2.Text + "加载vhd命令已执行完毕\r\n" + Environment.NewLine;
+		}
+		private async void B_批量首关_Click(object sender, EventArgs e)
+		{
+			bool flag = this.IsLoaded;
+			if (!flag)
+			{
+				this.RefreshStatus();
+				return;
+			}
+			DialogResult dialogResult = MessageBox.Show("是否清空文本框数据？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+			bool flag2 = dialogResult == DialogResult.No;
+			if (flag2)
+			{
+				return;
+			}
+			try
+			{
+				bool found = false;
+				foreach (object obj in this.vmGrid.Rows)
+				{
+					DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
+					bool flag3 = Convert.ToBoolean(dataGridViewRow.Cells["批量首关"].Value);
+					if (flag3)
+					{
+						MainForm.ClickContext clickContext = new MainForm.ClickContext();
+						clickContext.Owner = this;
+						found = true;
+						clickContext.Name = dataGridViewRow.Cells["虚拟机"].Value.ToString();
+						await Task.Run(new Func<Task>(clickContext.StartVm));
+						await Task.Run(new Func<Task>(clickContext.StopVm));
+					}
+				}
+				if (!found)
+				{
+					MessageBox.Show("未勾选任何虚拟机", "提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				}
+			}
+			catch (Exception ex)
+			{
+				TextBox textBox = this.txtLog;
+				textBox.Text = string.Concat(new string[]
+				{
+					textBox.Text,
+					"出现异常：",
+					ex.Message,
+					Environment.NewLine,
+					Environment.NewLine
+				});
+			}
+		}
+	}
+}

@@ -1,0 +1,326 @@
+using Microsoft.VisualBasic;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Management.Automation;
+using System.Management.Automation.Runspaces;
+using System.Net;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading.Tasks;
+using System.Web.Script.Serialization;
+using System.Windows.Forms;
+
+namespace HyperVManager
+{
+    public partial class MainForm : Form
+    {
+        [AsyncStateMachine(typeof(CellClickHandler))]
+        [DebuggerStepThrough]
+        private void OnGridCellClickAsync(object sender, DataGridViewCellEventArgs e)
+        {
+            CellClickHandler stateMachine = new CellClickHandler();
+
+            stateMachine.Builder = AsyncVoidMethodBuilder.Create();
+
+            stateMachine.Owner = this;
+
+            stateMachine.sender = sender;
+
+            stateMachine.CellArgs = e;
+
+            stateMachine.State = -1;
+
+            stateMachine.Builder.Start(ref stateMachine);
+        }
+
+        #region PowerShell Script Executor
+        private string QueryVmDetails(string script)
+        {
+            try
+            {
+                string fullScript = @" 
+$count = 0
+while ((Get-VM | Where-Object { $_.state -eq ""Starting"" } | Measure-Object).Count -gt 0)
+            {
+                $count++
+                Write-Output ""正在等待虚拟机启动 ...""
+                Start-Sleep -s 3
+                if ($count -gt 20) { break }
+}
+
+" + script + @"
+# 检查是否有需要等待的虚拟机处于启动状态
+if ((Get-VM | Where-Object { $_.state -eq ""Starting"" } | Measure-Object).Count -gt 0) {
+    $output = Invoke-Expression $Invoke 2>&1 | Out-String
+    Write-Output ""确保虚拟机进程已关闭... Waiting"" + $output
+}
+else {
+    $output = Invoke-Expression $Invoke 2>&1 | Out-String
+    Write-Output $output
+}
+";
+
+
+                // 一次性执行所有PowerShell命令
+                List<PowerShellResult> allOutputs = InvokePowerShell(fullScript);
+
+
+                StringBuilder resultBuilder = new StringBuilder();
+
+
+                foreach (var result in allOutputs.Skip(1))
+                {
+                    if (string.IsNullOrWhiteSpace(result.Result)) continue;
+
+                    string[] parts = result.Result.Split(',');
+                    string isRunning = parts[0];
+                    long ram = long.Parse(parts[1].Replace("\r\n", "").Trim());
+                    long vmId = long.Parse(parts[2].Replace("\r\n", "").Trim());
+                    string cpu_core = parts[3];
+                    string ramGB = FormatByteSize(ram);
+                    resultBuilder.AppendLine("<ID>" + vmId + "</ID>" + "名称：" + (isRunning == "True" ? "开启" : "关闭") + " 内存：" + ramGB + " CPU核心数：" + cpu_core);
+                }
+
+
+
+                return resultBuilder.ToString().Trim();
+
+
+            }
+            catch (Exception ex)
+            {
+                return "执行失败：" + ex.Message;
+            }
+        }
+
+        [AsyncStateMachine(typeof(ExportHostRunner))]
+        [DebuggerStepThrough]
+        private Task ExportHostReportAsync(string hostName, string exportPath)
+        {
+            ExportHostRunner stateMachine = new ExportHostRunner();
+
+            stateMachine.builder = AsyncTaskMethodBuilder.Create();
+
+            stateMachine.owner = this;
+
+            stateMachine.hostName = hostName;
+
+            stateMachine.exportPath = exportPath;
+
+            stateMachine.state = -1;
+
+            stateMachine.builder.Start(ref stateMachine);
+
+            return stateMachine.builder.Task;
+        }
+
+        [AsyncStateMachine(typeof(CleanupHostRunner))]
+        [DebuggerStepThrough]
+        private Task RefreshHostAsync(string hostName)
+        {
+            CleanupHostRunner stateMachine = new CleanupHostRunner();
+
+            stateMachine.builder = AsyncTaskMethodBuilder.Create();
+
+            stateMachine.owner = this;
+
+            stateMachine.hostName = hostName;
+
+            stateMachine.state = -1;
+
+            stateMachine.builder.Start(ref stateMachine);
+
+            return stateMachine.builder.Task;
+        }
+
+        [AsyncStateMachine(typeof(HostConnectState))]
+        [DebuggerStepThrough]
+        private Task ConnectHostAsync(string hostName)
+        {
+            HostConnectState stateMachine = new HostConnectState();
+
+            stateMachine.MethodBuilder = AsyncTaskMethodBuilder.Create();
+
+            stateMachine.Owner = this;
+
+            stateMachine.hostName = hostName;
+
+            stateMachine.State = -1;
+
+            stateMachine.MethodBuilder.Start(ref stateMachine);
+
+            return stateMachine.MethodBuilder.Task;
+        }
+
+        [AsyncStateMachine(typeof(HostCheckState))]
+        [DebuggerStepThrough]
+        private Task CheckHostAsync(string hostName)
+        {
+            HostCheckState stateMachine = new HostCheckState();
+
+            stateMachine.MethodBuilder = AsyncTaskMethodBuilder.Create();
+
+            stateMachine.Owner = this;
+
+            stateMachine.hostName = hostName;
+
+            stateMachine.State = -1;
+
+            stateMachine.MethodBuilder.Start(ref stateMachine);
+
+            return stateMachine.MethodBuilder.Task;
+        }
+
+
+        private void ShowCommandOutput(bool isQ, string id, string commandType, string ip, string editIp = null, string IpPrefix = null, string[] macs = null)
+        {
+            bool isMxr = !string.IsNullOrEmpty(id);
+
+            if (!isMxr)
+            {
+                gWSceeXOeE.Text = gWSceeXOeE.Text + "ID 不能为空" + Environment.NewLine;
+                return;
+            }
+
+            bool hasInvalidIPv4 = isQ && (!IsValidIpAddress(commandType) || !isValidIPv4Address(ip));
+            if (hasInvalidIPv4)
+            {
+                gWSceeXOeE.Text = gWSceeXOeE.Text + " 不是有效的 IPv4 地址" + Environment.NewLine;
+                return;
+            }
+
+            string macList = macs == null || macs.Length == 0 ? "" :
+                      string.Join(",", macs.Select(c => $"00{c}"));
+
+            string script = CommandPatterns.Commands.FormatCommand(
+                "virtual_machine_nic_change_ip_address",
+                id, IpPrefix, IpPrefix, IpPrefix, isQ.ToString(), commandType, ip, editIp, macList
+            );
+
+            try
+            {
+                InvokePowerShell(script);
+                gWSceeXOeE.Text = gWSceeXOeE.Text + "<" + id + "> " + IpPrefix + " " + (isQ ? commandType + " " + ip + " " + editIp + " " + macList : "执行完成") + Environment.NewLine;
+            }
+            catch (Exception ex)
+            {
+                gWSceeXOeE.Text = gWSceeXOeE.Text + "<" + id + "> 执行失败：" + ex.Message + Environment.NewLine;
+            }
+
+        }
+
+
+        private int CountNetmaskBits(string host)
+        {
+            string[] arrString = host.Split('.');
+            int num = 0;
+            for (int i = 0; i < arrString.Length; i++)
+            {
+                byte b = byte.Parse(arrString[i]);
+                num += CountSetBits(b);
+            }
+            return num;
+        }
+
+
+        private int CountSetBits(byte value)
+        {
+            int num = 0;
+
+            for (int i = 0; i < 8; i++)
+            {
+                num += value & 1;
+                value = (byte)(value >> 1);
+            }
+
+            return num;
+        }
+
+        private bool IsValidIpAddress(string ipString)
+        {
+            IPAddress iPAddress;
+            return IPAddress.TryParse(ipString, out iPAddress);
+        }
+
+        private bool isValidIPv4Address(string ipString)
+        {
+            IPAddress iPAddress;
+            return IPAddress.TryParse(ipString, out iPAddress) && iPAddress.GetAddressBytes().All((byte b) => b <= 223);
+        }
+
+        private string[] RunScriptLines(string script)
+        {
+            PowerShell powerShell = PowerShell.Create();
+            try
+            {
+                powerShell.AddScript(script);
+                Collection<PSObject> collection = powerShell.Invoke();
+                string[] strArray = new string[collection.Count];
+                for (int index = 0; index < collection.Count; ++index)
+                    strArray[index] = collection[index] != null ? collection[index].ToString() : string.Empty;
+                return strArray;
+
+            }
+            finally
+            {
+                powerShell?.Dispose();
+
+            }
+
+        }
+
+        private int NextRandomId()
+        {
+            return random.Next(100000, 1000000);
+        }
+
+        private List<PowerShellResult> InvokePowerShell(string script)
+        {
+            Logger logger = new Logger();
+            int logId = NextRandomId();
+            List<PowerShellResult> results = new List<PowerShellResult>();
+            try
+            {
+                using (PowerShell powerShell = PowerShell.Create())
+                {
+                    powerShell.AddScript(script);
+                    Collection<PSObject> output = powerShell.Invoke();
+                    if (powerShell.Streams.Error.Count > 0)
+                    {
+                        foreach (ErrorRecord error in powerShell.Streams.Error)
+                        {
+                            logger.LogMessage("PowerShell 脚本：" + script, logId);
+                            string message = string.Format("PowerShell 错误：{0}", error);
+                            logger.LogMessage(message, logId);
+                            results.Add(new PowerShellResult { Result = message, IsError = true });
+                        }
+                    }
+                    for (int i = 0; i < output.Count; i++)
+                    {
+                        string line = output[i] != null ? output[i].ToString() : string.Empty;
+                        results.Add(new PowerShellResult { Result = line, IsError = false });
+                    }
+                    if (output.Count == 0 && powerShell.Streams.Error.Count == 0)
+                    {
+                        string message = "执行成功，无输出";
+                        results.Add(new PowerShellResult { Result = message, IsError = false });
+                    }
+                    return results;
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.LogMessage("执行 PowerShell 出错：" + ex.Message, logId);
+                results.Add(new PowerShellResult { Result = "执行失败：" + ex.Message, IsError = true });
+                throw;
+            }
+        }
+        #endregion
+
+    }
+}
