@@ -34,10 +34,10 @@ namespace HyperVManager
                     {
                         Boolean bol;
                         String bh;
-                        bol = Convert.ToBoolean(dataGridViewRow.Cells["dgv_check"].Value);
+                        bol = Convert.ToBoolean(dataGridViewRow.Cells["ColumnSelect"].Value);
                         if (bol) //判断是否选中
                         {
-                            bh = dataGridViewRow.Cells["dgv_VMNo"].Value.ToString();
+                            bh = dataGridViewRow.Cells["ColumnVMName"].Value.ToString();
                             vmdist.Add(bh);
                         }
                     }
@@ -60,7 +60,7 @@ namespace HyperVManager
                 }
                 catch (Exception ex)
                 {
-                    this.textBox1.Text = this.textBox1.Text + "\r\n" + ex.Message + Environment.NewLine;
+                    this.hostListTextBox.Text = this.hostListTextBox.Text + "\r\n" + ex.Message + Environment.NewLine;
                 }
             }
         }

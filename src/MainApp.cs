@@ -18,7 +18,7 @@ namespace HyperVManager
                             New-VMSwitch -Name 'Default Switch' -SwitchType Private | Out-Null
                         }}
                     }}";
-                var results = await Task.Run(() => RunPowerShellScript(script));
+                var results = await Task.Run(() => InvokePowerShell(script));
                 
                 if (results.Any(r => r.IsError))
                 {
@@ -46,7 +46,7 @@ namespace HyperVManager
                 string script = $@"Invoke-Command -ComputerName {QuotePowerShellArgument(hostName)} -ScriptBlock {{
                         Get-VMHost | Out-Null
                     }}";
-                var results = await Task.Run(() => RunPowerShellScript(script));
+                var results = await Task.Run(() => InvokePowerShell(script));
 
                 if (results.Any(r => r.IsError))
                 {

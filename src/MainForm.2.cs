@@ -73,10 +73,10 @@ namespace HyperVManager
                 var error = new ErrorContext();
                 error.Owner = this;
                 error.Exception = ex;
-                if (gWSceeXOeE.InvokeRequired)
-                    gWSceeXOeE.Invoke(new MethodInvoker(error.AppendErrorToLog));
+                if (hostListTextBox.InvokeRequired)
+                    hostListTextBox.Invoke(new MethodInvoker(error.AppendErrorToLog));
                 else
-                    gWSceeXOeE.AppendText(error.Exception.Message + Environment.NewLine);
+                    hostListTextBox.AppendText(error.Exception.Message + Environment.NewLine);
             }
 
             NumberRows();

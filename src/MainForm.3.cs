@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Threading.Tasks;
@@ -24,11 +25,12 @@ namespace HyperVManager
             Button button = sender as Button;
             bool isActive = button.Text == "全屏";
             foreach (DataGridViewRow row in vmGrid.Rows)
-                row.Cells["Slmue"].Value = !isActive;
+                row.Cells["ColumnSelect"].Value = !isActive;
             button.Text = isActive ? "退出全屏" : "全屏";
         }
         private async void OnCloseClick(object sender, EventArgs e)
         {
+            CloseSelectedVms();
         }
         private async void OnDeleteClick(object sender, EventArgs e)
         {
@@ -44,15 +46,16 @@ namespace HyperVManager
         }
         private async void OnRefreshTick(object sender, EventArgs e)
         {
+            await RefreshInBackgroundAsync();
         }
         private void ProcessHostListInput(object sender, EventArgs e)
         {
-            string[] lines = gWSceeXOeE.Text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+            string[] lines = hostListTextBox.Text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
             if (lines.Length >= 4)
             {
-                gWSceeXOeE.Text = string.Join(Environment.NewLine, lines.Skip(lines.Length - 3));
-                gWSceeXOeE.SelectionStart = gWSceeXOeE.Text.Length;
-                gWSceeXOeE.ScrollToCaret();
+                hostListTextBox.Text = string.Join(Environment.NewLine, lines.Skip(lines.Length - 3));
+                hostListTextBox.SelectionStart = hostListTextBox.Text.Length;
+                hostListTextBox.ScrollToCaret();
             }
         }
         private async void OnCheckpointClick(object sender, EventArgs e)
@@ -61,18 +64,52 @@ namespace HyperVManager
 
         private async Task ConnectToHostAsync(string hostName)
         {
+            await RunVmCommandAsync(hostName, "启动虚拟机", "Start-VM -Name " + QuotePowerShellArgument(hostName));
         }
 
         private async Task GetHostStatusAsync(string hostName)
         {
+            var results = await RunVmCommandAsync(hostName, "读取虚拟机配置", "Get-VM -Name " + QuotePowerShellArgument(hostName) + " | Format-List Name,State,ProcessorCount,MemoryStartup,MemoryAssigned,DynamicMemoryEnabled,Uptime,Path | Out-String -Stream");
+            foreach (var result in results.Where(r => !r.IsError && !string.IsNullOrWhiteSpace(r.Result)))
+            {
+                AppendOutput($"{hostName}: {result.Result}");
+            }
         }
 
         private async Task RestartHostAsync(string hostName)
         {
+            await RunVmCommandAsync(hostName, "重置虚拟机", "Restart-VM -Name " + QuotePowerShellArgument(hostName) + " -Force");
         }
 
         private async Task ShutdownHostAsync(string hostName)
         {
+            await RunVmCommandAsync(hostName, "关闭虚拟机", "Stop-VM -Name " + QuotePowerShellArgument(hostName) + " -Force");
+        }
+
+        private async Task<List<PowerShellResult>> RunVmCommandAsync(string hostName, string action, string script)
+        {
+            try
+            {
+                AppendOutput($"{hostName}: 正在{action}...");
+                var results = await Task.Run(() => InvokePowerShell(script));
+                if (results.Any(r => r.IsError))
+                {
+                    foreach (var result in results.Where(r => r.IsError))
+                    {
+                        AppendOutput($"{hostName}: {action}失败 - {result.Result}");
+                    }
+                }
+                else
+                {
+                    AppendOutput($"{hostName}: {action}成功");
+                }
+                return results;
+            }
+            catch (Exception ex)
+            {
+                AppendOutput($"{hostName}: {action}失败 - {ex.Message}");
+                return new List<PowerShellResult>();
+            }
         }
 
         private void CenterLoadingDialog(LoadingDialog dialog)

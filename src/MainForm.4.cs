@@ -1,7 +1,6 @@
 using System;
 using System.Management;
 using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using System.Web.Script.Serialization;

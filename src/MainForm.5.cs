@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -19,7 +18,7 @@ namespace HyperVManager
 
                 string script = $"Export-VM -Name '{EscapePowerShellLiteral(hostName)}' -Path '{EscapePowerShellLiteral(exportPath)}' -Force";
 
-                var results = await Task.Run(() => ExecutePowerShellCommand(script));
+                var results = await Task.Run(() => InvokePowerShell(script));
 
                 if (results.Any(r => r.IsError))
                 {
@@ -137,7 +136,7 @@ namespace HyperVManager
                         }}
                         ";
 
-                await Task.Run(() => ExecutePowerShellCommand(script));
+                await Task.Run(() => InvokePowerShell(script));
 
                 AppendOutput($"{hostName}: VM信息已导出");
             }

@@ -58,7 +58,7 @@ namespace HyperVManager
             }
             catch (Exception ex)
             {
-                TextBox logBox = this.txtLog;
+                TextBox logBox = this.hostListTextBox;
                 logBox.Text = logBox.Text + GetString(27830) + ex.Message + GetString(546) + Environment.NewLine;
             }
         }

@@ -30,6 +30,11 @@ namespace HyperVManager
                     {
                         return;
                     }
+                    if (createVMForm.ImportFilePath != "")
+                    {
+                        await ImportVirtualMachinesAsync(createVMForm.ImportFilePath);
+                        return;
+                    }
 
                     bool flag = createVMForm.ButtonState == "新建虚拟机并启动";
                     if (flag)
@@ -43,18 +48,18 @@ namespace HyperVManager
                             CenterLoadingDialog(loadingDialog);
                             await Task.Run(delegate
                             {
-                                VMRecentManager.Add(VMRecentManager.FromCreateVM(virtualMachineConfig.VMName, virtualMachineConfig.MemoryStartupMB, virtualMachineConfig.ProcessorCount));
+                                VMRecentManager.Add(VMRecentManager.FromCreateVM(virtualMachineConfig.VMName, virtualMachineConfig.MemorySizeInGB * 1024, virtualMachineConfig.CPUCount));
                                 bool success = vmAutomationHelper.CreateVMOnlyAsync(virtualMachineConfig).GetAwaiter().GetResult();
                                 Task.Delay(3000).Wait();
                                 AddVM(virtualMachineConfig);
                                 bool num = vmAutomationHelper.StartVMAsync(virtualMachineConfig.VMName).GetAwaiter().GetResult();
                                 if (isLogShow)
                                 {
-                                    lbl_log.Text = "正在检测 IP（静默）...";
+                                    statusLabel.Text = "正在检测 IP（静默）...";
                                 }
                                 else
                                 {
-                                    hyperv.LogAndStatus("正在检测 IP，请稍候...").GetAwaiter().GetResult();
+                                    vmAutomationHelper.LogAndStatus("正在检测 IP，请稍候...").GetAwaiter().GetResult();
                                     DelayWithCountdownAsync(5000, "等待虚拟机 IP 分配...", 5).GetAwaiter().GetResult();
                                 }
                                 try

@@ -16,10 +16,10 @@ namespace HyperVManager
 	{
 		private async void B_加载vhd_Click(object sender, EventArgs e)
 		{
-			TextBox textBox = this.txtLog;
+			TextBox textBox = this.hostListTextBox;
 			textBox.Text = textBox.Text + "开始读取虚拟机vhd地址\r\n" + Environment.NewLine;
 			await Task.Run(new Action(this.PollUntilReady));
-			TextBox textBox2 = this.txtLog;
+			TextBox textBox2 = this.hostListTextBox;
 			textBox2.Text = textBox2.Text + "加载vhd命令已执行完毕\r\n" + Environment.NewLine;
 		}
 		private async void B_批量首关_Click(object sender, EventArgs e)
@@ -42,13 +42,13 @@ namespace HyperVManager
 				foreach (object obj in this.vmGrid.Rows)
 				{
 					DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
-					bool flag3 = Convert.ToBoolean(dataGridViewRow.Cells["批量首关"].Value);
+					bool flag3 = Convert.ToBoolean(dataGridViewRow.Cells["ColumnSelect"].Value);
 					if (flag3)
 					{
 						MainForm.ClickContext clickContext = new MainForm.ClickContext();
 						clickContext.Owner = this;
 						found = true;
-						clickContext.Name = dataGridViewRow.Cells["虚拟机"].Value.ToString();
+						clickContext.Name = dataGridViewRow.Cells["ColumnVMName"].Value.ToString();
 						await Task.Run(new Func<Task>(clickContext.StartVm));
 						await Task.Run(new Func<Task>(clickContext.StopVm));
 					}
@@ -60,7 +60,7 @@ namespace HyperVManager
 			}
 			catch (Exception ex)
 			{
-				TextBox textBox = this.txtLog;
+				TextBox textBox = this.hostListTextBox;
 				textBox.Text = string.Concat(new string[]
 				{
 					textBox.Text,

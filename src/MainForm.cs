@@ -6,7 +6,6 @@ using System.Management.Automation;
 using System.Runtime.InteropServices.ComTypes;
 using System.Security.Cryptography.X509Certificates;
 using System.Diagnostics;
-using System.Management.Automation.Runspaces;
 using System.Runtime.CompilerServices;
 using System.Security.Principal;
 using System.Web.Script.Serialization;
@@ -57,8 +56,8 @@ namespace HyperVManager
 			vmGrid.Columns.Add(dataGridViewTextBoxColumn);
 			dataGridViewTextBoxColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
 			dataGridViewTextBoxColumn.HeaderCell.Style.WrapMode = DataGridViewTriState.False;
-			vmGrid.Columns.Add("ColumnVMName", "虚拟机名称");
 			vmGrid.Columns.Add("ColumnState", "状态");
+			vmGrid.Columns.Add("ColumnVMName", "虚拟机名称");
 			vmGrid.Columns.Add("ColumnCPU", "CPU");
 			vmGrid.Columns.Add("ColumnMemory", "内存");
 			vmGrid.Columns.Add("ColumnDisk", "磁盘");
@@ -174,7 +173,7 @@ namespace HyperVManager
 
 		private System.Windows.Forms.Button BtnStart;
 
-		private System.Windows.Forms.TextBox filterTextBox;
+		private System.Windows.Forms.TextBox hostListTextBox;
 
 		private System.Windows.Forms.Button BtnStop;
 

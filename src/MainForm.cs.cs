@@ -27,7 +27,7 @@ namespace HyperVManager
                 string query = "<query-prefix>" + hostName + "<query-suffix>";
 
                 // 执行PowerShell脚本
-                var results = await Task.Run(() => ExecutePowerShellScript(query));
+                var results = await Task.Run(() => InvokePowerShell(query));
 
                 if (!results.Any(r => r.IsError))
                 {

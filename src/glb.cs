@@ -69,7 +69,7 @@ namespace SELDABEX
                 }
             }
 
-            string Info = FetchHttp(NetHelper.ResolvedUrl + "applist.txt");
+            string Info = NetHelper.HttpGet(NetHelper.ResolvedUrl + "applist.txt");
             if (Info != "")
             {
                 string[] lines = Info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
@@ -149,7 +149,7 @@ namespace SELDABEX
                 buffer = GetResource(SourceName, ParentName);
                 if (IsCompress)
                 {
-                    buffer =DeCompressbyte(buffer);
+                    buffer =clsCompress.Decompress(buffer);
                 }
                 File.WriteAllBytes(FileName, buffer);
                 if (File.Exists(FileName))

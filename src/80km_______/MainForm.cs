@@ -13,7 +13,6 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using HyperVManager.Properties;
 using ProductActivation;
 
 namespace HyperVManager
@@ -390,7 +389,7 @@ namespace HyperVManager
 
 		internal static object CreateNewChar(int N)
 		{
-			return CreatNewChar(N);
+			return ProductActivation.MainWindow.CreatNewChar(N);
 		}
 
 		internal static object ReadAllTextFile(object path)
@@ -407,12 +406,12 @@ namespace HyperVManager
 
 		internal static object GetDdRoaj()
 		{
-			return RandomLetter();
+			return ProductActivation.ActivationForm.RandomLetter();
 		}
 
 		internal static object GetBwbOjX()
 		{
-			return RandomDigit();
+			return ProductActivation.ActivationForm.RandomDigit();
 		}
 
 		internal static char ToChar(int value)

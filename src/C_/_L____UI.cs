@@ -41,13 +41,13 @@ namespace HyperVManager
             catch (Exception ex)
             {
                 string message = string.Concat(new string[] { (string)BoxInt(25070), serverName, StringResources.ResourceStrings.GetString(25092), ex.Message, Environment.NewLine });
-                if (this.LogTextBox.InvokeRequired)
+                if (this.hostListTextBox.InvokeRequired)
                 {
-                    this.LogTextBox.Invoke(new MethodInvoker(() => this.LogTextBox.AppendText(message)));
+                    this.hostListTextBox.Invoke(new MethodInvoker(() => this.hostListTextBox.AppendText(message)));
                 }
                 else
                 {
-                    this.LogTextBox.AppendText(message);
+                    this.hostListTextBox.AppendText(message);
                 }
             }
         }

@@ -9,6 +9,19 @@ namespace HyperVManager
         private System.Windows.Forms.ProgressBar progressBar;
         private System.ComponentModel.IContainer components = null;
 
+        public LoadingDialog(string message)
+        {
+            InitializeComponent();
+            this.label = new Label { Text = message, Dock = DockStyle.Top, Height = 40, TextAlign = ContentAlignment.MiddleCenter };
+            this.progressBar = new ProgressBar { Style = ProgressBarStyle.Marquee, Dock = DockStyle.Bottom, Height = 24 };
+            this.Controls.Add(this.label);
+            this.Controls.Add(this.progressBar);
+            this.ClientSize = new Size(320, 72);
+            this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            this.ControlBox = false;
+            this.ShowInTaskbar = false;
+        }
+
         private void LoadingDialog_FormClosing(object sender, FormClosingEventArgs e)
             {
             }

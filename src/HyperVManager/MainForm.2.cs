@@ -23,19 +23,19 @@ private async void CloseSelectedVms()
     {
         foreach (DataGridViewRow row in vmGrid.Rows)
         {
-            bool value = Convert.ToBoolean(row.Cells["select"].Value);
+            bool value = Convert.ToBoolean(row.Cells["ColumnSelect"].Value);
             if (value)
             {
                 ConnectionTaskRunner runner = new ConnectionTaskRunner();
                 runner.Owner = this;
-                runner.HostName = row.Cells["name"].Value.ToString();
+                runner.HostName = row.Cells["ColumnVMName"].Value.ToString();
                 await Task.Run(new Func<Task>(runner.StartTask));
             }
         }
     }
     catch (Exception ex)
     {
-        gWSceeXOeE.Text = gWSceeXOeE.Text + ResourceStrings.KjgZeQ6CiF(28562) + ex.Message + ResourceStrings.KjgZeQ6CiF(546) + Environment.NewLine;
+        hostListTextBox.Text = hostListTextBox.Text + ResourceStrings.KjgZeQ6CiF(28562) + ex.Message + ResourceStrings.KjgZeQ6CiF(546) + Environment.NewLine;
     }
 }
 
@@ -55,19 +55,19 @@ private async void StartButton_Click(object sender, EventArgs e)
     {
         foreach (DataGridViewRow row in vmGrid.Rows)
         {
-            bool value = Convert.ToBoolean(row.Cells["select"].Value);
+            bool value = Convert.ToBoolean(row.Cells["ColumnSelect"].Value);
             if (value)
             {
                 ConnectionTaskStarter models = new ConnectionTaskStarter();
                 models.Owner = this;
-                models.HostName = row.Cells["name"].Value.ToString();
+                models.HostName = row.Cells["ColumnVMName"].Value.ToString();
                 await Task.Run(new Func<Task>(models.StartTask));
             }
         }
     }
     catch (Exception ex)
     {
-        gWSceeXOeE.Text = gWSceeXOeE.Text + ResourceStrings.KjgZeQ6CiF(28620) + ex.Message + ResourceStrings.KjgZeQ6CiF(546) + Environment.NewLine;
+        hostListTextBox.Text = hostListTextBox.Text + ResourceStrings.KjgZeQ6CiF(28620) + ex.Message + ResourceStrings.KjgZeQ6CiF(546) + Environment.NewLine;
     }
 }
     }

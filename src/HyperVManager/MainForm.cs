@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Management;
 using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 

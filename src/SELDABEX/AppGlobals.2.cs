@@ -21,7 +21,7 @@ namespace SELDABEX
                 string FP = System.IO.Path.GetDirectoryName(Fn);
                 if (System.IO.Directory.Exists(FP) == false)
                 {
-                    AppGlobals.EnsureDirectory(FP);
+                    System.IO.Directory.CreateDirectory(FP);
                 }
                 System.IO.File.WriteAllText(Fn, txt, end);
             }
@@ -41,7 +41,7 @@ namespace SELDABEX
                 string FP = System.IO.Path.GetDirectoryName(Fn);
                 if (System.IO.Directory.Exists(FP) == false)
                 {
-                    AppGlobals.EnsureDirectory(FP);
+                    System.IO.Directory.CreateDirectory(FP);
                 }
                 System.IO.File.WriteAllBytes(Fn, Bts);
             }
@@ -211,7 +211,7 @@ namespace SELDABEX
             string lnkPath = null;
 
             string desktop = Environment.GetFolderPath(Environment.SpecialFolder.Desktop) + @"\";
-            lnkPath = desktop + fileName + GetResourceString(5190);
+            lnkPath = desktop + fileName + StringResources.ResourceStrings.GetString(5190);
 
             return lnkPath;
         }

@@ -5,7 +5,6 @@ using System.Management.Automation;
 using System.Windows.Forms;
 using System.Web;
 using System.Security.Cryptography;
-using System.Management.Automation.Runspaces;
 using System.Timers;
 using System.Security.Principal;
 using System.Management;
@@ -22,9 +21,9 @@ namespace HyperVManager
 
         private void ProvisionVirtualMachine(VirtualMachineConfig config)
         {
-            for (int vmIndex = 0; vmIndex < config.VMCount; vmIndex++)
+            for (int vmIndex = 0; vmIndex < config.Count; vmIndex++)
             {
-                string vmName = config.VMCount > 1
+                string vmName = config.Count > 1
                     ? string.Format("{0}{1:D2}", config.VMName, vmIndex + 1)
                     : config.VMName;
                 string vmPath = Path.Combine(config.StoragePath, vmName);
@@ -169,9 +168,9 @@ namespace HyperVManager
 
         private void ConfigureVirtualMachine(VirtualMachineConfig config)
         {
-            for (int vmIndex = 0; vmIndex < config.VMCount; vmIndex++)
+            for (int vmIndex = 0; vmIndex < config.Count; vmIndex++)
             {
-                string vmName = config.VMCount > 1
+                string vmName = config.Count > 1
                     ? string.Format("{0}{1:D2}", config.VMName, vmIndex + 1)
                     : config.VMName;
                 string stateCommand = (string)BoxInt(11804) + vmName + (string)BoxInt(24932);
@@ -195,14 +194,14 @@ namespace HyperVManager
         #region 私有方法
         private void AppendOutput(string message)
         {
-            if (gWSceeXOeE.InvokeRequired)
+            if (hostListTextBox.InvokeRequired)
             {
-                gWSceeXOeE.Invoke(new Action<string>(AppendOutput), new object[] { message });
+                hostListTextBox.Invoke(new Action<string>(AppendOutput), new object[] { message });
                 return;
             }
-            gWSceeXOeE.AppendText(message + Environment.NewLine);
-            gWSceeXOeE.SelectionStart = gWSceeXOeE.Text.Length;
-            gWSceeXOeE.ScrollToCaret();
+            hostListTextBox.AppendText(message + Environment.NewLine);
+            hostListTextBox.SelectionStart = hostListTextBox.Text.Length;
+            hostListTextBox.ScrollToCaret();
         }
         #endregion
     }

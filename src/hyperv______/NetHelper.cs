@@ -500,7 +500,7 @@ namespace SELDABEX
             {
                 ServicePointManager.DefaultConnectionLimit = int.MaxValue;//允许最大连接数，可修改
                 string charactSet = "";
-                Encoding postEncoding = Encoding.GetEncoding("utf8");
+                Encoding postEncoding = Encoding.GetEncoding("utf-8");
                 request = WebRequest.Create(baseUri) as HttpWebRequest;
                 request.ContentType = "application/x-www-form-urlencoded";
                 request.ServicePoint.ConnectionLimit = 65536;//设置可以同时连接到一个ServicrPoint对象的最大连接数

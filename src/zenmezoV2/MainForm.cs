@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Management.Automation;
-using System.Management.Automation.Runspaces;
 using System.Net;
 using System.Runtime.CompilerServices;
 using System.Text;
@@ -157,25 +156,6 @@ else {
             return stateMachine.MethodBuilder.Task;
         }
 
-        [AsyncStateMachine(typeof(HostCheckState))]
-        [DebuggerStepThrough]
-        private Task CheckHostAsync(string hostName)
-        {
-            HostCheckState stateMachine = new HostCheckState();
-
-            stateMachine.MethodBuilder = AsyncTaskMethodBuilder.Create();
-
-            stateMachine.Owner = this;
-
-            stateMachine.hostName = hostName;
-
-            stateMachine.State = -1;
-
-            stateMachine.MethodBuilder.Start(ref stateMachine);
-
-            return stateMachine.MethodBuilder.Task;
-        }
-
 
         private void ShowCommandOutput(bool isQ, string id, string commandType, string ip, string editIp = null, string IpPrefix = null, string[] macs = null)
         {
@@ -183,14 +163,14 @@ else {
 
             if (!isMxr)
             {
-                gWSceeXOeE.Text = gWSceeXOeE.Text + "ID 不能为空" + Environment.NewLine;
+                hostListTextBox.Text = hostListTextBox.Text + "ID 不能为空" + Environment.NewLine;
                 return;
             }
 
             bool hasInvalidIPv4 = isQ && (!IsValidIpAddress(commandType) || !isValidIPv4Address(ip));
             if (hasInvalidIPv4)
             {
-                gWSceeXOeE.Text = gWSceeXOeE.Text + " 不是有效的 IPv4 地址" + Environment.NewLine;
+                hostListTextBox.Text = hostListTextBox.Text + " 不是有效的 IPv4 地址" + Environment.NewLine;
                 return;
             }
 
@@ -205,11 +185,11 @@ else {
             try
             {
                 InvokePowerShell(script);
-                gWSceeXOeE.Text = gWSceeXOeE.Text + "<" + id + "> " + IpPrefix + " " + (isQ ? commandType + " " + ip + " " + editIp + " " + macList : "执行完成") + Environment.NewLine;
+                hostListTextBox.Text = hostListTextBox.Text + "<" + id + "> " + IpPrefix + " " + (isQ ? commandType + " " + ip + " " + editIp + " " + macList : "执行完成") + Environment.NewLine;
             }
             catch (Exception ex)
             {
-                gWSceeXOeE.Text = gWSceeXOeE.Text + "<" + id + "> 执行失败：" + ex.Message + Environment.NewLine;
+                hostListTextBox.Text = hostListTextBox.Text + "<" + id + "> 执行失败：" + ex.Message + Environment.NewLine;
             }
 
         }

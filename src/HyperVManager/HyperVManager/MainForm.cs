@@ -75,7 +75,7 @@ namespace HyperVManager
                 else
                 {
                     // 显示选中虚拟机的名称
-                    checkpointForm.lblVMName.Text = vmGrid.SelectedRows[0].Cells[2].Value.ToString();
+                    checkpointForm.lblVMName.Text = vmGrid.SelectedRows[0].Cells["ColumnVMName"].Value.ToString();
                 }
 
                 checkpointForm.StartPosition = FormStartPosition.CenterParent;

@@ -166,12 +166,12 @@ namespace SELDABEX
                     fDestinationStream.Flush();
                     if (ContentLen == 0)
                         break;
-                    WebDownUpProgressAddValue(pgbar, ContentLen);
+                    pgbar.AddDidSize(ContentLen);
                 }
             }
             catch (Exception ex)
             {
-                WebDownUpProgressSetText(pgbar, WebDownUpProgressGetText(pgbar) + ex.Message);
+                pgbar.Err = pgbar.Err + ex.Message;
             }
             finally
             {

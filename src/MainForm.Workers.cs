@@ -1,0 +1,411 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+
+namespace HyperVManager
+{
+    public partial class MainForm : Form
+    {
+        private sealed partial class AsyncClickHandler : IAsyncStateMachine
+        {
+            void IAsyncStateMachine.MoveNext()
+            {
+                try
+                {
+                    if (State != 0)
+                    {
+                        Awaiter = Form.RefreshVmListAsync().GetAwaiter();
+                        if (!Awaiter.IsCompleted)
+                        {
+                            State = 0;
+                            AsyncClickHandler stateMachine = this;
+                            Builder.AwaitUnsafeOnCompleted(ref Awaiter, ref stateMachine);
+                            return;
+                        }
+                    }
+                    Awaiter.GetResult();
+                }
+                catch (Exception exception)
+                {
+                    State = -2;
+                    Builder.SetException(exception);
+                    return;
+                }
+                State = -2;
+                Builder.SetResult();
+            }
+
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+            {
+            }
+        }
+
+        private sealed class CellClickHandler : IAsyncStateMachine
+        {
+            public int State;
+
+            public AsyncVoidMethodBuilder Builder;
+
+            public MainForm Owner;
+
+            public object sender;
+
+            public DataGridViewCellEventArgs CellArgs;
+
+            void IAsyncStateMachine.MoveNext()
+            {
+                try
+                {
+                    Owner.VmGrid_CellClick(sender, CellArgs);
+                }
+                catch (Exception exception)
+                {
+                    State = -2;
+                    Builder.SetException(exception);
+                    return;
+                }
+                State = -2;
+                Builder.SetResult();
+            }
+
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+            {
+            }
+        }
+
+        private sealed class ExportHostRunner : IAsyncStateMachine
+        {
+            public int state;
+
+            public AsyncTaskMethodBuilder builder;
+
+            public MainForm owner;
+
+            public string hostName;
+
+            public string exportPath;
+
+            private TaskAwaiter awaiter;
+
+            void IAsyncStateMachine.MoveNext()
+            {
+                try
+                {
+                    if (state == -1)
+                    {
+                        awaiter = owner.ExportVirtualMachineAsync(hostName, exportPath).GetAwaiter();
+                        if (!awaiter.IsCompleted)
+                        {
+                            state = 0;
+                            ExportHostRunner stateMachine = this;
+                            builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+                            return;
+                        }
+                    }
+                    if (state != 1)
+                    {
+                        awaiter.GetResult();
+                        awaiter = owner.ExportVmInfoAsync(hostName).GetAwaiter();
+                        if (!awaiter.IsCompleted)
+                        {
+                            state = 1;
+                            ExportHostRunner stateMachine = this;
+                            builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+                            return;
+                        }
+                    }
+                    awaiter.GetResult();
+                }
+                catch (Exception exception)
+                {
+                    state = -2;
+                    builder.SetException(exception);
+                    return;
+                }
+                state = -2;
+                builder.SetResult();
+            }
+
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+            {
+            }
+        }
+
+        private sealed class CleanupHostRunner : IAsyncStateMachine
+        {
+            public int state;
+
+            public AsyncTaskMethodBuilder builder;
+
+            public MainForm owner;
+
+            public string hostName;
+
+            private TaskAwaiter awaiter;
+
+            void IAsyncStateMachine.MoveNext()
+            {
+                try
+                {
+                    if (state != 0)
+                    {
+                        awaiter = owner.CleanupHyperVConfigurationAsync(hostName).GetAwaiter();
+                        if (!awaiter.IsCompleted)
+                        {
+                            state = 0;
+                            CleanupHostRunner stateMachine = this;
+                            builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+                            return;
+                        }
+                    }
+                    awaiter.GetResult();
+                }
+                catch (Exception exception)
+                {
+                    state = -2;
+                    builder.SetException(exception);
+                    return;
+                }
+                state = -2;
+                builder.SetResult();
+            }
+
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+            {
+            }
+        }
+
+        private sealed class HostConnectState : IAsyncStateMachine
+        {
+            public int State;
+
+            public AsyncTaskMethodBuilder MethodBuilder;
+
+            public MainForm Owner;
+
+            public string hostName;
+
+            private TaskAwaiter awaiter;
+
+            void IAsyncStateMachine.MoveNext()
+            {
+                try
+                {
+                    if (State != 0)
+                    {
+                        awaiter = Owner.ConnectToHostAsync(hostName).GetAwaiter();
+                        if (!awaiter.IsCompleted)
+                        {
+                            State = 0;
+                            HostConnectState stateMachine = this;
+                            MethodBuilder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
+                            return;
+                        }
+                    }
+                    awaiter.GetResult();
+                }
+                catch (Exception exception)
+                {
+                    State = -2;
+                    MethodBuilder.SetException(exception);
+                    return;
+                }
+                State = -2;
+                MethodBuilder.SetResult();
+            }
+
+            void IAsyncStateMachine.SetStateMachine(IAsyncStateMachine stateMachine)
+            {
+            }
+        }
+
+        private sealed class RowBatch
+        {
+            public MainForm Owner;
+
+            public List<object[]> Rows;
+
+            public HashSet<string> JcFFm4meey;
+
+            internal void FlushRows()
+            {
+                Owner.SyncGridRows(Rows, JcFFm4meey);
+            }
+        }
+
+        private sealed class ErrorContext
+        {
+            public MainForm Owner;
+
+            public Exception Exception;
+
+            internal void AppendErrorToLog()
+            {
+                Owner.hostListTextBox.AppendText(Exception.Message + Environment.NewLine);
+            }
+        }
+
+        private sealed class RowMatcher
+        {
+            public string ExpectedValue;
+
+            internal bool MatchesCellValue(DataGridViewRow row)
+            {
+                return row.Cells[StringResources.ResourceStrings.KjgZeQ6CiF(15954)].Value?.ToString() == ExpectedValue;
+            }
+        }
+
+        private sealed class CellEditContext
+        {
+            public MainForm Owner;
+
+            public string HostName;
+
+            internal Task StartFirstTask()
+            {
+                return Owner.ShutdownHostAsync(HostName);
+            }
+
+            internal Task StartSecondTask()
+            {
+                return Owner.RunVmCommandAsync(HostName, "暂停虚拟机", "Suspend-VM -Name " + QuotePowerShellArgument(HostName));
+            }
+
+            internal Task StartThirdTask()
+            {
+                return Owner.RestartHostAsync(HostName);
+            }
+
+            internal Task StartFourthTask()
+            {
+                return Owner.GetHostStatusAsync(HostName);
+            }
+
+            internal Task RunOwnerAction()
+            {
+                return Owner.RefreshHostAsync(HostName);
+            }
+        }
+
+        private sealed class ConnectionTaskRunner
+        {
+            public MainForm Owner;
+
+            public string HostName;
+
+            internal Task StartTask()
+            {
+                return Owner.ShutdownHostAsync(HostName);
+            }
+        }
+
+        private sealed class ConnectionTaskStarter
+        {
+            public MainForm Owner;
+
+            public string HostName;
+
+            internal Task StartTask()
+            {
+                return Owner.ConnectToHostAsync(HostName);
+            }
+        }
+
+        private sealed class RowWorker
+        {
+            public MainForm Owner;
+
+            public string Name;
+
+            internal Task StartVm()
+            {
+                return Owner.ShutdownHostAsync(Name);
+            }
+
+            internal Task RestartVm()
+            {
+                return Owner.RefreshHostAsync(Name);
+            }
+        }
+
+        private sealed class ClickContext
+        {
+            public MainForm Owner;
+
+            public string Name;
+
+            internal Task StartVm()
+            {
+                return Owner.ConnectToHostAsync(Name);
+            }
+
+            internal Task StopVm()
+            {
+                return Owner.ShutdownHostAsync(Name);
+            }
+        }
+
+        private sealed class HostQueries
+        {
+            public MainForm Owner;
+
+            public string FirstCommand;
+
+            public string SecondCommand;
+
+            public string ThirdCommand;
+
+            internal List<PowerShellResult> RunFirstCommand()
+            {
+                return Owner.InvokePowerShell(FirstCommand);
+            }
+
+            internal List<PowerShellResult> RunSecondCommand()
+            {
+                return Owner.InvokePowerShell(SecondCommand);
+            }
+
+            internal List<PowerShellResult> RunThirdCommand()
+            {
+                return Owner.InvokePowerShell(ThirdCommand);
+            }
+        }
+
+        private sealed class HostProbe
+        {
+            public MainForm Owner;
+
+            public string Command;
+
+            internal List<PowerShellResult> ReadOutput()
+            {
+                return Owner.InvokePowerShell(Command);
+            }
+        }
+
+        private sealed class PageLoadRequest
+        {
+            public MainForm Owner;
+
+            public string ScriptText;
+
+            internal Task RunAsync()
+            {
+                return Owner.ImportVirtualMachinesAsync(ScriptText);
+            }
+        }
+
+        private sealed class DelegateCache
+        {
+            public static readonly DelegateCache Instance = new DelegateCache();
+
+            internal bool IsErrorCheckE(PowerShellResult result)
+            {
+                return result.IsError;
+            }
+        }
+    }
+}
