@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using HyperVManager;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace HyperVManager.Tests
+{
+    /// <summary>
+    /// Runs the program's windows on an STA thread of their own, with the PowerShell stand-in's
+    /// replies and transcript in a fresh folder, and the licence service stand-in on loopback.
+    /// </summary>
+    public static class Harness
+    {
+        public static readonly string Dir = Path.Combine(Path.GetTempPath(), "hvm-tests-" + Process.GetCurrentProcess().Id);
+        public static readonly string StatisticsFile = Path.Combine(Dir, "statistics.txt");
+        public static readonly int Port;
+
+        public const string TwoVms =
+            "match ^Get-VM \\| ForEach-Object\n" +
+            "out Id=1111-aaaa;Name=web01;State=Running;Size=10737418240;Uptime=1.02:03:04.5670000;IPAddresses=fe80::1,192.168.10.11;Generation=2;IPv4=fe80::1,192.168.10.11\n" +
+            "out Id=2222-bbbb;Name=db01;State=Off;Size=5368709120;Uptime=00:00:00;IPAddresses=;Generation=2;IPv4=\n";
+
+        static Harness()
+        {
+            Directory.CreateDirectory(Dir);
+            var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            probe.Start();
+            Port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            LicenceServer.Program.Start(Port, StatisticsFile);
+            SELDABEX.NetHelper.ResolvedUrl = "http://127.0.0.1:" + Port;
+            Environment.SetEnvironmentVariable("HYPERV_STANDIN_REPLIES", Path.Combine(Dir, "replies.txt"));
+            Environment.SetEnvironmentVariable("HYPERV_STANDIN_TRANSCRIPT", Path.Combine(Dir, "transcript.txt"));
+        }
+
+        /// <summary>The host's answers for this test; the transcript starts empty.</summary>
+        public static void Replies(string text)
+        {
+            File.WriteAllText(Path.Combine(Dir, "replies.txt"), text);
+            File.Delete(Path.Combine(Dir, "transcript.txt"));
+        }
+
+        public static string Transcript
+        {
+            get
+            {
+                string path = Path.Combine(Dir, "transcript.txt");
+                return File.Exists(path) ? File.ReadAllText(path) : "";
+            }
+        }
+
+        public static void OnUi(Action body)
+        {
+            Exception error = null;
+            Thread thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                try
+                {
+                    body();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                throw new Exception("on the UI thread: " + error.Message, error);
+            }
+        }
+
+        public static bool WaitFor(Func<bool> condition, int milliseconds = 20000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > milliseconds)
+                {
+                    return false;
+                }
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return true;
+        }
+
+        public static void Pump(int milliseconds)
+        {
+            WaitFor(() => false, milliseconds);
+        }
+
+        /// <summary>Opens the main window as the program does and waits for its start-up to end.</summary>
+        public static MainForm StartMainForm(bool licensed = true)
+        {
+            MainForm form = new MainForm();
+            form.Show();
+            Assert.True(WaitFor(() => Get(form, "refreshTimer") != null), "start-up did not end");
+            form.IsLoaded = licensed;
+            return form;
+        }
+
+        public static void Close(MainForm form)
+        {
+            ((System.Windows.Forms.Timer)Get(form, "refreshTimer"))?.Stop();
+            form.Dispose();
+        }
+
+        public static object Get(object target, string name)
+        {
+            Type type = target as Type ?? target.GetType();
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            return field.GetValue(target is Type ? null : target);
+        }
+
+        public static object Call(object target, string name, params object[] args)
+        {
+            Type type = target as Type ?? target.GetType();
+            MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            try
+            {
+                return method.Invoke(target is Type ? null : target, args);
+            }
+            catch (TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        /// <summary>Runs an async Task method of the program on the UI thread and waits for it.</summary>
+        public static void Await(object target, string name, params object[] args)
+        {
+            System.Threading.Tasks.Task task = (System.Threading.Tasks.Task)Call(target, name, args);
+            Assert.True(WaitFor(() => task.IsCompleted), name + " did not end");
+            task.GetAwaiter().GetResult();
+        }
+
+        public static DataGridView Grid(MainForm form)
+        {
+            return (DataGridView)Get(form, "vmGrid");
+        }
+
+        public static string Log(MainForm form)
+        {
+            return ((TextBox)Get(form, "hostListTextBox")).Text;
+        }
+
+        public static void Click(object form, string button)
+        {
+            ((Button)Get(form, button)).PerformClick();
+        }
+
+        public static void Check(MainForm form, params string[] vmNames)
+        {
+            foreach (DataGridViewRow row in Grid(form).Rows)
+            {
+                row.Cells["ColumnSelect"].Value = vmNames.Contains(row.Cells["ColumnVMName"].Value);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Answers the dialogs the program opens on the UI thread: message boxes get Answer and their
+    /// text is kept in Messages; any other window goes to OnDialog.
+    /// </summary>
+    public sealed class Dialogs : IDisposable
+    {
+        public readonly List<string> Messages = new List<string>();
+        public DialogResult Answer = DialogResult.Yes;
+        public Action<Form> OnDialog;
+        private readonly HashSet<Form> seen = new HashSet<Form>();
+        private readonly System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+
+        public Dialogs()
+        {
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (!form.Visible || form is MainForm || form is LoadingDialog || !seen.Add(form))
+                    {
+                        continue;
+                    }
+                    if (form.GetType().Name == "MessageBoxForm")
+                    {
+                        Messages.Add(string.Join(" | ", form.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(form))));
+                        form.DialogResult = Answer;
+                    }
+                    else if (OnDialog != null)
+                    {
+                        OnDialog(form);
+                    }
+                }
+            };
+            timer.Start();
+        }
+
+        public string All => string.Join("\n", Messages);
+
+        public void Dispose()
+        {
+            timer.Dispose();
+        }
+    }
+}
