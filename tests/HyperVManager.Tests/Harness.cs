@@ -57,12 +57,30 @@ namespace HyperVManager.Tests
             }
         }
 
+        private static Control marshal;
+
+        /// <summary>Runs body on the one UI thread of the tests (Mono's WinForms keeps to one).</summary>
         public static void OnUi(Action body)
         {
-            Exception error = null;
-            Thread thread = new Thread(() =>
+            if (marshal == null)
             {
-                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                ManualResetEvent ready = new ManualResetEvent(false);
+                Thread thread = new Thread(() =>
+                {
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                    marshal = new Control();
+                    marshal.CreateControl();
+                    ready.Set();
+                    Application.Run();
+                });
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.IsBackground = true;
+                thread.Start();
+                ready.WaitOne();
+            }
+            Exception error = null;
+            marshal.Invoke(new Action(() =>
+            {
                 try
                 {
                     body();
@@ -71,10 +89,7 @@ namespace HyperVManager.Tests
                 {
                     error = ex;
                 }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
+            }));
             if (error != null)
             {
                 throw new Exception("on the UI thread: " + error.Message, error);
@@ -105,6 +120,10 @@ namespace HyperVManager.Tests
         public static MainForm StartMainForm(bool licensed = true)
         {
             MainForm form = new MainForm();
+            TextBox box = (TextBox)Get(form, "hostListTextBox");
+            System.Text.StringBuilder history = new System.Text.StringBuilder();
+            box.TextChanged += (s, e) => history.AppendLine(box.Text);
+            logs[form] = history;
             form.Show();
             Assert.True(WaitFor(() => Get(form, "refreshTimer") != null), "start-up did not end");
             form.IsLoaded = licensed;
@@ -152,9 +171,12 @@ namespace HyperVManager.Tests
             return (DataGridView)Get(form, "vmGrid");
         }
 
+        private static readonly Dictionary<MainForm, System.Text.StringBuilder> logs = new Dictionary<MainForm, System.Text.StringBuilder>();
+
+        /// <summary>Everything the log box showed (it keeps only its last three lines).</summary>
         public static string Log(MainForm form)
         {
-            return ((TextBox)Get(form, "hostListTextBox")).Text;
+            return logs[form].ToString();
         }
 
         public static void Click(object form, string button)
