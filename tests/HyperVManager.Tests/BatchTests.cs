@@ -113,20 +113,27 @@ namespace HyperVManager.Tests
         }
 
         [Fact]
-        public void ExportWritesEachVmAndItsInformation()
+        public void ShowButtonExportsTheCheckedVmsToTheChosenFolder()
         {
             Harness.Replies(Harness.TwoVms + "match ^Export-VM -Name 'db01'\nerr 磁盘空间不足\n");
+            string target = Path.Combine(Harness.Dir, "export");
+            Directory.CreateDirectory(target);
             Harness.OnUi(() =>
             {
                 MainForm form = Harness.StartMainForm();
-                string target = Path.Combine(Harness.Dir, "export");
-                Harness.Await(form, "ExportHostReportAsync", "web01", target);
-                Harness.Await(form, "ExportHostReportAsync", "db01", target);
-                Assert.Contains("Export-VM -Name 'web01' -Path '" + target + "' -Force", Harness.Transcript);
+                using (Dialogs dialogs = new Dialogs { OnDialog = f => Dialogs.Choose(f, target) })
+                {
+                    Harness.Click(form, "BtnSnapshot");
+                    Assert.True(Harness.WaitFor(() => dialogs.All.Contains("请先勾选要导出的虚拟机")), dialogs.All);
+                    Harness.Check(form, "web01", "db01");
+                    Harness.Click(form, "BtnSnapshot");
+                    Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("db01: VM信息已导出")), Harness.Log(form));
+                }
+                string folder = Directory.GetDirectories(target)[0];
+                Assert.Contains("Export-VM -Name 'web01' -Path '" + folder + "' -Force", Harness.Transcript);
                 Assert.Contains("$mv = Get-VM -Name 'web01'", Harness.Transcript);
-                Assert.Contains("web01: 虚拟机导出成功，保存到: " + target + "\\web01", Harness.Log(form));
+                Assert.Contains("web01: 虚拟机导出成功，保存到: " + folder + "\\web01", Harness.Log(form));
                 Assert.Contains("导出失败 - PowerShell 错误：磁盘空间不足", Harness.Log(form));
-                Assert.Contains("db01: VM信息已导出", Harness.Log(form));
                 Harness.Close(form);
             });
         }

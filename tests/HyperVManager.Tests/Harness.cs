@@ -179,9 +179,10 @@ namespace HyperVManager.Tests
             return logs[form].ToString();
         }
 
-        public static void Click(object form, string button)
+        public static void Click(object form, string control)
         {
-            ((Button)Get(form, button)).PerformClick();
+            Control target = (Control)Get(form, control);
+            typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, new object[] { EventArgs.Empty });
         }
 
         public static void Check(MainForm form, params string[] vmNames)
@@ -231,6 +232,24 @@ namespace HyperVManager.Tests
         }
 
         public string All => string.Join("\n", Messages);
+
+        /// <summary>Answers a file or folder dialog with path, as a user who picks it and presses OK.</summary>
+        public static void Choose(Form dialog, string path)
+        {
+            object owner = dialog.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            if (owner is FolderBrowserDialog folder)
+            {
+                folder.SelectedPath = path;
+            }
+            else
+            {
+                Control[] controls = dialog.Controls.Cast<Control>().ToArray();
+                controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown && c.GetType() == typeof(ComboBox)).Text = path;
+                controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+                return;
+            }
+            dialog.DialogResult = DialogResult.OK;
+        }
 
         public void Dispose()
         {
