@@ -1,3 +1,4 @@
+extern alias server;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -23,6 +24,18 @@ namespace HyperVManager.Tests
         public static readonly string StatisticsFile = Path.Combine(Dir, "statistics.txt");
         public static readonly int Port;
 
+        /// <summary>What the licence stand-in printed: one line per request it received.</summary>
+        public static readonly StringWriter ServiceLog = new StringWriter();
+        private static readonly TextWriter ServiceWriter = TextWriter.Synchronized(ServiceLog);
+
+        public static int Requests(string path)
+        {
+            lock (ServiceWriter)
+            {
+                return ServiceLog.ToString().Split('\n').Count(l => l.StartsWith("POST " + path));
+            }
+        }
+
         public const string TwoVms =
             "match ^Get-VM \\| ForEach-Object\n" +
             "out Id=1111-aaaa;Name=web01;State=Running;Size=10737418240;Uptime=1.02:03:04.5670000;IPAddresses=fe80::1,192.168.10.11;Generation=2;IPv4=fe80::1,192.168.10.11\n" +
@@ -35,7 +48,8 @@ namespace HyperVManager.Tests
             probe.Start();
             Port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            LicenceServer.Program.Start(Port, StatisticsFile);
+            Console.SetOut(ServiceWriter);
+            server::LicenceServer.Program.Start(Port, StatisticsFile);
             SELDABEX.NetHelper.ResolvedUrl = "http://127.0.0.1:" + Port;
             Environment.SetEnvironmentVariable("HYPERV_STANDIN_REPLIES", Path.Combine(Dir, "replies.txt"));
             Environment.SetEnvironmentVariable("HYPERV_STANDIN_TRANSCRIPT", Path.Combine(Dir, "transcript.txt"));
