@@ -31,6 +31,14 @@ namespace HyperVManager.Tests
             return path;
         }
 
+        private static string Template(string storage)
+        {
+            string template = Path.Combine(storage, "template.vhdx");
+            File.WriteAllText(template, "template disk");
+            Environment.CurrentDirectory = Folder("cwd");
+            return template;
+        }
+
         [Fact]
         public void OkRefusesEachBadInputWithItsMessage()
         {
@@ -115,10 +123,8 @@ namespace HyperVManager.Tests
         public void EditLabelCreatesTheVmsFromTheTemplate()
         {
             string storage = Folder("store");
-            string template = Path.Combine(storage, "template.vhdx");
-            File.WriteAllText(template, "template disk");
+            string template = Template(storage);
             Harness.Replies(Harness.TwoVms + Switches + "match ^Get-VM -Name 'app0[12]' \\| Select-Object -ExpandProperty State\nout Off\n");
-            Environment.CurrentDirectory = Folder("cwd");
             Harness.OnUi(() =>
             {
                 MainForm form = Harness.StartMainForm();
@@ -143,10 +149,8 @@ namespace HyperVManager.Tests
         public void CreateAndStartLogsTheNewVmsAddress()
         {
             string storage = Folder("store");
-            string template = Path.Combine(storage, "template.vhdx");
-            File.WriteAllText(template, "template disk");
+            string template = Template(storage);
             Harness.Replies(Harness.TwoVms + Switches + "match ^\\(Get-VMNetworkAdapter -VMName 'svc'\\)\nout fe80::5,10.0.0.5\n");
-            Environment.CurrentDirectory = Folder("cwd");
             Harness.OnUi(() =>
             {
                 MainForm form = Harness.StartMainForm();
@@ -168,12 +172,10 @@ namespace HyperVManager.Tests
         public void ImportButtonOfTheDialogImportsTheChosenCsv()
         {
             string storage = Folder("store");
-            string template = Path.Combine(storage, "template.vhdx");
-            File.WriteAllText(template, "template disk");
+            string template = Template(storage);
             string csv = Path.Combine(storage, "vms.csv");
             File.WriteAllText(csv, "名称,CPU,内存,磁盘,路径,模板,交换机,动态内存,检查点,带宽\nimp1,2,4,0," + storage + "," + template + ",External,是,是,10#100\n");
             Harness.Replies(Harness.TwoVms + Switches);
-            Environment.CurrentDirectory = Folder("cwd");
             Harness.OnUi(() =>
             {
                 MainForm form = Harness.StartMainForm();

@@ -25,15 +25,23 @@ namespace HyperVManager.Tests
         public static readonly int Port;
 
         /// <summary>What the licence stand-in printed: one line per request it received.</summary>
-        public static readonly StringWriter ServiceLog = new StringWriter();
+        private static readonly StringWriter ServiceLog = new StringWriter();
         private static readonly TextWriter ServiceWriter = TextWriter.Synchronized(ServiceLog);
+
+        public static string ServiceText
+        {
+            get
+            {
+                lock (ServiceWriter)
+                {
+                    return ServiceLog.ToString();
+                }
+            }
+        }
 
         public static int Requests(string path)
         {
-            lock (ServiceWriter)
-            {
-                return ServiceLog.ToString().Split('\n').Count(l => l.StartsWith("POST " + path));
-            }
+            return ServiceText.Split('\n').Count(l => l.StartsWith("POST " + path));
         }
 
         public const string TwoVms =

@@ -95,26 +95,36 @@ namespace HyperVManager.Tests
             {
                 key.SetValue("MachineGuid", "5b1e2c3d-test-guid");
             }
-            Harness.OnUi(() =>
+            try
             {
-                using (Dialogs dialogs = new Dialogs())
-                using (ActivationForm form = new ActivationForm())
+                Harness.OnUi(() =>
                 {
-                    form.Show();
-                    Assert.Equal("5b1e2c3d-test-guid", ((TextBox)Harness.Get(form, "machineCodeTextBox")).Text);
-                    Harness.Click(form, "activateButton");
-                    ((TextBox)Harness.Get(form, "activationCodeTextBox")).Text = "A1B2C3D4";
-                    int before = Harness.Requests("/yxpt/bback/regApply.ashx");
-                    Harness.Click(form, "activateButton");
-                    Assert.True(Harness.WaitFor(() => dialogs.Messages.Count == 2));
-                    Assert.Contains("激活码为空", dialogs.Messages[0]);
-                    Assert.Contains("激活码不正确", dialogs.Messages[1]);
-                    Assert.Equal(before + 1, Harness.Requests("/yxpt/bback/regApply.ashx"));
-                    Assert.Contains("code=5b1e2c3d-test-guid", Harness.ServiceLog.ToString());
-                    Assert.False(File.Exists(CodeFile));
-                    Assert.Equal("", form.Message);
+                    using (Dialogs dialogs = new Dialogs())
+                    using (ActivationForm form = new ActivationForm())
+                    {
+                        form.Show();
+                        Assert.Equal("5b1e2c3d-test-guid", ((TextBox)Harness.Get(form, "machineCodeTextBox")).Text);
+                        Harness.Click(form, "activateButton");
+                        ((TextBox)Harness.Get(form, "activationCodeTextBox")).Text = "A1B2C3D4";
+                        int before = Harness.Requests("/yxpt/bback/regApply.ashx");
+                        Harness.Click(form, "activateButton");
+                        Assert.True(Harness.WaitFor(() => dialogs.Messages.Count == 2));
+                        Assert.Contains("激活码为空", dialogs.Messages[0]);
+                        Assert.Contains("激活码不正确", dialogs.Messages[1]);
+                        Assert.Equal(before + 1, Harness.Requests("/yxpt/bback/regApply.ashx"));
+                        Assert.Contains("code=5b1e2c3d-test-guid", Harness.ServiceText);
+                        Assert.False(File.Exists(CodeFile));
+                        Assert.Equal("", form.Message);
+                    }
+                });
+            }
+            finally
+            {
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Cryptography", true))
+                {
+                    key.DeleteValue("MachineGuid", false);
                 }
-            });
+            }
         }
 
         [Fact]
