@@ -2,6 +2,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using Timer = System.Windows.Forms.Timer;
 using Xunit;
 
 namespace HyperVManager.Tests
@@ -32,6 +33,26 @@ namespace HyperVManager.Tests
                 Assert.Equal("关闭中", grid.Rows[1].Cells["ColumnState"].Value);
                 Assert.Equal(Color.Magenta, grid.Rows[1].Cells["ColumnState"].Style.ForeColor);
                 Assert.Equal(new object[] { 1, 2 }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ColumnNo"].Value));
+                Harness.Close(form);
+            });
+        }
+
+        [Fact]
+        public void PowerOffAndTheHiddenRefreshButtonsReloadTheList()
+        {
+            Harness.Replies(Harness.TwoVms);
+            Harness.OnUi(() =>
+            {
+                MainForm form = Harness.StartMainForm();
+                DataGridView grid = Harness.Grid(form);
+                ((Timer)Harness.Get(form, "refreshTimer")).Stop();
+                foreach (string button in new[] { "BtnStart", "BtnExit", "BtnDelete" })
+                {
+                    Harness.Replies("match ^Get-VM \\| ForEach-Object\nout Id=1;Name=" + button + ";State=Running;Size=0;Uptime=0;IPAddresses=;Generation=2;IPv4=\n");
+                    Harness.Click(form, button);
+                    Assert.True(Harness.WaitFor(() => grid.Rows.Count == 1 && (string)grid.Rows[0].Cells["ColumnVMName"].Value == button, 3000), button);
+                }
+                Assert.Contains("加载vhd命令已执行完毕", Harness.Log(form));
                 Harness.Close(form);
             });
         }
