@@ -9,8 +9,8 @@ namespace SELDABEX
 {
     public class RoundLabel : Label
     {
-        private Color BorderColorA = Color.Blue;
-        private int Radiana;
+        private Color BorderColorA = Color.FromArgb(240, 240, 240);
+        private int Radiana = 10;
         private IContainer components = null;
 
         public RoundLabel(IContainer container)
@@ -59,10 +59,14 @@ namespace SELDABEX
 
         public void SetWindowRegion()
         {
-            GraphicsPath mypath = new GraphicsPath();
+            GraphicsPath mypath;
             Rectangle myarc = new Rectangle(0, 0, this.Width, this.Height);
-            mypath = DrawRoundRect(myarc, this.Radiana);
-            this.Region = new Region(mypath);
+            using (mypath = DrawRoundRect(myarc, this.Radiana))
+            {
+                Region oldRegion = this.Region;
+                this.Region = new Region(mypath);
+                oldRegion?.Dispose();
+            }
         }
 
         private GraphicsPath DrawRoundRect(Rectangle rect, int radius)
@@ -77,7 +81,7 @@ namespace SELDABEX
             path.AddArc(arc, 180, 90);
             arc.X = rect.Right - diameter;
             // 右上角
-            path.AddArc(arc, 260, 90);
+            path.AddArc(arc, 270, 90);
             arc.Y = rect.Bottom - diameter;
             // 右下角
             path.AddArc(arc, 0, 90);
@@ -92,15 +96,19 @@ namespace SELDABEX
         protected override void OnPaint(PaintEventArgs e)
         {
             Rectangle rect = default;
+            base.OnPaint(e);
             try
             {
                 SetWindowRegion();
-                base.OnPaint(e);
                 rect = this.DisplayRectangle;
                 rect.Width -= 1;
                 rect.Height -= 1;
 
-                e.Graphics.DrawPath(new Pen(BorderColorA), GetRoundRectPath(rect, this.Radiana, false));
+                using (Pen pen = new Pen(BorderColorA))
+                using (GraphicsPath path = GetRoundRectPath(rect, this.Radiana, false))
+                {
+                    e.Graphics.DrawPath(pen, path);
+                }
             }
             catch
             {

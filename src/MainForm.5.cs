@@ -52,6 +52,9 @@ namespace HyperVManager
                         try {{
                             # 获取VM基本信息
                             $mv = Get-VM -Name '{EscapePowerShellLiteral(hostName)}'
+                            $vmName = $mv.Name
+                            $Generation = $mv.Generation
+                            $vmSecurity = Get-VMSecurity -VM $mv
             
                             # 获取TPM配置
                             $TpmProperty = $null
@@ -114,7 +117,7 @@ namespace HyperVManager
                                     $isEnhancedSessionModeAllowed = $MyInvocation.MyCommand.Module.PrivateData.IsEnhancedSessionModeAllowed
                                 }}
                                 if ($networkAdapter.IsLegacy) {{
-                                    $networkAdapterConfig = ""New-VMSwitch -VMName "" + $vmName + "" -Name "" + $networkAdapter.Name  + "" -IsLegacy $true -SwitchName "" + $networkAdapter.SwitchName + "" -MacAddress "" + $networkAdapter.MacAddress + "" -MacAddressSpoofing "" + $macAdressSpoofing + "" -DHCPGuard "" + $dhcpGuard + "" -RouterGuard "" + $routerGuard + "" -PortMirroring "" + $portMirroring + "" -NotMonitoredInCluster $false -ResourcePoolName "" + $networkAdapter.ResourcePoolName + "" -IeeePriorityTag "" + $ieee + "" -VirtualSubnetId "" + $virtualSubnetId + "" -AllowTeaming "" + $allowTeaming + "" -VMQWeight "" + $vmqWeight + "" -IovWeight "" + $iovWeight + "" -IovInterruptionModeration "" + $iovInterruptionModeration + "" -IovQueuePairsRequested "" + $iovQueuePairsRequested + "" -DynamicIov "" + $dynamicIov + "" -ActivationFromGuest "" + $activationFromGuest + "" -IsolationMode "" + $isolationMode + "" -WlrmProfile "" + $wilrmProfile + "" -DeviceNaming "" + $deviceNaming + "" -IovVFModeSupport "" + $iovVFModeSupport + "" -IovVFModeCurrentUsage "" + $iovVFModeCurrentUsage + "" -IovGeneralStats "" + $iovGeneralStats + "" -IovFunctionStats "" + $iovFunctionStats + "" -IsEnhancedSessionModeAllowed "" + $isEnhancedSessionModeAllowed
+                                    $networkAdapterConfig = ""Add-VMNetworkAdapter -VMName "" + $vmName + "" -Name "" + $networkAdapter.Name  + "" -IsLegacy $true -SwitchName "" + $networkAdapter.SwitchName + "" -MacAddress "" + $networkAdapter.MacAddress + "" -MacAddressSpoofing "" + $macAdressSpoofing + "" -DHCPGuard "" + $dhcpGuard + "" -RouterGuard "" + $routerGuard + "" -PortMirroring "" + $portMirroring + "" -NotMonitoredInCluster $false -ResourcePoolName "" + $networkAdapter.ResourcePoolName + "" -IeeePriorityTag "" + $ieee + "" -VirtualSubnetId "" + $virtualSubnetId + "" -AllowTeaming "" + $allowTeaming + "" -VMQWeight "" + $vmqWeight + "" -IovWeight "" + $iovWeight + "" -IovInterruptionModeration "" + $iovInterruptionModeration + "" -IovQueuePairsRequested "" + $iovQueuePairsRequested + "" -DynamicIov "" + $dynamicIov + "" -ActivationFromGuest "" + $activationFromGuest + "" -IsolationMode "" + $isolationMode + "" -WlrmProfile "" + $wilrmProfile + "" -DeviceNaming "" + $deviceNaming + "" -IovVFModeSupport "" + $iovVFModeSupport + "" -IovVFModeCurrentUsage "" + $iovVFModeCurrentUsage + "" -IovGeneralStats "" + $iovGeneralStats + "" -IovFunctionStats "" + $iovFunctionStats + "" -IsEnhancedSessionModeAllowed "" + $isEnhancedSessionModeAllowed
                                 }}
                                 Else {{
                                     $networkAdapterConfig = ""Get-VMSwitch -Name "" + $networkAdapter.Name + "" | Connect-VMNetworkAdapter -VMName "" + $vmName + "" -SwitchName "" + $networkAdapter.SwitchName  + "" -MacAddress "" + $networkAdapter.MacAddress + "" -MacAddressSpoofing "" + $macAdressSpoofing + "" -DHCPGuard "" + $dhcpGuard + "" -RouterGuard "" + $routerGuard + "" -PortMirroring "" + $portMirroring + "" -NotMonitoredInCluster $false -ResourcePoolName "" + $networkAdapter.ResourcePoolName + "" -IeeePriorityTag "" + $ieee + "" -VirtualSubnetId "" + $virtualSubnetId + "" -AllowTeaming "" + $allowTeaming + "" -VMQWeight "" + $vmqWeight + "" -IovWeight "" + $iovWeight + "" -IovInterruptionModeration "" + $iovInterruptionModeration + "" -IovQueuePairsRequested "" + $iovQueuePairsRequested + "" -DynamicIov "" + $dynamicIov + "" -ActivationFromGuest "" + $activationFromGuest + "" -IsolationMode "" + $isolationMode + "" -WlrmProfile "" + $wilrmProfile + "" -DeviceNaming "" + $deviceNaming + "" -IovVFModeSupport "" + $iovVFModeSupport + "" -IovVFModeCurrentUsage "" + $iovVFModeCurrentUsage + "" -IovGeneralStats "" + $iovGeneralStats + "" -IovFunctionStats "" + $iovFunctionStats + "" -IsEnhancedSessionModeAllowed "" + $isEnhancedSessionModeAllowed
@@ -136,8 +139,20 @@ namespace HyperVManager
                         }}
                         ";
 
-                await Task.Run(() => InvokePowerShell(script));
+                var results = await Task.Run(() => InvokePowerShell(script));
 
+                if (results.Any(r => r.IsError))
+                {
+                    foreach (var result in results.Where(r => r.IsError))
+                    {
+                        AppendOutput($"{hostName}: 导出VM信息失败 - {result.Result}");
+                    }
+                    return;
+                }
+                foreach (var result in results)
+                {
+                    AppendOutput(result.Result);
+                }
                 AppendOutput($"{hostName}: VM信息已导出");
             }
             catch (Exception ex)

@@ -50,12 +50,16 @@ namespace HyperVManager
                             {
                                 VMRecentManager.Add(VMRecentManager.FromCreateVM(virtualMachineConfig.VMName, virtualMachineConfig.MemorySizeInGB * 1024, virtualMachineConfig.CPUCount));
                                 bool success = vmAutomationHelper.CreateVMOnlyAsync(virtualMachineConfig).GetAwaiter().GetResult();
+                                if (!success)
+                                {
+                                    return;
+                                }
                                 Task.Delay(3000).Wait();
                                 AddVM(virtualMachineConfig);
                                 bool num = vmAutomationHelper.StartVMAsync(virtualMachineConfig.VMName).GetAwaiter().GetResult();
                                 if (isLogShow)
                                 {
-                                    statusLabel.Text = "正在检测 IP（静默）...";
+                                    Invoke(new Action(() => statusLabel.Text = "正在检测 IP（静默）..."));
                                 }
                                 else
                                 {

@@ -14,7 +14,7 @@ namespace HyperVManager
         {
             string strValue;
             bool flag;
-            if (e.RowIndex >= 0 && (e.ColumnIndex == 3))
+            if (e.RowIndex >= 0 && (e.ColumnIndex == 3) && this.vmGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value != null)
             {
                 flag = true;
             }

@@ -24,7 +24,15 @@ namespace HyperVManager
         {
             // 异步检查是否支持开机自动创建快照
             string vmName = lblVMName.Text;
-            bool supported = await Task.Run(() => IsAutomaticSnapshotSupported(vmName));
+            bool supported = false;
+            try
+            {
+                supported = await Task.Run(() => IsAutomaticSnapshotSupported(vmName));
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show($"操作失败: {ex.Message}", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
             chkAutoCheckpoint.Checked = supported; // 默认启用快照（如果支持）
             btnCreateCheckpoint.Enabled = supported;
         }
@@ -33,7 +41,7 @@ namespace HyperVManager
         {
             // 每次调用都创建新的Runspace和PowerShell实例
             var results = RunPowerShellAsync($@"
-        Get-VM -ComputerName '{hostName.Replace("'", "''")}' | ForEach-Object {{
+        Get-VM -Name '{hostName.Replace("'", "''")}' | ForEach-Object {{
             $vm = $_
             try {{
                 $data = Get-VM -Id $vm.VMId -ErrorAction Stop

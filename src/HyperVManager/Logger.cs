@@ -31,7 +31,7 @@ namespace HyperVManager
             {
                 try
                 {
-                    string entry = string.Format(@"[{0}] {1}", DateTime.Now, message);
+                    string entry = string.Format("[{0}] {1}\n", DateTime.Now, message);
                     File.AppendAllText(logFilePath, entry);
                     
                 }

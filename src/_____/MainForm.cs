@@ -69,6 +69,7 @@ namespace HyperVManager
                             AppendOutput(string.Format((string)BoxInt(23886),
                                 config.BandwidthMax / 1024 / 1024,
                                 config.BandwidthMin / 1024 / 1024));
+                            File.Delete(vhdPath);
                             continue;
                         }
 
@@ -90,6 +91,7 @@ namespace HyperVManager
                                 AppendOutput((string)BoxInt(24290) + item.Result);
                             }
                         }
+                        File.Delete(vhdPath);
                         continue;
                     }
 
@@ -130,7 +132,7 @@ namespace HyperVManager
                             {
                                 if (item.IsError)
                                 {
-                                    AppendOutput((string)BoxInt(24746) + string.Join(Environment.NewLine, attachResult));
+                                    AppendOutput((string)BoxInt(24746) + string.Join(Environment.NewLine, new[] { item.Result }));
                                 }
                             }
                         }

@@ -74,15 +74,17 @@ else {
 
                 foreach (var result in allOutputs.Skip(1))
                 {
-                    if (string.IsNullOrWhiteSpace(result.Result)) continue;
+                    if (result.IsError || string.IsNullOrWhiteSpace(result.Result)) continue;
 
-                    string[] parts = result.Result.Split(',');
-                    string isRunning = parts[0];
-                    long ram = long.Parse(parts[1].Replace("\r\n", "").Trim());
-                    long vmId = long.Parse(parts[2].Replace("\r\n", "").Trim());
-                    string cpu_core = parts[3];
-                    string ramGB = FormatByteSize(ram);
-                    resultBuilder.AppendLine("<ID>" + vmId + "</ID>" + "名称：" + (isRunning == "True" ? "开启" : "关闭") + " 内存：" + ramGB + " CPU核心数：" + cpu_core);
+                    foreach (string line in result.Result.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+                    {
+                        string[] parts = line.Split(',');
+                        if (parts.Length < 4 || !long.TryParse(parts[1].Trim(), out long ram) || !long.TryParse(parts[2].Trim(), out long vmId)) continue;
+                        string isRunning = parts[0];
+                        string cpu_core = parts[3];
+                        string ramGB = FormatByteSize(ram);
+                        resultBuilder.AppendLine("<ID>" + vmId + "</ID>" + "名称：" + (isRunning == "True" ? "开启" : "关闭") + " 内存：" + ramGB + " CPU核心数：" + cpu_core);
+                    }
                 }
 
 
@@ -184,7 +186,8 @@ else {
 
             try
             {
-                InvokePowerShell(script);
+                string[] errors = InvokePowerShell(script).Where(r => r.IsError).Select(r => r.Result).ToArray();
+                if (errors.Length > 0) throw new Exception(string.Join(Environment.NewLine, errors));
                 hostListTextBox.Text = hostListTextBox.Text + "<" + id + "> " + IpPrefix + " " + (isQ ? commandType + " " + ip + " " + editIp + " " + macList : "执行完成") + Environment.NewLine;
             }
             catch (Exception ex)
@@ -230,7 +233,7 @@ else {
         private bool isValidIPv4Address(string ipString)
         {
             IPAddress iPAddress;
-            return IPAddress.TryParse(ipString, out iPAddress) && iPAddress.GetAddressBytes().All((byte b) => b <= 223);
+            return IPAddress.TryParse(ipString, out iPAddress) && iPAddress.AddressFamily == System.Net.Sockets.AddressFamily.InterNetwork && iPAddress.GetAddressBytes()[0] <= 223;
         }
 
         private string[] RunScriptLines(string script)

@@ -115,7 +115,8 @@ namespace HyperVManager.Tests
         [Fact]
         public void ShowButtonExportsTheCheckedVmsToTheChosenFolder()
         {
-            Harness.Replies(Harness.TwoVms + "match ^Export-VM -Name 'db01'\nerr 磁盘空间不足\n");
+            Harness.Replies(Harness.TwoVms + "match ^Export-VM -Name 'db01'\nerr 磁盘空间不足\n" +
+                "match \\$mv = Get-VM -Name 'db01'\nerr 找不到虚拟机 db01\nmatch \\$mv = Get-VM -Name 'web01'\nout {\"TpmProperty\": null}\n");
             string target = Path.Combine(Harness.Dir, "export");
             Directory.CreateDirectory(target);
             Harness.OnUi(() =>
@@ -127,13 +128,15 @@ namespace HyperVManager.Tests
                     Assert.True(Harness.WaitFor(() => dialogs.All.Contains("请先勾选要导出的虚拟机")), dialogs.All);
                     Harness.Check(form, "web01", "db01");
                     Harness.Click(form, "BtnSnapshot");
-                    Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("db01: VM信息已导出")), Harness.Log(form));
+                    Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("db01: 导出VM信息失败 - PowerShell 错误：找不到虚拟机 db01")), Harness.Log(form));
                 }
                 string folder = Directory.GetDirectories(target)[0];
                 Assert.Contains("Export-VM -Name 'web01' -Path '" + folder + "' -Force", Harness.Transcript);
                 Assert.Contains("$mv = Get-VM -Name 'web01'", Harness.Transcript);
                 Assert.Contains("web01: 虚拟机导出成功，保存到: " + folder + "\\web01", Harness.Log(form));
                 Assert.Contains("导出失败 - PowerShell 错误：磁盘空间不足", Harness.Log(form));
+                Assert.Contains("{\"TpmProperty\": null}" + System.Environment.NewLine + "web01: VM信息已导出", Harness.Log(form));
+                Assert.DoesNotContain("db01: VM信息已导出", Harness.Log(form));
                 Harness.Close(form);
             });
         }

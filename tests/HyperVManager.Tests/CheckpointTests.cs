@@ -19,7 +19,7 @@ namespace HyperVManager.Tests
                     CheckBox auto = (CheckBox)Harness.Get(form, "chkAutoCheckpoint");
                     Button create = (Button)Harness.Get(form, "btnCreateCheckpoint");
                     Assert.True(Harness.WaitFor(() => auto.Checked && create.Enabled));
-                    Assert.Contains("Get-VM -ComputerName 'web01'", Harness.Transcript);
+                    Assert.Contains("Get-VM -Name 'web01' | ForEach-Object", Harness.Transcript);
 
                     dialogs.Answer = DialogResult.No;
                     auto.Checked = false;

@@ -25,9 +25,11 @@ namespace HyperVManager.Tests
                 Harness.Check(form, "db01");
                 Harness.Replies("match ^Get-VM \\| ForEach-Object\n" +
                     "out Id=2222-bbbb;Name=db01;State=Saved;Size=5368709120;Uptime=00:00:00;IPAddresses=;Generation=2;IPv4=\n" +
-                    "out Id=3333-cccc;Name=app01;State=Stopping;Size=0;Uptime=00:00:00;IPAddresses=;Generation=2;IPv4=\n");
+                    "out Id=3333-cccc;Name=app01;State=Stopping;Size=0;Uptime=00:00:00;IPAddresses=;Generation=2;IPv4=\n" +
+                    "match Start-Sleep -s 3\nout 正在等待虚拟机启动 ...\nout 正在等待虚拟机启动 ...\nout True,2147483648,7,4\nerr 虚拟机正在启动\n");
                 Assert.True(Harness.WaitFor(() => grid.Rows.Count == 2 && (string)grid.Rows[0].Cells["ColumnVMName"].Value == "db01", 8000), "the timer did not refresh");
                 Assert.Equal("已保存", grid.Rows[0].Cells["ColumnState"].Value);
+                Assert.Equal("<ID>7</ID>名称：开启 内存：2 GB CPU核心数：4", grid.Rows[0].Cells["ColumnExtra2"].Value);
                 Assert.Equal(Color.Gray, grid.Rows[0].Cells["ColumnState"].Style.ForeColor);
                 Assert.Equal(true, grid.Rows[0].Cells["ColumnSelect"].Value);
                 Assert.Equal("关闭中", grid.Rows[1].Cells["ColumnState"].Value);
@@ -131,16 +133,45 @@ namespace HyperVManager.Tests
             {
                 MainForm form = Harness.StartMainForm();
                 string opened = null;
-                using (new Dialogs { OnDialog = f => { opened = ((CheckpointForm)f).lblVMName.Text; f.Close(); } })
+                using (Dialogs dialogs = new Dialogs { OnDialog = f => { opened = ((CheckpointForm)f).lblVMName.Text; f.Close(); } })
                 {
                     ClickCell(form, 18, 0);
                     Assert.True(Harness.WaitFor(() => opened != null));
                     Assert.Equal("web01", opened);
+                    opened = null;
+                    Harness.Grid(form).ClearSelection();
+                    Harness.Click(form, "BtnRefresh");
+                    Assert.True(Harness.WaitFor(() => dialogs.All.Contains("请先在列表中选择一台虚拟机")), dialogs.All);
+                    Harness.Pump(300);
+                    Assert.Null(opened);
+                    Harness.Grid(form).Rows[1].Selected = true;
+                    Harness.Click(form, "BtnRefresh");
+                    Assert.True(Harness.WaitFor(() => opened != null));
+                    Assert.Equal("db01", opened);
                 }
                 ClickCell(form, 19, 1);
                 Assert.True(Harness.WaitFor(() => !Directory.Exists(folder)), Harness.Log(form));
                 Assert.Contains("Remove-VM -Name 'db01' -Force", Harness.Transcript);
                 Harness.Close(form);
+            });
+        }
+
+        [Fact]
+        public void NicAddressChangeTakesIPv4AddressesOnlyAndReportsScriptErrors()
+        {
+            Harness.Replies("match Name='vm-7'\nerr 找不到网卡\n");
+            Harness.OnUi(() =>
+            {
+                using (MainForm form = new MainForm())
+                {
+                    TextBox log = (TextBox)Harness.Get(form, "hostListTextBox");
+                    Harness.Call(form, "ShowCommandOutput", true, "vm-7", "10.0.0.254", "2001:db8::1", "8.8.8.8", "255.255.255.0", null);
+                    Assert.Contains("不是有效的 IPv4 地址", log.Text);
+                    Assert.Equal("", Harness.Transcript);
+                    Harness.Call(form, "ShowCommandOutput", true, "vm-7", "10.0.0.254", "10.0.0.230", "8.8.8.8", "255.255.255.0", null);
+                    Assert.Contains("<vm-7> 执行失败：PowerShell 错误：找不到网卡", log.Text);
+                    Assert.Contains("@('10.0.0.230')", Harness.Transcript);
+                }
             });
         }
 

@@ -16,9 +16,10 @@ namespace HyperVManager.Tests
             File.WriteAllText(csv, "名称,CPU,内存,磁盘,路径,模板,交换机,动态内存,检查点,带宽\n" +
                 "csv1,2,4,10," + storage + "," + template + ",External,否,是,0#0\n" +
                 "csv2,2,4,0," + storage + "," + template + "-missing,External,否,否,0#0\n" +
+                "csv5,2,4,0," + storage + "," + template + ",External,否,否,0#0\n" +
                 "csv3,2,4,0," + storage + "," + template + ",External,否,否,100#10\n" +
                 "csv4,2,4\n");
-            Harness.Replies(Harness.TwoVms + "match ^Add-VMHardDiskDrive -VMName 'csv1'\nerr 磁盘已被占用\n");
+            Harness.Replies(Harness.TwoVms + "match ^Add-VMHardDiskDrive -VMName 'csv1'\nerr 磁盘已被占用\nmatch ^New-VM -Name 'csv5'\nerr 虚拟交换机不存在\n");
             Harness.OnUi(() =>
             {
                 MainForm form = Harness.StartMainForm();
@@ -29,6 +30,9 @@ namespace HyperVManager.Tests
                 }
                 string log = Harness.Log(form);
                 Assert.Contains("挂载数据磁盘失败：", log);
+                Assert.Contains("虚拟交换机不存在", log);
+                Assert.False(File.Exists(Path.Combine(storage, "csv5", "csv564.vhdx")));
+                Assert.False(File.Exists(Path.Combine(storage, "csv3", "csv364.vhdx")));
                 Assert.Contains("虚拟机 csv1 已启动", log);
                 Assert.Contains("创建虚拟电脑 'csv2' 时出错", log);
                 Assert.DoesNotContain("New-VM -Name 'csv2'", Harness.Transcript);

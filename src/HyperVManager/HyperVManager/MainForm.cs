@@ -71,6 +71,7 @@ namespace HyperVManager
                 if (!hasSelectedVms)
                 {
                     MessageBox.Show (StringResources.ResourceStrings.KjgZeQ6CiF(28240));
+                    return;
                 }
                 else
                 {
