@@ -19,7 +19,7 @@ namespace SELDABEX
                 if (end == null) end = Encoding.GetEncoding(20936);
 
                 string FP = System.IO.Path.GetDirectoryName(Fn);
-                if (System.IO.Directory.Exists(FP) == false)
+                if (!string.IsNullOrEmpty(FP) && System.IO.Directory.Exists(FP) == false)
                 {
                     System.IO.Directory.CreateDirectory(FP);
                 }
@@ -39,7 +39,7 @@ namespace SELDABEX
             try
             {
                 string FP = System.IO.Path.GetDirectoryName(Fn);
-                if (System.IO.Directory.Exists(FP) == false)
+                if (!string.IsNullOrEmpty(FP) && System.IO.Directory.Exists(FP) == false)
                 {
                     System.IO.Directory.CreateDirectory(FP);
                 }
@@ -88,6 +88,7 @@ namespace SELDABEX
                 if (rgkLocalMachine != null)
                 {
                     rgkLocalMachine.SetValue(Application.ProductName, FileName + " startup");
+                    rgkLocalMachine.Close();
                 }
             }
             catch (System.Exception x)
@@ -107,6 +108,7 @@ namespace SELDABEX
                     key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
                 }
                 key.DeleteValue(Application.ProductName, false);
+                key.Close();
             }
             catch (System.Exception)
             {
@@ -150,6 +152,7 @@ namespace SELDABEX
                         break;
                     }
                 }
+                rk.Close();
             }
             catch (System.Exception)
             {

@@ -74,7 +74,7 @@ namespace SELDABEX
 		{
 			get
 			{
-				return AppStartMenuRoot + "Software\\Microsoft\\Windows\\CurrentVersion\\Run\\" + AppName;
+				return "HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Windows\\CurrentVersion\\Run\\" + AppName;
 			}
 		}
 
@@ -151,7 +151,7 @@ namespace SELDABEX
 			string result;
 			if (!File.Exists(runLog))
 			{
-				result = tm.ToString("yyyy-MM-dd\\\\") + "运行日志.txt";
+				result = "";
 			}
 			else
 			{
@@ -163,7 +163,7 @@ namespace SELDABEX
 
 		public static string GetRunLogFullName(DateTime tm)
 		{
-			string runLog = LogRoot + "\\H" + tm.ToString("yyyyMMddHH") + ".log";
+			string runLog = (Application.ProductName.Contains("zenmezo") ? Application.StartupPath + "\\zenmezo.net hyper_V_Vm_Station_Batch_Manager_" : LogRoot + "\\stm32_log_") + tm.ToString("yyyyMMddHH") + ".log";
 			return runLog;
 		}
 
@@ -195,7 +195,7 @@ namespace SELDABEX
 				if (flag)
 				{
 					DateTime now = DateTime.Now;
-					dateTime = now.AddMilliseconds((double)(-Environment.TickCount));
+					dateTime = now.AddMilliseconds(-(double)(uint)Environment.TickCount);
 					systemStartTime = dateTime;
 				}
 				dateTime = systemStartTime;

@@ -83,5 +83,26 @@ namespace HyperVManager.Tests
             Assert.False(AppGlobals.IsNewVersion("", "1.0"));
             Assert.False(AppGlobals.IsNewVersion("1.x", "1.0"));
         }
+
+        [Fact]
+        public void HashesAndHexFormsKeepTheLeadingZeroOfEachByte()
+        {
+            Assert.Equal("900150983cd24fb0d6963f7d28e17f72", AppGlobals.MD5("abc"));
+            Assert.Equal("0A00FF", new byte[] { 0x0A, 0x00, 0xFF }.ToHexString());
+        }
+
+        [Fact]
+        public void SettingsStoreSavesReloadsAndSetsNodes()
+        {
+            ClsIIS7Data first = new ClsIIS7Data();
+            Assert.True(first.SaveUSER_data("甲"));
+            ClsIIS7Data second = new ClsIIS7Data();
+            Assert.Equal("甲", second.GetUSER_data());
+            first.SaveUSER_data("乙");
+            Harness.Call(second, "LoadDb");
+            Assert.Equal("乙", second.GetUSER_data());
+            Assert.True(second.SetNode("USER_data", "mydoc", "丙"));
+            Assert.Equal("丙", second.GetUSER_data());
+        }
     }
 }

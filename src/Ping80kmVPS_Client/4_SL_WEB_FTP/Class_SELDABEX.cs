@@ -21,7 +21,7 @@ namespace SELDABEX
 
         private string DbPath = (AppDomain.CurrentDomain.BaseDirectory + @"\iis7\UploadIIS7Site\GetIIS7Site\").Replace("#", @"/");
 
-        private string DbSuffix = "*.xml";
+        private string DbSuffix = "IIS7Data.xml";
         /// <summary>
         /// 数据库全路径
         /// </summary>
@@ -88,6 +88,7 @@ namespace SELDABEX
             bool bConvert;
             Pwd = "YOUR_DB_PASSWORD";
             pwdIv = "YOUR_DB_IV";
+            DbFullName = DbPath + DbSuffix;
             ss = "";
             bConvert = false;
             if (File.Exists(DbPath + DbSuffix))
@@ -253,7 +254,7 @@ namespace SELDABEX
             XmlNode eNode;
             bool result;
 
-            ienum = xml.ChildNodes.GetEnumerator();
+            ienum = xml.SelectNodes("/*/*").GetEnumerator();
             while (ienum.MoveNext())
             {
                 eNode = (XmlNode)ienum.Current;
@@ -349,12 +350,11 @@ namespace SELDABEX
                 try
                 {
                     File.WriteAllText(ss1, ss, mEncoding);
-
+                    sSourcedoc = xml.OuterXml;
                 }
                 catch
                 {
                 }
-                sSourcedoc = xml.OuterXml;
 
             }
         }

@@ -40,12 +40,12 @@ namespace SELDABEX
         #region md5加密
         public static string MD5(byte[] input)
         {
-            MD5 md5 = System.Security.Cryptography.MD5.Create();
+            using MD5 md5 = System.Security.Cryptography.MD5.Create();
             byte[] data = md5.ComputeHash(input);
             StringBuilder sb = new StringBuilder();
             for (int i = 0; i < data.Length; i++)
             {
-                sb.Append(Convert.ToString(data[i], 16));
+                sb.Append(data[i].ToString("x2"));
             }
             return sb.ToString();
         }
@@ -121,7 +121,7 @@ namespace SELDABEX
                 for (int iLoop = 0; iLoop < bytes.Length; iLoop++)
                 {
 
-                    strB.Append(string.Format("{0:X1}", bytes[iLoop]));
+                    strB.Append(string.Format("{0:X2}", bytes[iLoop]));
                 }
                 hexString = strB.ToString();
             }

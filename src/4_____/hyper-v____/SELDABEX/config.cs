@@ -15,7 +15,7 @@ namespace SELDABEX
             string OutPut = "";
             try
             {
-                Process m_Process = new Process();
+                using Process m_Process = new Process();
                 m_Process.StartInfo.FileName = "cmd.exe";
                 m_Process.StartInfo.UseShellExecute = false; //是否指定操作系统外壳进程启动程序
                 m_Process.StartInfo.RedirectStandardInput = true; //是否从流中读取
@@ -24,12 +24,15 @@ namespace SELDABEX
                 m_Process.StartInfo.CreateNoWindow = creatNoWindow; //是否在新窗口中启动进程
                 if (workDirectory != "") m_Process.StartInfo.WorkingDirectory = workDirectory;
                 m_Process.Start(); //启动程序
+                m_Process.BeginErrorReadLine(); //读走标准错误，以免管道写满
+                if (!WaitOutPut) m_Process.BeginOutputReadLine(); //不取输出时也读走标准输出
                 if (addExit) nr += "&exit"; //结束
                 m_Process.StandardInput.WriteLine(nr);
                 m_Process.StandardInput.AutoFlush = true;
-                if (addExit) m_Process.WaitForExit(); //等待程序执行完退出进程
+                m_Process.StandardInput.Close(); //关闭输入，cmd 执行完命令即退出
                 if (WaitOutPut) OutPut = m_Process.StandardOutput.ReadToEnd();
-                else System.Threading.Thread.Sleep(1000);
+                if (addExit) m_Process.WaitForExit(); //等待程序执行完退出进程
+                if (!WaitOutPut) System.Threading.Thread.Sleep(1000);
                 m_Process.Close();
             }
             catch (Exception) { }
@@ -42,7 +45,7 @@ namespace SELDABEX
         {
             try
             {
-                Process m_Process = new Process();
+                using Process m_Process = new Process();
                 m_Process.StartInfo.FileName = "cmd.exe";
                 m_Process.StartInfo.UseShellExecute = false; //是否指定操作系统外壳进程启动程序
                 m_Process.StartInfo.RedirectStandardInput = true; //是否从流中读取
@@ -50,6 +53,7 @@ namespace SELDABEX
                 m_Process.StartInfo.RedirectStandardError = true; //重定向标准错误输出
                 m_Process.StartInfo.CreateNoWindow = true; //是否在新窗口中启动进程
                 m_Process.Start(); //启动程序
+                m_Process.BeginErrorReadLine(); //读走标准错误，以免管道写满
                 m_Process.StandardInput.WriteLine(nr + "&exit");
                 m_Process.StandardInput.AutoFlush = true;
                 string OutPut = m_Process.StandardOutput.ReadToEnd();
@@ -67,7 +71,7 @@ namespace SELDABEX
             foreach (string file in files)
             {
                 if (allfiles != "") allfiles += " ";
-                if (file.Contains(" ")) allfiles += (file + "\"");
+                if (file.Contains(" ")) allfiles += ("\"" + file + "\"");
                 else allfiles += file;
             }
             string argument = "/select, " + allfiles;
@@ -141,9 +145,15 @@ namespace SELDABEX
                     {
                         continue;
                     }
-                    if (!thisproc.CloseMainWindow())
+                    try
                     {
-                        thisproc.Kill();
+                        if (!thisproc.CloseMainWindow())
+                        {
+                            thisproc.Kill();
+                        }
+                    }
+                    catch
+                    {
                     }
                 }
             }
@@ -178,7 +188,7 @@ namespace SELDABEX
             {
                 byte[] Binary;
 
-                FileStream crunchStream = new FileStream(FileName,
+                using FileStream crunchStream = new FileStream(FileName,
                 FileMode.Open, FileAccess.Read, FileShare.Read);
                 MemoryStream ms = new MemoryStream();
                 int length;
