@@ -69,7 +69,7 @@ namespace SELDABEX
                 }
             }
 
-            string Info = NetHelper.HttpGet(NetHelper.ResolvedUrl + "applist.txt");
+            string Info = NetHelper.HttpGet(NetHelper.ResolvedUrl + "/applist.txt");
             if (Info != "")
             {
                 string[] lines = Info.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
@@ -160,7 +160,7 @@ namespace SELDABEX
             catch (Exception ec)
             {
                 string sErr = ec.Message;
-               
+                AppendAppLog("AppGlobals.ReleaseFile:  error:" + sErr, true);
             }
             return bReturn;
         }
@@ -286,7 +286,7 @@ namespace SELDABEX
                 {
                     ed = ed.Replace("\\", "//");
                 }
-                returnString = (start + "/" + ed).Replace("///", "/").Replace("//", "/");
+                returnString = System.Text.RegularExpressions.Regex.Replace(start + "/" + ed, "(?<!:)//+", "/");
             }
             return returnString;
         }
@@ -294,7 +294,7 @@ namespace SELDABEX
         {
             string sReturn = "";
             FileVersionInfo versionText = FileVersionInfo.GetVersionInfo(FileName);
-            sReturn = versionText.ToString();
+            sReturn = versionText.FileVersion;
            
             return sReturn;
         }

@@ -309,7 +309,10 @@ namespace ProductActivation
         {
 
             string reinfo = "";
-            var serverIp =IPAddress.Parse(ServerIp);
+            if (!IPAddress.TryParse(ServerIp, out IPAddress serverIp))
+            {
+                return StringResources.ResourceStrings.KjgZeQ6CiF(10902);
+            }
             var port =ServerPort;
             IPEndPoint point = new IPEndPoint(serverIp, port);
 

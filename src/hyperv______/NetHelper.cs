@@ -220,7 +220,7 @@ namespace SELDABEX
                 {
                     foreach (string oxx in csurla)
                     {
-                        PendingCount++;
+                        Interlocked.Increment(ref PendingCount);
                         Thread thread = new Thread(new ParameterizedThreadStart(delegate (object xx)
                         {
                             int num3 = 0;
@@ -238,25 +238,28 @@ namespace SELDABEX
                                         stopwatch.Stop();
                                         TimeSpan elapsed = stopwatch.Elapsed;
                                         double totalMilliseconds = elapsed.TotalMilliseconds;
-                                        if (FoundUrl == "")
+                                        lock (csurla)
                                         {
-                                            if (BestTime > totalMilliseconds)
+                                            if (FoundUrl == "")
+                                            {
+                                                if (BestTime > totalMilliseconds)
+                                                {
+                                                    BestTime = totalMilliseconds;
+                                                }
+                                                FoundUrl = xx.ToString();
+                                                Uri url1 = new Uri(xx.ToString());
+                                                ResolvedUrl = url1.Scheme + "://" + url1.Host;
+                                                Console.WriteLine(ResolvedUrl + "|" + BestTime.ToString());
+                                                Console.WriteLine("");
+                                            }
+                                            else if (BestTime > totalMilliseconds)
                                             {
                                                 BestTime = totalMilliseconds;
+                                                Uri url1 = new Uri(xx.ToString());
+                                                ResolvedUrl = url1.Scheme + "://" + url1.Host;
+                                                Console.WriteLine(xx.ToString());
+                                                Console.WriteLine("");
                                             }
-                                            FoundUrl = xx.ToString();
-                                            Uri url1 = new Uri(xx.ToString());
-                                            ResolvedUrl = url1.Scheme + "://" + url1.Host;
-                                            Console.WriteLine(ResolvedUrl + "|" + BestTime.ToString());
-                                            Console.WriteLine("");
-                                        }
-                                        else if (BestTime > totalMilliseconds)
-                                        {
-                                            BestTime = totalMilliseconds;
-                                            Uri url1 = new Uri(xx.ToString());
-                                            ResolvedUrl = url1.Scheme + "://" + url1.Host;
-                                            Console.WriteLine(xx.ToString());
-                                            Console.WriteLine("");
                                         }
                                         break;
                                     }
@@ -266,7 +269,7 @@ namespace SELDABEX
                             catch
                             {
                             }
-                            PendingCount--;
+                            Interlocked.Decrement(ref PendingCount);
                         }));
                         thread.IsBackground = true;
                         thread.Start(oxx);
@@ -316,7 +319,7 @@ namespace SELDABEX
             bool isRight;
             if (Regex.IsMatch(ip, @"^((2[0-4]\d|25[0-5]|[01]?\d\d?|\*)\.){3}(2[0-4]\d|25[0-5]|[01]?\d\d?|\*)$"))
             {
-                string[] ipArr = ip.Split('.');
+                string[] ipArr = ip.Replace("*", "0").Split('.');
                 if (ipArr.Length == 4 || ipArr.Length == 6)
                 {
                     if (int.Parse(ipArr[0]) >= 256)
@@ -425,7 +428,7 @@ namespace SELDABEX
                 {
                     if (WebResponse.CharacterSet == "utf8" || WebResponse.CharacterSet == "")
                     {
-                        charactSet = "utf8";
+                        charactSet = "utf-8";
                     }
                     else if (WebResponse.CharacterSet.ToLower() == "gb2312")
                     {
@@ -437,7 +440,7 @@ namespace SELDABEX
                     }
                     else
                     {
-                        charactSet = "utf8";
+                        charactSet = "utf-8";
                     }
                 }
                 catch
@@ -539,7 +542,7 @@ namespace SELDABEX
                 {
                     if (httpwebrsponse.CharacterSet == "utf8" || httpwebrsponse.CharacterSet == "")
                     {
-                        charactSet = "utf8";
+                        charactSet = "utf-8";
                     }
                     else if (httpwebrsponse.CharacterSet.ToLower() == "gb2312")
                     {
@@ -551,7 +554,7 @@ namespace SELDABEX
                     }
                     else
                     {
-                        charactSet = "utf8";
+                        charactSet = "utf-8";
                     }
                 }
                 catch
@@ -1031,7 +1034,7 @@ namespace SELDABEX
             List<int> lsitport = new List<int>();
             foreach (System.Net.NetworkInformation.TcpConnectionInformation tcpConnection in tcpConnections)
             {
-                if (!lsitport.Contains(tcpConnection.RemoteEndPoint.Port)) lsitport.Add(tcpConnection.RemoteEndPoint.Port);
+                if (!lsitport.Contains(tcpConnection.LocalEndPoint.Port)) lsitport.Add(tcpConnection.LocalEndPoint.Port);
             }
             return lsitport;
         }

@@ -1,5 +1,9 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Web.Script.Serialization;
@@ -139,7 +143,9 @@ namespace HyperVManager.Tests
                 string record = File.ReadAllText(Harness.StatisticsFile).Substring((int)before).Trim();
                 Assert.StartsWith("data={", record);
                 Assert.DoesNotContain(" ", record);
-                Assert.Contains("\\u21551\\u21160", record);
+                Assert.Contains("\\u542f\\u52a8", record);
+                Assert.StartsWith("速刷器_本地批量下单_" + AppGlobals.VerSion + "_启动_地区_",
+                    (string)new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(record.Substring(5))["De_scription"]);
                 Assert.Contains("\"Type\":0", record);
                 Assert.Contains("\"Identification\":\"" + clsRDHReg.LoadRegGuid() + "\"", record);
                 Assert.Contains("\"InternalIp\":\"" + NetSetting.GetLocalIp() + "\"", record);
@@ -161,6 +167,86 @@ namespace HyperVManager.Tests
             Assert.Equal("", status.Timestamp);
             Assert.Equal("", status.Hostname);
             Assert.ThrowsAny<System.Exception>(() => ClsSecurity.Decrypt(answer, "Z9Z9Z9Z9", null));
+        }
+    
+
+        [Fact]
+        public void RepliesNamingNoCharsetOrUtf8AreReadAsUtf8()
+        {
+            using (Served served = new Served("启动成功"))
+            {
+                Assert.Equal("启动成功", NetHelper.HttpGet(served.Url + "/?text/plain"));
+                Assert.Equal("启动成功", NetHelper.HttpPost(served.Url + "/?text/plain;charset=utf8", "data=1"));
+            }
+        }
+
+        [Fact]
+        public void AnUnresolvedServerIsReportedUnreachableAndAWildcardAddressIsCorrect()
+        {
+            Assert.Equal("无法连接到服务器", NetSetting.TryConnectNetServer());
+            Assert.True(NetHelper.IsCorrectIP("192.168.1.*"));
+        }
+
+        [Fact]
+        public void UpdateHelpersReadTheFileVersionJoinWebAddressesAndFindTheAppList()
+        {
+            Assembly program = typeof(MainForm).Assembly;
+            Assert.Equal(program.GetCustomAttribute<AssemblyFileVersionAttribute>().Version, AppGlobals.GetExeVersion(program.Location));
+            Assert.Equal("http://service.example/Update_cn/setup.exe", AppGlobals.CombinePath("http://service.example/", "Update_cn\\setup.exe"));
+            string line = AppGlobals.AppName + "=http://service.example/Update_cn/setup.exe";
+            string resolved = NetHelper.ResolvedUrl;
+            using (Served served = new Served(line))
+            {
+                NetHelper.ResolvedUrl = served.Url;
+                try
+                {
+                    Assert.EndsWith("&" + line, AppGlobals.GetNetAppUpdatePar());
+                }
+                finally
+                {
+                    NetHelper.ResolvedUrl = resolved;
+                }
+            }
+        }
+
+        /// <summary>A loopback server that answers every request with body, typed as the request's query says.</summary>
+        private sealed class Served : System.IDisposable
+        {
+            private readonly HttpListener listener = new HttpListener();
+            public readonly string Url;
+
+            public Served(string body)
+            {
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                Url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                listener.Prefixes.Add(Url + "/");
+                listener.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                        {
+                            HttpListenerContext context = listener.GetContext();
+                            context.Request.InputStream.CopyTo(Stream.Null);
+                            context.Response.ContentType = context.Request.Url.Query.TrimStart('?');
+                            byte[] bytes = Encoding.UTF8.GetBytes(body);
+                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                            context.Response.Close();
+                        }
+                    }
+                    catch (System.Exception)
+                    {
+                    }
+                }) { IsBackground = true }.Start();
+            }
+
+            public void Dispose()
+            {
+                listener.Close();
+            }
         }
     }
 }

@@ -91,7 +91,7 @@ namespace SELDABEX
 				}
 				else
 				{
-					text2 += string.Format("\\u{0}", (int)text[i]);
+					text2 += string.Format("\\u{0:x4}", (int)text[i]);
 				}
 			}
 			return text2;
