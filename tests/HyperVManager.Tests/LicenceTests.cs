@@ -74,9 +74,14 @@ namespace HyperVManager.Tests
             Harness.OnUi(() =>
             {
                 MainWindow window = new MainWindow();
+                RoundLabel buy = (RoundLabel)Harness.Get(window, "label1");
+                buy.Radian = 0;
+                bool painted = false;
+                buy.Paint += (s, e) => painted = true;
                 int before = Harness.Requests("/yxpt/bback/regApply.ashx");
                 window.Show();
                 Assert.True(Harness.WaitFor(() => Harness.Requests("/yxpt/bback/regApply.ashx") >= before + 2, 8000));
+                Assert.True(painted);
                 Form opened = null;
                 using (new Dialogs { OnDialog = f => { opened = f; f.Close(); } })
                 {
