@@ -173,7 +173,6 @@ namespace HyperVManager.Tests
             Assert.Equal("", status.Hostname);
             Assert.ThrowsAny<System.Exception>(() => ClsSecurity.Decrypt(answer, "Z9Z9Z9Z9", null));
         }
-    
 
         [Fact]
         public void RepliesNamingNoCharsetOrUtf8AreReadAsUtf8()
