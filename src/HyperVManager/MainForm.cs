@@ -1,108 +1,214 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
+using System.ComponentModel;
+using System.Drawing;
 using System.Management;
 using System.Management.Automation;
-using System.Threading.Tasks;
+using System.Runtime.InteropServices.ComTypes;
+using System.Security.Cryptography.X509Certificates;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Security.Principal;
+using System.Web.Script.Serialization;
 using System.Windows.Forms;
+using Microsoft.VisualBasic;
+using HyperVManager;
+
+using Timer = System.Windows.Forms.Timer;
+
+
 
 namespace HyperVManager
 {
-    public partial class MainForm : Form
+	public partial class MainForm : Form
     {
-        private async Task ImportVirtualMachinesAsync(string filePath)
-        {
-            try
-            {
-                string[] lines = await Task.Run(() => File.ReadAllLines(filePath));
-                List<VirtualMachineConfig> configs = new List<VirtualMachineConfig>();
+		private void CenterOnScreen()
+		{
+			StartPosition = FormStartPosition.CenterScreen;
+		}
+		private void StartRefreshTimer()
+		{
+			refreshTimer = new Timer();
+			refreshTimer.Tick += OnFormLoadAsync;
+			refreshTimer.Interval = 5000;
+			refreshTimer.Start();
+		}
 
-                for (int i = 1; i < lines.Length; i++)
-                {
-                    string[] values = lines[i].Split(',');
-                    if (values.Length < 10) continue;
+		private void BuildGridColumns()
+		{
+			vmGrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+			vmGrid.AllowUserToAddRows = false;
+			vmGrid.ColumnHeadersHeight = 32;
+			vmGrid.RowTemplate.Height = 32;
+			DataGridViewCheckBoxColumn dataGridViewCheckBoxColumn = new DataGridViewCheckBoxColumn
+			{
+				Name = "ColumnSelect",
+				HeaderText = "选择",
+				Width = 50,
+				ReadOnly = false
+			};
+			vmGrid.Columns.Add(dataGridViewCheckBoxColumn);
+			DataGridViewTextBoxColumn dataGridViewTextBoxColumn = new DataGridViewTextBoxColumn();
+			dataGridViewTextBoxColumn.Name = "ColumnNo";
+			dataGridViewTextBoxColumn.HeaderText = "序号";
+			dataGridViewTextBoxColumn.Width = 30;
+			dataGridViewTextBoxColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.ColumnHeader;
+			dataGridViewTextBoxColumn.ReadOnly = true;
+			vmGrid.Columns.Add(dataGridViewTextBoxColumn);
+			dataGridViewTextBoxColumn.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			dataGridViewTextBoxColumn.HeaderCell.Style.WrapMode = DataGridViewTriState.False;
+			vmGrid.Columns.Add("ColumnState", "状态");
+			vmGrid.Columns.Add("ColumnVMName", "虚拟机名称");
+			vmGrid.Columns.Add("ColumnCPU", "CPU");
+			vmGrid.Columns.Add("ColumnMemory", "内存");
+			vmGrid.Columns.Add("ColumnDisk", "磁盘");
+			DataGridViewTextBoxColumn dataGridViewTextBoxColumn2 = new DataGridViewTextBoxColumn();
+			dataGridViewTextBoxColumn2.Name = "ColumnIP";
+			dataGridViewTextBoxColumn2.HeaderText = "IP地址";
+			dataGridViewTextBoxColumn2.AutoSizeMode = DataGridViewAutoSizeColumnMode.ColumnHeader;
+			vmGrid.Columns.Add(dataGridViewTextBoxColumn2);
+			dataGridViewTextBoxColumn2.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleCenter;
+			vmGrid.Columns.Add("ColumnExtra1", "附加1");
+			vmGrid.Columns.Add("ColumnExtra2", "附加2");
+			vmGrid.Columns.Add("ColumnExtra3", "附加3");
+			vmGrid.Columns.Add("ColumnExtra4", "附加4");
+			vmGrid.Columns.Add("ColumnExtra5", "附加5");
+			DataGridViewButtonColumn dataGridViewButtonColumn = new DataGridViewButtonColumn
+			{
+				HeaderText = "启动",
+				Text = "启动",
+				Visible = false,
+				UseColumnTextForButtonValue = true
+			};
+			dataGridViewButtonColumn.Width = 50;
+			vmGrid.Columns.Add(dataGridViewButtonColumn);
+			DataGridViewButtonColumn dataGridViewButtonColumn2 = new DataGridViewButtonColumn
+			{
+				HeaderText = "停止",
+				Text = "停止",
+				AutoSizeMode = DataGridViewAutoSizeColumnMode.None,
+				UseColumnTextForButtonValue = true
+			};
+			dataGridViewButtonColumn2.Width = 50;
+			vmGrid.Columns.Add(dataGridViewButtonColumn2);
+			DataGridViewButtonColumn dataGridViewButtonColumn3 = new DataGridViewButtonColumn
+			{
+				HeaderText = "暂停",
+				Text = "暂停",
+				AutoSizeMode = DataGridViewAutoSizeColumnMode.None,
+				UseColumnTextForButtonValue = true
+			};
+			dataGridViewButtonColumn3.Width = 50;
+			vmGrid.Columns.Add(dataGridViewButtonColumn3);
+			DataGridViewButtonColumn dataGridViewButtonColumn4 = new DataGridViewButtonColumn
+			{
+				HeaderText = "重置",
+				Text = "重置",
+				AutoSizeMode = DataGridViewAutoSizeColumnMode.None,
+				UseColumnTextForButtonValue = true
+			};
+			dataGridViewButtonColumn4.Width = 50;
+			vmGrid.Columns.Add(dataGridViewButtonColumn4);
+			DataGridViewButtonColumn dataGridViewButtonColumn5 = new DataGridViewButtonColumn
+			{
+				HeaderText = "配置",
+				Text = "配置",
+				AutoSizeMode = DataGridViewAutoSizeColumnMode.None,
+				UseColumnTextForButtonValue = true
+			};
+			dataGridViewButtonColumn5.Width = 50;
+			vmGrid.Columns.Add(dataGridViewButtonColumn5);
+			DataGridViewButtonColumn dataGridViewButtonColumn6 = new DataGridViewButtonColumn
+			{
+				HeaderText = "迁/证",
+				Text = "迁/证",
+				AutoSizeMode = DataGridViewAutoSizeColumnMode.None,
+				UseColumnTextForButtonValue = true
+			};
+			dataGridViewButtonColumn6.Width = 50;
+			vmGrid.Columns.Add(dataGridViewButtonColumn6);
+			DataGridViewButtonColumn dataGridViewButtonColumn7 = new DataGridViewButtonColumn
+			{
+				HeaderText = "删除",
+				Text = "删除",
+				Width = 40,
+				AutoSizeMode = DataGridViewAutoSizeColumnMode.None,
+				UseColumnTextForButtonValue = true
+			};
+			vmGrid.Columns.Add(dataGridViewButtonColumn7);
+			vmGrid.Columns[4].Visible = false;
+			vmGrid.Columns[5].Visible = false;
+			vmGrid.Columns[6].Visible = false;
+			vmGrid.Columns[10].Visible = false;
+			vmGrid.CellContentClick += OnGridCellClickAsync;
+		}
 
-                    var config = new VirtualMachineConfig
-                    {
-                        VMName = values[0].Trim(),
-                        CPUCount = int.Parse(values[1].Trim()),
-                        MemorySizeInGB = int.Parse(values[2].Trim()),
-                        DiskSizeInGB = int.Parse(values[3].Trim()),
-                        StoragePath = values[4].Trim(),
-                        TemplatePath = values[5].Trim(),
-                        SwitchName = values[6].Trim(),
-                        Count = 1
-                    };
+		private Timer refreshTimer;
 
-                    string memoryType = values[7].Trim();
-                    if (memoryType == "是")
-                    {
-                        config.EnableDynamicMemory = true;
-                    }
-                    else
-                    {
-                        config.EnableDynamicMemory = false;
-                    }
+		private Logger logger;
 
-                    string checkpoint = values[8].Trim();
-                    if (checkpoint == "是")
-                    {
-                        config.EnableCheckpoint = true;
-                    }
-                    else
-                    {
-                        config.EnableCheckpoint = false;
-                    }
+		public bool IsLoaded;
 
-                    string[] bandwidth = values[9].Trim().Split('#');
-                    config.BandwidthMin = int.Parse(bandwidth[0]) * 1024L * 1024;
-                    config.BandwidthMax = int.Parse(bandwidth[1]) * 1024L * 1024;
+		public bool IsDirty;
 
-                    configs.Add(config);
-                }
+		public string CurrentFilter;
 
-                foreach (var config in configs)
-                {
-                    ProvisionVirtualMachine(config);
-                }
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show($"导入失败: {ex.Message}", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-        }
+		private Color AccentColor;
 
-        private async void ImportCsvMenuItem_Click(object sender, EventArgs e)
-        {
-            using (OpenFileDialog openFileDialog = new OpenFileDialog())
-            {
-                openFileDialog.Filter = "CSV文件 (*.csv)|*.csv";
-                openFileDialog.Title = "导入虚拟机配置";
+		private Random random;
 
-                if (openFileDialog.ShowDialog() == DialogResult.OK)
-                {
-                    var loadingDialog = new LoadingDialog("正在导入虚拟机配置...");
-                    loadingDialog.Show(this);
-                    this.Enabled = false;
+		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
+		private string cachedValue;
 
-                    try
-                    {
-                        string filePath = openFileDialog.FileName;
+		private IContainer components;
 
-                        await ImportVirtualMachinesAsync(filePath);
-                    }
-                    catch (Exception ex)
-                    {
-                        MessageBox.Show($"导入失败: {ex.Message}", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                    }
-                    finally
-                    {
-                        loadingDialog.Hide();
-                        loadingDialog.Close();
-                        this.Enabled = true;
-                    }
-                }
-            }
-        }
-    }
+		private System.Windows.Forms.Panel bottomPanel;
+
+		private System.Windows.Forms.DataGridView vmGrid;
+
+		private System.Windows.Forms.Panel headerPanel;
+
+		private System.Windows.Forms.Label titleLabel;
+
+		private System.Windows.Forms.Label statusLabel;
+
+		private System.Windows.Forms.Button BtnStart;
+
+		private System.Windows.Forms.TextBox hostListTextBox;
+
+		private System.Windows.Forms.Button BtnStop;
+
+		private System.Windows.Forms.Button BtnRestart;
+
+		private System.Windows.Forms.Button BtnPause;
+
+		private System.Windows.Forms.Button BtnSnapshot;
+
+		private System.Windows.Forms.Button BtnExport;
+
+		private System.Windows.Forms.Button BtnImport;
+
+		private System.Windows.Forms.Button BtnRefresh;
+
+		private System.Windows.Forms.Button BtnDelete;
+
+		private System.Windows.Forms.ToolTip hoverHints;
+
+		private System.Windows.Forms.Button BtnConnect;
+
+		private System.Windows.Forms.Button BtnSettings;
+
+		private System.Windows.Forms.Button BtnExit;
+
+		private System.Windows.Forms.Panel toolbarPanel;
+
+		private System.Windows.Forms.Panel detailsPanel;
+
+		private System.Windows.Forms.WebBrowser previewBrowser;
+
+		private System.Windows.Forms.Label StatusLabel;
+
+		private System.Windows.Forms.Button closeButton;
+
+		private static MainForm Instance;
+	}
 }

@@ -1,184 +1,343 @@
+using SELDABEX;
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
-using System.Threading;
+using System.Net.NetworkInformation;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
-using System.Diagnostics;
-using Microsoft.Win32;
+using System.Threading;
+using System.Web.Script.Serialization;
+using System.Windows.Forms;
 
-namespace SELDABEX {
-    public static partial class AppGlobals {
+namespace SELDABEX
+{
+	public static partial class AppGlobals
+	{
+		public static int Product_ID = 0;
 
+		public static string NameSpace = "hyper_V_Vm_Station_Batch_Manager";
 
-        static public bool GetDotNetVersion(string version) {
+		public static string AppExeName = "zenmezo Hyper_V_Vm_Station_Batch_Manager";
 
-            string ver = "1.0.000";
-            RegistryKey installedVer;
-            installedVer = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, "").OpenSubKey("SOFTWARE\\Microsoft\\");
-            using (installedVer) {
-                string[] verNames = installedVer.GetSubKeyNames();
-                for (int i = 0; i < verNames.Length; i++) {
-                    string verName = verNames[i];
-                    if (verName.StartsWith("1")) {
-                        RegistryKey subKeyD = installedVer.OpenSubKey(verName);
-                        string install = (string)subKeyD.GetValue("Install", "");
-                        if (String.Compare(install, ver) > 0) {
-                            ver = install;
-                        }
-                        if (install != "") {
-                            continue;
-                        }
-                        string[] subVerNames = subKeyD.GetSubKeyNames();
-                        for (int j = 0; j < subVerNames.Length; j++) {
-                            string sub = subVerNames[j];
-                            string subVersion = (string)subKeyD.OpenSubKey(sub).GetValue("Install", "");
-                            if (String.Compare(subVersion, ver) > 0) {
-                                ver = subVersion;
-                            }
-                        }
-                    }
-                }
-            }
-            return String.Compare(ver, version) > 0;
-        }
-        static public void DoCmdA(string nr) {
-            try {
-                System.Diagnostics.Process p = new System.Diagnostics.Process();
-            } catch {
-            }
-        }
+		public static string AppStartMenuRoot = "hyper_V_Vm_Station_Batch_Manager";
 
-        static public string DoCmdByBat(string nr, string workDirectory, bool creatNoWindow = true) {
+		public static List<Thread> Threads = new List<Thread>();
 
-            string ret = "";
+		public static bool IsForbidAddLog = false;
 
-            string BatFn;
-            BatFn = workDirectory +  @"" + System.DateTime.Now.Ticks.ToString() + @".bat";
-            ret= DoCmdByBat(nr,  workDirectory, BatFn, creatNoWindow);
-            Thread.Sleep(100);
-            try {
-                System.IO.File.Delete(BatFn);
-            } catch {
-            }
-            return ret;
-        }
-        static public string DoCmdByBat(string nr, string workDirectory, string BatFn, bool creatNoWindow = true) {
-            string ret = "";
-            if (BatFn != "") {
-                SaveFile(BatFn, nr, Encoding.GetEncoding("GB2312"), false);
-            }
+		private static object logLock = new object();
 
-            bool dedir = workDirectory == "";
-            if (dedir) {
-                return "";
-            }
-            try {
-                System.Diagnostics.Process p = new System.Diagnostics.Process();
-                p.StartInfo.FileName = BatFn;
-                p.StartInfo.UseShellExecute = false;
-                p.StartInfo.RedirectStandardInput = true;
-                p.StartInfo.RedirectStandardOutput = true;
-                p.StartInfo.RedirectStandardError = true;
-                p.StartInfo.CreateNoWindow = creatNoWindow;
-                if (workDirectory != "") {
-                    p.StartInfo.WorkingDirectory = workDirectory;
-                }
-                p.Start();
-                Thread.Sleep(200);
-                Thread thrad = new Thread(() => {
-                    p.WaitForExit(300000);
-                });
-                thrad.Start();
+		public static DateTime _startTime;
 
-                int count = 0;
-                while (count < 10) {
-                    Thread.Sleep(20);
-                    if (ret != "") {
-                        break;
-                    }
-                    count++;
-                }
+		private static DateTime systemStartTime;
 
-            } catch (Exception ex) {
-                ret = ex.Message;
-                AddLog(ret, true);
-            }
-            return ret;
+		public static bool isExit = false;
 
-        }
+		private static string appDisplayName = "";
 
-        static public string DoCmdNoWaitExit(string nr, string workDirectory = "", bool addExit = true, bool creatNoWindow = true) {
+		public static string AppName
+		{
+			get
+			{
+				return Application.ProductName;
+			}
+		}
 
-            string _ret = "";
-            string ret = "";
-            try {
-                Process p1 = new Process();
-                p1.StartInfo.FileName = ("cmd.exe");
-                p1.StartInfo.UseShellExecute = false;
-                p1.StartInfo.RedirectStandardInput = true;
-                p1.StartInfo.RedirectStandardOutput = true;
-                p1.StartInfo.RedirectStandardError = true;
-                p1.StartInfo.CreateNoWindow = creatNoWindow;
-                if (workDirectory != "") {
-                    p1.StartInfo.WorkingDirectory = workDirectory;
-                }
-                p1.Start();
-                p1.StandardInput.AutoFlush = true;
-                bool fm = addExit;
-                if (fm) {
-                    nr = nr + "";
-                }
-                p1.StandardInput.WriteLine(nr);
-                Thread.Sleep(100);
-                Thread thrad = new Thread(() => {
-                    p1.WaitForExit();
-                });
-                thrad.Start();
-                int count = 0;
-                while (count < 10) {
-                    DealyTime(20);
-                    if (_ret != "") {
-                        break;
-                    }
-                    count++;
-                }
-                if (thrad.IsAlive) {
-                    thrad.Abort();
-                }
+		public static string VerSion
+		{
+			get
+			{
+				return Application.ProductVersion;
+			}
+		}
 
-            } catch (Exception ex) {
-                _ret += "\r\n" + ex.Message;
-            }
+		public static string AppPath
+		{
+			get
+			{
+				return Application.StartupPath;
+			}
+		}
 
-            return ret;
-        }
+		public static string AppFullName
+		{
+			get
+			{
+				string text = Application.ExecutablePath;
+				return text.Replace(".exe", ".exe");
+			}
+		}
 
-        static public string DoProcess(string AppFullName, string args) {
+		public static string AppAutoRunName
+		{
+			get
+			{
+				return "HKEY_LOCAL_MACHINE\\Software\\Microsoft\\Windows\\CurrentVersion\\Run\\" + AppName;
+			}
+		}
 
-            string ret = "";
+		[DllImport("shell32.dll", EntryPoint = "SHOpenFolderAndSelectItems", ExactSpelling = true)]
+		private static extern int SHOpenFolderAndSelectItems(IntPtr pidlFolder, uint cidl, IntPtr apidl, uint dwFlags);
 
-            try {
-                System.Diagnostics.Process myProcess = new System.Diagnostics.Process();
+		[DllImport("shell32.dll", EntryPoint = "ILCreateFromPathW", ExactSpelling = true, CharSet = CharSet.Unicode)]
+		private static extern IntPtr ILCreateFromPathW(string pszPath);
 
+		[DllImport("shell32.dll", EntryPoint = "ILFree", ExactSpelling = true)]
+		private static extern void ILFree(IntPtr pidl);
 
-                myProcess.StartInfo.FileName = AppFullName;
+		public static void AppendAppLog(string txt, bool Addtime = true)
+		{
+			if (Addtime)
+			{
+				DateTime now = DateTime.Now;
+				txt = now.ToString() + " " + txt;
+			}
+			AppendFile("WebSite.log", "\n" + txt, null);
+		}
 
-                myProcess.StartInfo.UseShellExecute = false;
-                myProcess.StartInfo.RedirectStandardError = true;
-                myProcess.StartInfo.RedirectStandardInput = true;
-                myProcess.StartInfo.RedirectStandardOutput = true;
-                myProcess.StartInfo.CreateNoWindow = true;
+		public static void AddLog(string logtxt, bool AddTime = false)
+		{
+			if (!IsForbidAddLog)
+			{
+				object obj = logLock;
+				lock (obj)
+				{
+					if (AddTime)
+					{
+						DateTime now = DateTime.Now;
+						logtxt = now.ToString("yyyy.MM.dd HH:mm:ss") + " " + logtxt;
+					}
+					logtxt += "\r\n";
+					try
+					{
+						File.AppendAllText(LogFilePath, logtxt, Encoding.UTF8);
+					}
+					catch
+					{
+					}
+				}
+			}
+		}
 
-                myProcess.StartInfo.Arguments = args;
-                try {
-                    myProcess.StartInfo.WorkingDirectory = System.IO.Path.GetDirectoryName(AppFullName);
-                } catch {
-                }
+		public static string LoadLog(DateTime Tm)
+		{
+			string logFullName = GetRunLogFullName(Tm);
+			return GetFile(logFullName, Encoding.UTF8);
+		}
 
-                myProcess.Start();
+		public static string LogFilePath
+		{
+			get
+			{
+				bool flag = Application.ProductName.Contains("zenmezo");
+				string runLog = null;
+				if (flag)
+				{
+					runLog = Application.StartupPath + "\\zenmezo.net hyper_V_Vm_Station_Batch_Manager_" + DateTime.Now.ToString("yyyyMMddHH") + ".log";
+				}
+				else
+				{
+					runLog = LogRoot + "\\stm32_log_" + DateTime.Now.ToString("yyyyMMddHH") + ".log";
+				}
+				return runLog;
+			}
+		}
 
-            } catch (Exception) {
-            }
-            return ret;
-        }
-    }
+		public static string GetRunLog(DateTime tm)
+		{
+			string runLog = GetRunLogFullName(tm);
+			string result;
+			if (!File.Exists(runLog))
+			{
+				result = "";
+			}
+			else
+			{
+				string logBody = GetFile(runLog, null);
+				result = logBody;
+			}
+			return result;
+		}
+
+		public static string GetRunLogFullName(DateTime tm)
+		{
+			string runLog = (Application.ProductName.Contains("zenmezo") ? Application.StartupPath + "\\zenmezo.net hyper_V_Vm_Station_Batch_Manager_" : LogRoot + "\\stm32_log_") + tm.ToString("yyyyMMddHH") + ".log";
+			return runLog;
+		}
+
+		public static string LogRoot
+		{
+			get
+			{
+				string text = Application.StartupPath + "\\logs\\";
+				if (!Directory.Exists(text))
+				{
+					Directory.CreateDirectory(text);
+				}
+				return text;
+			}
+		}
+
+		public static DateTime StartTime
+		{
+			get;
+			set;
+		}
+
+		public static DateTime SystemStartTime
+		{
+			get
+			{
+				bool flag = systemStartTime == default(DateTime);
+				DateTime dateTime;
+				if (flag)
+				{
+					DateTime now = DateTime.Now;
+					dateTime = now.AddMilliseconds(-(double)(uint)Environment.TickCount);
+					systemStartTime = dateTime;
+				}
+				dateTime = systemStartTime;
+				return dateTime;
+			}
+		}
+
+		public static double EclapseMilliseconds
+		{
+			get
+			{
+				DateTime now = DateTime.Now;
+				TimeSpan timeSpan = now - StartTime;
+				return timeSpan.TotalMilliseconds;
+			}
+		}
+
+		public static Image GetResourceImage(string MainDirectory, string SourceName)
+		{
+			Image result;
+			try
+			{
+				System.Resources.ResourceManager resourceManager = new System.Resources.ResourceManager(MainDirectory, Assembly.GetExecutingAssembly());
+				object @object = resourceManager.GetObject(SourceName);
+				result = (@object as Image);
+			}
+			catch (Exception)
+			{
+				result = null;
+			}
+			return result;
+		}
+
+		public static Image GetResourceImage(string SourceName)
+		{
+			Image result;
+			try
+			{
+				string name = SourceName;
+				System.Reflection.Assembly executingAssembly = System.Reflection.Assembly.GetExecutingAssembly();
+				System.IO.Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(name);
+				bool flag = manifestResourceStream == null;
+				if (flag)
+				{
+					result = null;
+				}
+				else
+				{
+					result = Image.FromStream(manifestResourceStream);
+				}
+			}
+			catch (Exception)
+			{
+				result = null;
+			}
+			return result;
+		}
+
+		public static byte[] GetResourceB(string SourceName)
+		{
+			byte[] result;
+			try
+			{
+				string name = SourceName;
+				Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(name);
+				try
+				{
+					bool flag = manifestResourceStream != null;
+					if (flag)
+					{
+						byte[] array = new byte[manifestResourceStream.Length];
+						manifestResourceStream.Read(array, 0, array.Length);
+						result = array;
+					}
+					else
+					{
+						result = null;
+					}
+				}
+				finally
+				{
+					bool flag2 = manifestResourceStream != null;
+					if (flag2)
+					{
+						manifestResourceStream.Dispose();
+					}
+				}
+			}
+			catch
+			{
+				result = null;
+			}
+			return result;
+		}
+
+		public static byte[] GetResource(string SourceName, string ParentDirtory = "lib")
+		{
+			byte[] result;
+			try
+			{
+				string name = NameSpace + "." + SourceName;
+				bool flag = ParentDirtory != "";
+				if (flag)
+				{
+					name = string.Concat(new string[]
+					{
+						NameSpace,
+						".",
+						ParentDirtory,
+						".",
+						SourceName
+					});
+				}
+				System.IO.Stream manifestResourceStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(name);
+				try
+				{
+					bool flag2 = manifestResourceStream != null;
+					if (flag2)
+					{
+						byte[] array = new byte[manifestResourceStream.Length];
+						manifestResourceStream.Read(array, 0, array.Length);
+						result = array;
+					}
+					else
+					{
+						result = null;
+					}
+				}
+				finally
+				{
+					bool flag3 = manifestResourceStream != null;
+					if (flag3)
+					{
+						manifestResourceStream.Dispose();
+					}
+				}
+			}
+			catch
+			{
+				result = null;
+			}
+			return result;
+		}
+	}
 }
