@@ -208,7 +208,7 @@ namespace HyperVManager
 
         private static string ResolveText(int id)
         {
-            return StringResources.ResourceStrings.KjgZeQ6CiF(id);
+            return StringResources.ResourceStrings.GetString(id);
         }
     }
 }

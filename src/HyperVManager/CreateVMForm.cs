@@ -24,7 +24,7 @@ namespace HyperVManager
 
         private static string GetResourceString(int id)
         {
-            return StringResources.ResourceStrings.KjgZeQ6CiF(id);
+            return StringResources.ResourceStrings.GetString(id);
         }
 
         private void chkUseAutoIP_CheckedChanged(object sender, EventArgs e)

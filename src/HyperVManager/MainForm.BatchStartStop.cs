@@ -14,7 +14,7 @@ private async void CloseSelectedVms()
         RefreshStatus();
         return;
     }
-    DialogResult result = MessageBox.Show(ResourceStrings.KjgZeQ6CiF(28414), "警告", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
+    DialogResult result = MessageBox.Show(ResourceStrings.GetString(28414), "警告", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
     if (result == DialogResult.No)
     {
         return;
@@ -35,7 +35,7 @@ private async void CloseSelectedVms()
     }
     catch (Exception ex)
     {
-        hostListTextBox.Text = hostListTextBox.Text + ResourceStrings.KjgZeQ6CiF(28562) + ex.Message + ResourceStrings.KjgZeQ6CiF(546) + Environment.NewLine;
+        hostListTextBox.Text = hostListTextBox.Text + ResourceStrings.GetString(28562) + ex.Message + ResourceStrings.GetString(546) + Environment.NewLine;
     }
 }
 
@@ -67,7 +67,7 @@ private async void StartButton_Click(object sender, EventArgs e)
     }
     catch (Exception ex)
     {
-        hostListTextBox.Text = hostListTextBox.Text + ResourceStrings.KjgZeQ6CiF(28620) + ex.Message + ResourceStrings.KjgZeQ6CiF(546) + Environment.NewLine;
+        hostListTextBox.Text = hostListTextBox.Text + ResourceStrings.GetString(28620) + ex.Message + ResourceStrings.GetString(546) + Environment.NewLine;
     }
 }
     }

@@ -6,6 +6,7 @@ using System.Management.Automation;
 using System.Security.Principal;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using static StringResources.ResourceStrings;
 
 namespace HyperVManager
 {
@@ -17,7 +18,7 @@ namespace HyperVManager
             {
                 HostQueries queries = new HostQueries();
                 queries.Owner = this;
-                queries.FirstCommand = StringResources.ResourceStrings.KjgZeQ6CiF(26442) + hostName + StringResources.ResourceStrings.KjgZeQ6CiF(26476);
+                queries.FirstCommand = GetString(26442) + hostName + GetString(26476);
                 List<PowerShellResult> pathResults = await Task.Run(() => queries.RunFirstCommand());
 
                 string directoryPath = "";
@@ -28,17 +29,17 @@ namespace HyperVManager
 
                 queries.SecondCommand = string.Concat(new string[]
                 {
-                    StringResources.ResourceStrings.KjgZeQ6CiF(26494),
+                    GetString(26494),
                     hostName,
-                    StringResources.ResourceStrings.KjgZeQ6CiF(26556),
+                    GetString(26556),
                     hostName,
-                    StringResources.ResourceStrings.KjgZeQ6CiF(26666)
+                    GetString(26666)
                 });
                 await Task.Run(() => queries.RunSecondCommand());
 
-                AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(26904) + hostName + StringResources.ResourceStrings.KjgZeQ6CiF(26922));
+                AppendOutput(GetString(26904) + hostName + GetString(26922));
 
-                queries.ThirdCommand = StringResources.ResourceStrings.KjgZeQ6CiF(26942) + hostName + StringResources.ResourceStrings.KjgZeQ6CiF(26980);
+                queries.ThirdCommand = GetString(26942) + hostName + GetString(26980);
                 List<PowerShellResult> checkResults = await Task.Run(() => queries.RunThirdCommand());
 
                 if (checkResults.Any(DelegateCache.Instance.IsErrorCheckE))
@@ -47,44 +48,44 @@ namespace HyperVManager
                     {
                         if (result.IsError)
                         {
-                            AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(27000) + hostName + StringResources.ResourceStrings.KjgZeQ6CiF(27016) + result.Result);
+                            AppendOutput(GetString(27000) + hostName + GetString(27016) + result.Result);
                         }
                     }
                 }
                 else
                 {
-                    AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(27000) + hostName + StringResources.ResourceStrings.KjgZeQ6CiF(27032));
+                    AppendOutput(GetString(27000) + hostName + GetString(27032));
                 }
 
                 if (string.IsNullOrEmpty(directoryPath))
                 {
-                    AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(27044) + hostName + StringResources.ResourceStrings.KjgZeQ6CiF(27066));
+                    AppendOutput(GetString(27044) + hostName + GetString(27066));
                     return;
                 }
 
                 if (!Directory.Exists(directoryPath))
                 {
-                    AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(27086) + directoryPath + StringResources.ResourceStrings.KjgZeQ6CiF(27206));
+                    AppendOutput(GetString(27086) + directoryPath + GetString(27206));
                     return;
                 }
 
                 try
                 {
                     Directory.Delete(directoryPath, true);
-                    AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(27086) + directoryPath + StringResources.ResourceStrings.KjgZeQ6CiF(27104));
+                    AppendOutput(GetString(27086) + directoryPath + GetString(27104));
                 }
                 catch (IOException ioException)
                 {
-                    AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(27120) + ioException.Message);
+                    AppendOutput(GetString(27120) + ioException.Message);
                 }
                 catch (UnauthorizedAccessException accessException)
                 {
-                    AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(27152) + directoryPath + StringResources.ResourceStrings.KjgZeQ6CiF(27188) + accessException.Message);
+                    AppendOutput(GetString(27152) + directoryPath + GetString(27188) + accessException.Message);
                 }
             }
             catch (Exception ex)
             {
-                AppendOutput(StringResources.ResourceStrings.KjgZeQ6CiF(27222) + hostName + StringResources.ResourceStrings.KjgZeQ6CiF(27232) + ex.Message);
+                AppendOutput(GetString(27222) + hostName + GetString(27232) + ex.Message);
             }
         }
     }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using static StringResources.ResourceStrings;
 
 namespace HyperVManager
 {
@@ -16,7 +17,7 @@ namespace HyperVManager
 
             using (var folderDialog = new FolderBrowserDialog())
             {
-                folderDialog.Description = StringResources.ResourceStrings.GetString(28074);
+                folderDialog.Description = GetString(28074);
                 if (folderDialog.ShowDialog() != DialogResult.OK)
                 {
                     return;
@@ -26,18 +27,18 @@ namespace HyperVManager
                 try
                 {
                     bool anySelected = false;
-                    string timestamp = DateTime.Now.ToString(StringResources.ResourceStrings.GetString(28092));
+                    string timestamp = DateTime.Now.ToString(GetString(28092));
 
                     foreach (DataGridViewRow row in vmGrid.Rows)
                     {
-                        bool isSelected = Convert.ToBoolean(row.Cells[StringResources.ResourceStrings.GetString(15884)].Value);
+                        bool isSelected = Convert.ToBoolean(row.Cells[GetString(15884)].Value);
                         if (!isSelected)
                         {
                             continue;
                         }
 
                         anySelected = true;
-                        string hostName = row.Cells[StringResources.ResourceStrings.GetString(15954)].Value.ToString();
+                        string hostName = row.Cells[GetString(15954)].Value.ToString();
                         string outputPath = Path.Combine(selectedPath, timestamp);
                         if (!Directory.Exists(outputPath))
                         {
@@ -50,15 +51,15 @@ namespace HyperVManager
                     if (!anySelected)
                     {
                         MessageBox.Show(
-                            StringResources.ResourceStrings.GetString(28120),
-                            StringResources.ResourceStrings.GetString(28150),
+                            GetString(28120),
+                            GetString(28150),
                             MessageBoxButtons.OK,
                             MessageBoxIcon.Asterisk);
                     }
                 }
                 catch (Exception ex)
                 {
-                    AppendOutput(StringResources.ResourceStrings.GetString(28162) + ex.Message + StringResources.ResourceStrings.GetString(546));
+                    AppendOutput(GetString(28162) + ex.Message + GetString(546));
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Threading.Tasks;
+using static StringResources.ResourceStrings;
 
 namespace HyperVManager
 {
@@ -25,8 +26,8 @@ namespace HyperVManager
 
             using (OpenFileDialog fileDialog = new OpenFileDialog())
             {
-                fileDialog.Filter = StringResources.ResourceStrings.KjgZeQ6CiF(14016);
-                fileDialog.Title = StringResources.ResourceStrings.KjgZeQ6CiF(14090);
+                fileDialog.Filter = GetString(14016);
+                fileDialog.Title = GetString(14090);
 
                 if (fileDialog.ShowDialog() == DialogResult.OK)
                 {
@@ -37,7 +38,7 @@ namespace HyperVManager
                     try
                     {
                         // 显示等待对话框并在后台执行
-                        using (LoadingDialog loadingDialog = new LoadingDialog(StringResources.ResourceStrings.KjgZeQ6CiF(28180)))
+                        using (LoadingDialog loadingDialog = new LoadingDialog(GetString(28180)))
                         {
                             loadingDialog.Show(this);
                             await Task.Run(new Func<Task>(request.RunAsync));
@@ -46,7 +47,7 @@ namespace HyperVManager
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(28212) + ex.Message, StringResources.ResourceStrings.KjgZeQ6CiF(12088), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                        MessageBox.Show(GetString(28212) + ex.Message, GetString(12088), MessageBoxButtons.OK, MessageBoxIcon.Hand);
                     }
                 }
             }
@@ -70,7 +71,7 @@ namespace HyperVManager
                 bool hasSelectedVms = vmGrid.SelectedRows.Count > 0;
                 if (!hasSelectedVms)
                 {
-                    MessageBox.Show (StringResources.ResourceStrings.KjgZeQ6CiF(28240));
+                    MessageBox.Show (GetString(28240));
                     return;
                 }
                 else

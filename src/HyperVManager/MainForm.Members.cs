@@ -25,11 +25,6 @@ namespace HyperVManager
             Instance = this;
         }
 
-        internal static object BoxInt(int id)
-        {
-            return GetString(id);
-        }
-
         /// <summary>
         /// 未授权时打开注册窗口，关闭后重新读取授权状态
         /// </summary>

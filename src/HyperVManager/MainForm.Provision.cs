@@ -9,6 +9,7 @@ using System.Timers;
 using System.Security.Principal;
 using System.Management;
 using System.Resources; 
+using static StringResources.ResourceStrings;
 
 namespace HyperVManager
 {
@@ -28,7 +29,7 @@ namespace HyperVManager
                     : config.VMName;
                 string vmPath = Path.Combine(config.StoragePath, vmName);
                 string vhdPath = Path.Combine(vmPath, vmName + "64.vhdx");
-                AppendOutput((string)BoxInt(23022) + vmName);
+                AppendOutput(GetString(23022) + vmName);
 
                 try
                 {
@@ -45,7 +46,7 @@ namespace HyperVManager
                     File.Copy(config.TemplatePath, vhdPath, true);
 
                     // 创建VM命令
-                    string command = string.Format((string)BoxInt(23068), new object[]
+                    string command = string.Format(GetString(23068), new object[]
                     {
                         vmName,
                         config.MemorySizeInGB * 1024L,
@@ -55,18 +56,18 @@ namespace HyperVManager
                         vmName,
                         config.CPUCount,
                         config.EnableDynamicMemory
-                            ? (string)BoxInt(23596) + vmName + (string)BoxInt(23708)
-                            : (string)BoxInt(23596) + vmName + (string)BoxInt(23644),
+                            ? GetString(23596) + vmName + GetString(23708)
+                            : GetString(23596) + vmName + GetString(23644),
                         config.EnableCheckpoint
-                            ? (string)BoxInt(11980) + vmName + (string)BoxInt(23826)
-                            : (string)BoxInt(11980) + vmName + (string)BoxInt(23770)
+                            ? GetString(11980) + vmName + GetString(23826)
+                            : GetString(11980) + vmName + GetString(23770)
                     });
 
                     if (config.BandwidthMin > 0 || config.BandwidthMax > 0)
                     {
                         if (config.BandwidthMax < config.BandwidthMin)
                         {
-                            AppendOutput(string.Format((string)BoxInt(23886),
+                            AppendOutput(string.Format(GetString(23886),
                                 config.BandwidthMax / 1024 / 1024,
                                 config.BandwidthMin / 1024 / 1024));
                             File.Delete(vhdPath);
@@ -74,8 +75,8 @@ namespace HyperVManager
                         }
 
                         // 创建带宽控制命令
-                        command += string.Format((string)BoxInt(23990), vmName, config.BandwidthMax, config.BandwidthMin);
-                        AppendOutput(string.Format((string)BoxInt(24214),
+                        command += string.Format(GetString(23990), vmName, config.BandwidthMax, config.BandwidthMin);
+                        AppendOutput(string.Format(GetString(24214),
                             config.BandwidthMax / 1024 / 1024,
                             config.BandwidthMin / 1024 / 1024));
                     }
@@ -88,22 +89,22 @@ namespace HyperVManager
                         {
                             if (item.IsError)
                             {
-                                AppendOutput((string)BoxInt(24290) + item.Result);
+                                AppendOutput(GetString(24290) + item.Result);
                             }
                         }
                         File.Delete(vhdPath);
                         continue;
                     }
 
-                    AppendOutput((string)BoxInt(24316) + vmName + (string)BoxInt(24330));
+                    AppendOutput(GetString(24316) + vmName + GetString(24330));
 
                     if (config.DiskSizeInGB > 0)
                     {
-                        string diskName = vmName + (string)BoxInt(24348);
+                        string diskName = vmName + GetString(24348);
                         string diskPath = Path.Combine(vmPath, diskName);
-                        string diskCommand = string.Format((string)BoxInt(24372), diskPath,
+                        string diskCommand = string.Format(GetString(24372), diskPath,
                             config.DiskSizeInGB * 1024L * 1024L * 1024L);
-                        AppendOutput((string)BoxInt(24506) + diskName + (string)BoxInt(24526));
+                        AppendOutput(GetString(24506) + diskName + GetString(24526));
 
                         var diskResult = InvokePowerShell(diskCommand);
                         if (diskResult.Any(r => r.IsError))
@@ -112,18 +113,18 @@ namespace HyperVManager
                             {
                                 if (item.IsError)
                                 {
-                                    AppendOutput((string)BoxInt(24532) + string.Join(Environment.NewLine, new[] { item.Result }));
+                                    AppendOutput(GetString(24532) + string.Join(Environment.NewLine, new[] { item.Result }));
                                 }
                             }
                             continue;
                         }
 
-                        AppendOutput((string)BoxInt(24560) + diskName + (string)BoxInt(24576));
+                        AppendOutput(GetString(24560) + diskName + GetString(24576));
                         string attachCommand = string.Concat(new[]
                         {
-                            (string)BoxInt(24592), vmName, (string)BoxInt(24704), diskPath, (string)BoxInt(24526)
+                            GetString(24592), vmName, GetString(24704), diskPath, GetString(24526)
                         });
-                        AppendOutput((string)BoxInt(24726) + diskName + (string)BoxInt(24526));
+                        AppendOutput(GetString(24726) + diskName + GetString(24526));
 
                         var attachResult = InvokePowerShell(attachCommand);
                         if (attachResult.Any(r => r.IsError))
@@ -132,17 +133,17 @@ namespace HyperVManager
                             {
                                 if (item.IsError)
                                 {
-                                    AppendOutput((string)BoxInt(24746) + string.Join(Environment.NewLine, new[] { item.Result }));
+                                    AppendOutput(GetString(24746) + string.Join(Environment.NewLine, new[] { item.Result }));
                                 }
                             }
                         }
                         else
                         {
-                            AppendOutput((string)BoxInt(24784) + diskName + (string)BoxInt(24800));
+                            AppendOutput(GetString(24784) + diskName + GetString(24800));
                         }
                     }
 
-                    string startCommand = (string)BoxInt(24814) + vmName + (string)BoxInt(24526);
+                    string startCommand = GetString(24814) + vmName + GetString(24526);
                     var startResult = InvokePowerShell(startCommand);
                     if (startResult.Any(r => r.IsError))
                     {
@@ -150,13 +151,13 @@ namespace HyperVManager
                         {
                             if (item.IsError)
                             {
-                                AppendOutput((string)BoxInt(24850) + string.Join(Environment.NewLine, new[] { item.Result }));
+                                AppendOutput(GetString(24850) + string.Join(Environment.NewLine, new[] { item.Result }));
                             }
                         }
                     }
                     else
                     {
-                        AppendOutput((string)BoxInt(24316) + vmName + (string)BoxInt(24876));
+                        AppendOutput(GetString(24316) + vmName + GetString(24876));
                     }
                 }
                 catch (Exception ex)
@@ -175,7 +176,7 @@ namespace HyperVManager
                 string vmName = config.Count > 1
                     ? string.Format("{0}{1:D2}", config.VMName, vmIndex + 1)
                     : config.VMName;
-                string stateCommand = (string)BoxInt(11804) + vmName + (string)BoxInt(24932);
+                string stateCommand = GetString(11804) + vmName + GetString(24932);
 
                 var stateResult = InvokePowerShell(stateCommand);
                 if (stateResult.Any(r => r.IsError))
@@ -185,9 +186,9 @@ namespace HyperVManager
 
                 var first = stateResult.FirstOrDefault();
                 string state = first != null ? first.Result : null;
-                if (state == (string)BoxInt(17058))
+                if (state == GetString(17058))
                 {
-                    string startCommand = (string)BoxInt(24814) + vmName + (string)BoxInt(24526);
+                    string startCommand = GetString(24814) + vmName + GetString(24526);
                     InvokePowerShell(startCommand);
                 }
             }

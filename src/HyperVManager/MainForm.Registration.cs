@@ -5,6 +5,7 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using Color = System.Drawing.Color;
+using static StringResources.ResourceStrings;
 
 namespace HyperVManager
 {
@@ -34,13 +35,13 @@ namespace HyperVManager
         {
             try
             {
-                string fileName = (string)BoxInt(25014);
-                string arguments = (string)BoxInt(25044) + (serverName ?? string.Empty).Replace("\"", string.Empty) + (string)BoxInt(4908);
+                string fileName = GetString(25014);
+                string arguments = GetString(25044) + (serverName ?? string.Empty).Replace("\"", string.Empty) + GetString(4908);
                 Process.Start(fileName, arguments);
             }
             catch (Exception ex)
             {
-                string message = string.Concat(new string[] { (string)BoxInt(25070), serverName, StringResources.ResourceStrings.GetString(25092), ex.Message, Environment.NewLine });
+                string message = string.Concat(new string[] { GetString(25070), serverName, GetString(25092), ex.Message, Environment.NewLine });
                 if (this.hostListTextBox.InvokeRequired)
                 {
                     this.hostListTextBox.Invoke(new MethodInvoker(() => this.hostListTextBox.AppendText(message)));
@@ -62,7 +63,7 @@ namespace HyperVManager
 
             foreach (DataGridViewRow row in this.vmGrid.Rows)
             {
-                row.Cells[(string)BoxInt(15884)].Value = !(bool)row.Cells[(string)BoxInt(15884)].Value;
+                row.Cells[GetString(15884)].Value = !(bool)row.Cells[GetString(15884)].Value;
             }
         }
 
@@ -73,9 +74,9 @@ namespace HyperVManager
         public void panduanzjuce()
         {
             bool flag2;
-            if (File.Exists(Application.StartupPath + (string)BoxInt(11342)))
+            if (File.Exists(Application.StartupPath + GetString(11342)))
             {
-                string settings = File.ReadAllText(Application.StartupPath + StringResources.ResourceStrings.GetString(11342), Encoding.GetEncoding((string)BoxInt(4124)));
+                string settings = File.ReadAllText(Application.StartupPath + GetString(11342), Encoding.GetEncoding(GetString(4124)));
                 this.IsLoaded = this.TryLoadSettings(settings);
                 this.IsDirty = this.IsLoaded;
 
@@ -142,15 +143,15 @@ namespace HyperVManager
                     this.BtnSettings.BackColor = this.AccentColor;
                     this.BtnDelete.BackColor = this.AccentColor;
                     this.StatusLabel.ForeColor = Color.Black;
-                    if (!this.StatusLabel.Text.Contains((string)BoxInt(25130)))
+                    if (!this.StatusLabel.Text.Contains(GetString(25130)))
                     {
-                        this.StatusLabel.Text = (string)BoxInt(25142);
+                        this.StatusLabel.Text = GetString(25142);
                         this.StatusLabel.ForeColor = Color.Red;
                     }
                 }
                 else
                 {
-                    this.StatusLabel.Text = StringResources.ResourceStrings.GetString(25110);
+                    this.StatusLabel.Text = GetString(25110);
                     this.IsLoaded = false;
                     this.BtnStop.BackColor = Color.Red;
                     this.BtnRefresh.BackColor = Color.Red;

@@ -7,6 +7,7 @@ using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using System.Media; // 引入系统声音类
 using Microsoft.VisualBasic;
+using static StringResources.ResourceStrings;
 
 namespace HyperVManager
 {
@@ -21,7 +22,7 @@ namespace HyperVManager
 
             if (e.RowIndex == -1) return;
 
-            context.HostName = dataGridView.Rows[e.RowIndex].Cells[StringResources.ResourceStrings.KjgZeQ6CiF(15954)].Value.ToString();
+            context.HostName = dataGridView.Rows[e.RowIndex].Cells[GetString(15954)].Value.ToString();
 
             if (e.ColumnIndex == 14)
             {
@@ -30,7 +31,7 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult confirmResult = MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(26304) + context.HostName + StringResources.ResourceStrings.KjgZeQ6CiF(26324), StringResources.ResourceStrings.KjgZeQ6CiF(26334), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult confirmResult = MessageBox.Show(GetString(26304) + context.HostName + GetString(26324), GetString(26334), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (confirmResult == DialogResult.Yes)
                 {
                     await Task.Run(() => context.StartFirstTask());
@@ -43,7 +44,7 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult deletePromptResult = MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(26346) + context.HostName + StringResources.ResourceStrings.KjgZeQ6CiF(26324), StringResources.ResourceStrings.KjgZeQ6CiF(26366), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult deletePromptResult = MessageBox.Show(GetString(26346) + context.HostName + GetString(26324), GetString(26366), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (deletePromptResult == DialogResult.Yes)
                 {
                     await Task.Run(() => context.StartSecondTask());
@@ -56,7 +57,7 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult applyPromptResult = MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(26378) + context.HostName + StringResources.ResourceStrings.KjgZeQ6CiF(26324), StringResources.ResourceStrings.KjgZeQ6CiF(26398), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult applyPromptResult = MessageBox.Show(GetString(26378) + context.HostName + GetString(26324), GetString(26398), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (applyPromptResult == DialogResult.Yes)
                 {
                     await Task.Run(() => context.StartThirdTask());
@@ -69,7 +70,7 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult revertPromptResult = MessageBox.Show(StringResources.ResourceStrings.KjgZeQ6CiF(26410) + context.HostName + StringResources.ResourceStrings.KjgZeQ6CiF(26324), StringResources.ResourceStrings.KjgZeQ6CiF(26430), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult revertPromptResult = MessageBox.Show(GetString(26410) + context.HostName + GetString(26324), GetString(26430), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (revertPromptResult == DialogResult.Yes)
                 {
                     await Task.Run(() => context.StartFourthTask());

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Management.Automation;
+using static StringResources.ResourceStrings;
 
 namespace HyperVManager
 {
@@ -16,7 +17,7 @@ namespace HyperVManager
                 var batch = new RowBatch();
                 batch.Owner = this;
 
-                string script = (string)BoxInt(16240);
+                string script = GetString(16240);
 
                 List<PowerShellResult> results = InvokePowerShell(script);
                 batch.Rows = new List<object[]>();
@@ -26,14 +27,14 @@ namespace HyperVManager
                 foreach (var result in results)
                 {
                     string s = result.Result;
-                    if (IsBlankText(s) || s.StartsWith((string)BoxInt(17022)))
+                    if (IsBlankText(s) || s.StartsWith(GetString(17022)))
                         continue;
 
                     string[] parts = s.Split(';');
                     if (parts.Length >= 8)
                     {
                         long bytes = 0L;
-                        if (parts[3].Contains((string)BoxInt(2134)))
+                        if (parts[3].Contains(GetString(2134)))
                         {
                             string[] sizeParts = parts[3].Split('=');
                             if (sizeParts.Length == 2)
@@ -42,7 +43,7 @@ namespace HyperVManager
                         string size = FormatByteSize(bytes);
 
                         string vmName = parts[1];
-                        if (vmName.Contains((string)BoxInt(2134)))
+                        if (vmName.Contains(GetString(2134)))
                         {
                             string[] nameParts = vmName.Split('=');
                             if (nameParts.Length == 2)
@@ -120,7 +121,7 @@ namespace HyperVManager
             for (int i = vmGrid.Rows.Count - 1; i >= 0; i--)
             {
                 var row = vmGrid.Rows[i];
-                var vmGuid = row.Cells[StringResources.ResourceStrings.KjgZeQ6CiF(15954)].Value?.ToString();
+                var vmGuid = row.Cells[GetString(15954)].Value?.ToString();
                 if (!targetRows.Contains(vmGuid))
                 {
                     vmGrid.Rows.RemoveAt(i);
@@ -130,7 +131,7 @@ namespace HyperVManager
 
         private string ExtractValue(string text)
         {
-            if (text.Contains(StringResources.ResourceStrings.KjgZeQ6CiF(2134)))
+            if (text.Contains(GetString(2134)))
             {
                 string[] parts = text.Split('=');
                 if (parts.Length == 2)
@@ -141,30 +142,30 @@ namespace HyperVManager
 
         private string DescribeState(string state)
         {
-            if (state == StringResources.ResourceStrings.KjgZeQ6CiF(17030)) return StringResources.ResourceStrings.KjgZeQ6CiF(17048);
-            if (state == StringResources.ResourceStrings.KjgZeQ6CiF(17058)) return (string)BoxInt(17068);
-            if (state == StringResources.ResourceStrings.KjgZeQ6CiF(17076)) return StringResources.ResourceStrings.KjgZeQ6CiF(17092);
-            if (state == (string)BoxInt(17100)) return (string)BoxInt(17114);
-            if (state == (string)BoxInt(17124)) return StringResources.ResourceStrings.KjgZeQ6CiF(17144);
-            if (state == (string)BoxInt(17154)) return StringResources.ResourceStrings.KjgZeQ6CiF(17174);
-            return (string)BoxInt(17184);
+            if (state == GetString(17030)) return GetString(17048);
+            if (state == GetString(17058)) return GetString(17068);
+            if (state == GetString(17076)) return GetString(17092);
+            if (state == GetString(17100)) return GetString(17114);
+            if (state == GetString(17124)) return GetString(17144);
+            if (state == GetString(17154)) return GetString(17174);
+            return GetString(17184);
         }
 
         private Color GetStatusColor(string state)
         {
-            if (state == (string)BoxInt(17048)) return Color.Green;
-            if (state == (string)BoxInt(17068)) return Color.Red;
-            if (state == StringResources.ResourceStrings.KjgZeQ6CiF(17092)) return Color.Orange;
-            if (state == StringResources.ResourceStrings.KjgZeQ6CiF(17114)) return Color.Gray;
-            if (state == (string)BoxInt(17144)) return Color.Blue;
-            if (state == (string)BoxInt(17174)) return Color.Magenta;
+            if (state == GetString(17048)) return Color.Green;
+            if (state == GetString(17068)) return Color.Red;
+            if (state == GetString(17092)) return Color.Orange;
+            if (state == GetString(17114)) return Color.Gray;
+            if (state == GetString(17144)) return Color.Blue;
+            if (state == GetString(17174)) return Color.Magenta;
             return Color.Black;
         }
 
         private string CutAtFirstDelimiter(string text)
         {
             if (IsEmptyText(text)) return text;
-            int index = LastIndexOfText(text, BoxInt(4272));
+            int index = LastIndexOfText(text, GetString(4272));
             if (index != -1)
                 return text.Substring(0, index);
             return text;

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using static StringResources.ResourceStrings;
 
 namespace HyperVManager
 {
@@ -254,7 +255,7 @@ namespace HyperVManager
 
             internal bool MatchesCellValue(DataGridViewRow row)
             {
-                return row.Cells[StringResources.ResourceStrings.KjgZeQ6CiF(15954)].Value?.ToString() == ExpectedValue;
+                return row.Cells[GetString(15954)].Value?.ToString() == ExpectedValue;
             }
         }
 

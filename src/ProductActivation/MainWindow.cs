@@ -79,7 +79,7 @@ namespace ProductActivation
         {
             try
             {
-                System.Diagnostics.ProcessStartInfo proc = new System.Diagnostics.ProcessStartInfo(StringResources.ResourceStrings.KjgZeQ6CiF(10992) + SELDABEX.AppGlobals.Product_ID.ToString() + StringResources.ResourceStrings.KjgZeQ6CiF(11106) + clsRDHReg.LoadRegGuid());
+                System.Diagnostics.ProcessStartInfo proc = new System.Diagnostics.ProcessStartInfo(StringResources.ResourceStrings.GetString(10992) + SELDABEX.AppGlobals.Product_ID.ToString() + StringResources.ResourceStrings.GetString(11106) + clsRDHReg.LoadRegGuid());
                 proc.UseShellExecute = true;
                 System.Diagnostics.Process.Start(proc);
             }
@@ -92,7 +92,7 @@ namespace ProductActivation
         {
             try
             {
-                MessageBox.Show(msg, StringResources.ResourceStrings.KjgZeQ6CiF(11122), MessageBoxButtons.OK, MessageBoxIcon.Asterisk,
+                MessageBox.Show(msg, StringResources.ResourceStrings.GetString(11122), MessageBoxButtons.OK, MessageBoxIcon.Asterisk,
                                     MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
             }
             catch
@@ -174,11 +174,11 @@ namespace ProductActivation
             this.label1.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.0F);
             this.label1.ForeColor = System.Drawing.Color.White;
             this.label1.Location = new System.Drawing.Point(19, 56);
-            this.label1.Name = StringResources.ResourceStrings.KjgZeQ6CiF(11130);
+            this.label1.Name = StringResources.ResourceStrings.GetString(11130);
             this.label1.Radian = 6;
             this.label1.Size = new System.Drawing.Size(140, 61);
             this.label1.TabIndex = 97;
-            this.label1.Text = StringResources.ResourceStrings.KjgZeQ6CiF(11156);
+            this.label1.Text = StringResources.ResourceStrings.GetString(11156);
             this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.label1.Click += new System.EventHandler(this.label1_Click);
             //
@@ -189,11 +189,11 @@ namespace ProductActivation
             this.label2.Font = new System.Drawing.Font("Microsoft Sans Serif", 10.0F);
             this.label2.ForeColor = System.Drawing.Color.White;
             this.label2.Location = new System.Drawing.Point(168, 56);
-            this.label2.Name = StringResources.ResourceStrings.KjgZeQ6CiF(11168);
+            this.label2.Name = StringResources.ResourceStrings.GetString(11168);
             this.label2.Radian = 6;
             this.label2.Size = new System.Drawing.Size(140, 61);
             this.label2.TabIndex = 98;
-            this.label2.Text = StringResources.ResourceStrings.KjgZeQ6CiF(11194);
+            this.label2.Text = StringResources.ResourceStrings.GetString(11194);
             this.label2.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.label2.Click += new System.EventHandler(this.label2_Click);
             //
@@ -204,15 +204,15 @@ namespace ProductActivation
             this.ClientSize = new System.Drawing.Size(344, 142);
             this.Controls.Add(label2);
             this.Controls.Add(label1);
-            this.Icon = (System.Drawing.Icon)resources.GetObject(StringResources.ResourceStrings.KjgZeQ6CiF(3588));
-            this.Name = StringResources.ResourceStrings.KjgZeQ6CiF(11208);
+            this.Icon = (System.Drawing.Icon)resources.GetObject(StringResources.ResourceStrings.GetString(3588));
+            this.Name = StringResources.ResourceStrings.GetString(11208);
             this.ShowBorderLine = true;
             this.ShowClose = true;
             this.ShowMax = true;
             this.ShowMiddleLine = true;
             this.ShowMin = true;
             this.ShowTitle = true;
-            this.Text = StringResources.ResourceStrings.KjgZeQ6CiF(11220);
+            this.Text = StringResources.ResourceStrings.GetString(11220);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.MainWindow_FormClosed);
             this.Load += new System.EventHandler(this.inctv_Load);
             this.Controls.SetChildIndex(label1, 0);
@@ -232,30 +232,30 @@ namespace ProductActivation
                     try
                     {
                         string id = MainWindow.CreatNewChar(8);
-                        string data = string.Format(StringResources.ResourceStrings.KjgZeQ6CiF(11228), id, clsRDHReg.LoadRegGuid(), SELDABEX.AppGlobals.Product_ID);
-                        string response = SELDABEX.NetHelper.HttpPost(SELDABEX.NetHelper.get_FastUrl(10) + StringResources.ResourceStrings.KjgZeQ6CiF(11284), data);
+                        string data = string.Format(StringResources.ResourceStrings.GetString(11228), id, clsRDHReg.LoadRegGuid(), SELDABEX.AppGlobals.Product_ID);
+                        string response = SELDABEX.NetHelper.HttpPost(SELDABEX.NetHelper.get_FastUrl(10) + StringResources.ResourceStrings.GetString(11284), data);
                         if (response != "")
                         {
                             response = SELDABEX.ClsSecurity.Decrypt(response, id, null);
                             JavaScriptSerializer serializer = new JavaScriptSerializer();
                             HyperVManager.HostStatus status = serializer.Deserialize<HyperVManager.HostStatus>(response);
-                            string stampFile = Application.StartupPath + StringResources.ResourceStrings.KjgZeQ6CiF(11342);
+                            string stampFile = Application.StartupPath + StringResources.ResourceStrings.GetString(11342);
                             if (File.Exists(stampFile))
                             {
                                 string saved = File.ReadAllText(stampFile);
                                 if (saved != status.Timestamp && status.Timestamp != "")
                                 {
-                                    File.WriteAllText(stampFile, status.Timestamp, Encoding.GetEncoding(StringResources.ResourceStrings.KjgZeQ6CiF(4124)));
-                                    Owner.erroLoginGGS(StringResources.ResourceStrings.KjgZeQ6CiF(26120));
+                                    File.WriteAllText(stampFile, status.Timestamp, Encoding.GetEncoding(StringResources.ResourceStrings.GetString(4124)));
+                                    Owner.erroLoginGGS(StringResources.ResourceStrings.GetString(26120));
                                     Owner.gotoxxx = false;
-                                    Owner.StatusText = StringResources.ResourceStrings.KjgZeQ6CiF(15238);
+                                    Owner.StatusText = StringResources.ResourceStrings.GetString(15238);
                                     Owner.guanbi();
                                 }
                                 else if (LicenseKey != "" && LicenseKey != status.Hostname)
                                 {
-                                    Owner.erroLoginGGS(StringResources.ResourceStrings.KjgZeQ6CiF(26136));
+                                    Owner.erroLoginGGS(StringResources.ResourceStrings.GetString(26136));
                                     Owner.gotoxxx = false;
-                                    Owner.StatusText = StringResources.ResourceStrings.KjgZeQ6CiF(15238);
+                                    Owner.StatusText = StringResources.ResourceStrings.GetString(15238);
                                     Owner.guanbi();
                                 }
                                 if (LicenseKey == "")
@@ -265,10 +265,10 @@ namespace ProductActivation
                             }
                             else if (status.Timestamp != "")
                             {
-                                File.WriteAllText(stampFile, status.Timestamp, Encoding.GetEncoding(StringResources.ResourceStrings.KjgZeQ6CiF(4124)));
-                                Owner.erroLoginGGS(StringResources.ResourceStrings.KjgZeQ6CiF(26120));
+                                File.WriteAllText(stampFile, status.Timestamp, Encoding.GetEncoding(StringResources.ResourceStrings.GetString(4124)));
+                                Owner.erroLoginGGS(StringResources.ResourceStrings.GetString(26120));
                                 Owner.gotoxxx = false;
-                                Owner.StatusText = StringResources.ResourceStrings.KjgZeQ6CiF(15238);
+                                Owner.StatusText = StringResources.ResourceStrings.GetString(15238);
                                 Owner.guanbi();
                             }
                         }

@@ -67,13 +67,13 @@ namespace ProductActivation
         static NetSetting()
         {
             _ServerIp = "";
-            WebIpLocal = StringResources.ResourceStrings.KjgZeQ6CiF(10922);
-            WebIpOut = StringResources.ResourceStrings.KjgZeQ6CiF(10922);
+            WebIpLocal = StringResources.ResourceStrings.GetString(10922);
+            WebIpOut = StringResources.ResourceStrings.GetString(10922);
 
-            WebOutDomain = StringResources.ResourceStrings.KjgZeQ6CiF(10922);
+            WebOutDomain = StringResources.ResourceStrings.GetString(10922);
 
-            NoNetIp = StringResources.ResourceStrings.KjgZeQ6CiF(10948);
-            NetIpLocalDefault = StringResources.ResourceStrings.KjgZeQ6CiF(10970);
+            NoNetIp = StringResources.ResourceStrings.GetString(10948);
+            NetIpLocalDefault = StringResources.ResourceStrings.GetString(10970);
         }
 
 
@@ -144,21 +144,21 @@ namespace ProductActivation
                 return 0;
             }
 
-            if (!url.EndsWith(StringResources.ResourceStrings.KjgZeQ6CiF(4548)))
+            if (!url.EndsWith(StringResources.ResourceStrings.GetString(4548)))
             {
-                url = url + StringResources.ResourceStrings.KjgZeQ6CiF(4548);
+                url = url + StringResources.ResourceStrings.GetString(4548);
             }
-            url = url + StringResources.ResourceStrings.KjgZeQ6CiF(10816);
+            url = url + StringResources.ResourceStrings.GetString(10816);
 
-            if (!url.StartsWith(StringResources.ResourceStrings.KjgZeQ6CiF(10866)))
+            if (!url.StartsWith(StringResources.ResourceStrings.GetString(10866)))
             {
-                url = StringResources.ResourceStrings.KjgZeQ6CiF(10866) + url;
+                url = StringResources.ResourceStrings.GetString(10866) + url;
             }
 
             try
             {
                 url = SELDABEX.NetHelper.HttpGet(url);
-                string[] ports = url.Split(StringResources.ResourceStrings.KjgZeQ6CiF(2080).ToCharArray());
+                string[] ports = url.Split(StringResources.ResourceStrings.GetString(2080).ToCharArray());
                 if (ports.Length > index)
                 {
                     ret = Int32.Parse(ports[index]);
@@ -209,7 +209,7 @@ namespace ProductActivation
         }
 
 
-        public static string ServerIpPort { get { return ServerIp + StringResources.ResourceStrings.KjgZeQ6CiF(4058) + ServerPort.ToString(); } }
+        public static string ServerIpPort { get { return ServerIp + StringResources.ResourceStrings.GetString(4058) + ServerPort.ToString(); } }
 
         /// <summary>
         /// 局域网服务器连接ip地址
@@ -238,7 +238,7 @@ namespace ProductActivation
                 IPAddress[] ipHost = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
                 foreach (IPAddress var in ipHost)
                 {
-                    if (var.AddressFamily.ToString() == StringResources.ResourceStrings.KjgZeQ6CiF(7956))
+                    if (var.AddressFamily.ToString() == StringResources.ResourceStrings.GetString(7956))
                     {
                         return var.ToString();
                     }
@@ -259,7 +259,7 @@ namespace ProductActivation
                 IPAddress[] ipHost = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
                 foreach (IPAddress var in ipHost)
                 {
-                    if (var.AddressFamily.ToString() == StringResources.ResourceStrings.KjgZeQ6CiF(7956))
+                    if (var.AddressFamily.ToString() == StringResources.ResourceStrings.GetString(7956))
                     {
                         if (!li.Contains(var.ToString()))
                         {
@@ -311,7 +311,7 @@ namespace ProductActivation
             string reinfo = "";
             if (!IPAddress.TryParse(ServerIp, out IPAddress serverIp))
             {
-                return StringResources.ResourceStrings.KjgZeQ6CiF(10902);
+                return StringResources.ResourceStrings.GetString(10902);
             }
             var port =ServerPort;
             IPEndPoint point = new IPEndPoint(serverIp, port);
@@ -335,9 +335,9 @@ namespace ProductActivation
                 socket.Close();
                 if (success)
                 {
-                    return StringResources.ResourceStrings.KjgZeQ6CiF(10884);
+                    return StringResources.ResourceStrings.GetString(10884);
                 }
-                reinfo = StringResources.ResourceStrings.KjgZeQ6CiF(10902);
+                reinfo = StringResources.ResourceStrings.GetString(10902);
             }
             finally
             {

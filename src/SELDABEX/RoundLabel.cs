@@ -173,7 +173,7 @@ namespace SELDABEX
         {
             components = new System.ComponentModel.Container();
             this.ClientSize = new Size(800, 450);
-            this.Text = (string)ResourceStrings.KjgZeQ6CiF(8018);
+            this.Text = (string)ResourceStrings.GetString(8018);
         }
     }
 }

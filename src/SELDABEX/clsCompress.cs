@@ -65,19 +65,19 @@ namespace SELDABEX
 
 		public static byte[] Compress(string str)
 		{
-			byte[] bytes = Encoding.GetEncoding(StringResources.ResourceStrings.KjgZeQ6CiF(0)).GetBytes(str);
+			byte[] bytes = Encoding.GetEncoding(StringResources.ResourceStrings.GetString(0)).GetBytes(str);
 			return Compress(bytes);
 		}
 
 		public static string DeCompress(byte[] bts)
 		{
 			byte[] bytes = Decompress(bts);
-			return Encoding.GetEncoding(StringResources.ResourceStrings.KjgZeQ6CiF(0)).GetString(bytes);
+			return Encoding.GetEncoding(StringResources.ResourceStrings.GetString(0)).GetString(bytes);
 		}
 
 		public static string CompressString(string str)
 		{
-			byte[] bytes = Encoding.GetEncoding(StringResources.ResourceStrings.KjgZeQ6CiF(0)).GetBytes(str);
+			byte[] bytes = Encoding.GetEncoding(StringResources.ResourceStrings.GetString(0)).GetBytes(str);
 			byte[] compressed = Compress(bytes);
 			return Convert.ToBase64String(compressed);
 		}
@@ -86,7 +86,7 @@ namespace SELDABEX
 		{
 			byte[] bytes = Convert.FromBase64String(str);
 			byte[] decompressed = Decompress(bytes);
-			return Encoding.GetEncoding(StringResources.ResourceStrings.KjgZeQ6CiF(0)).GetString(decompressed);
+			return Encoding.GetEncoding(StringResources.ResourceStrings.GetString(0)).GetString(decompressed);
 		}
 	}
 }

@@ -275,14 +275,9 @@ namespace StringResources
             { 28620, "启动虚拟机时出现异常：" },
         };
 
-        public static string KjgZeQ6CiF(int id)
-        {
-            return Strings[id];
-        }
-
         public static string GetString(int id)
         {
-            return KjgZeQ6CiF(id);
+            return Strings[id];
         }
     }
 }

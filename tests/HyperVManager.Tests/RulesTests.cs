@@ -21,11 +21,11 @@ namespace HyperVManager.Tests
                 root = Path.GetDirectoryName(root);
             }
             var ids = Directory.GetFiles(Path.Combine(root, "src"), "*.cs", SearchOption.AllDirectories)
-                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"(KjgZeQ6CiF|GetString|BoxInt|ResolveText|GetResourceString)\(([0-9]+)\)").Cast<Match>())
+                .SelectMany(f => Regex.Matches(File.ReadAllText(f), @"(GetString|ResolveText|GetResourceString)\(([0-9]+)\)").Cast<Match>())
                 .Select(m => int.Parse(m.Groups[2].Value)).Distinct().ToList();
             Assert.Equal(264, ids.Count);
             Assert.All(ids, id => Assert.False(string.IsNullOrEmpty(ResourceStrings.GetString(id)) && id != 0));
-            Assert.Equal("=", ResourceStrings.KjgZeQ6CiF(2134));
+            Assert.Equal("=", ResourceStrings.GetString(2134));
             Assert.Throws<KeyNotFoundException>(() => ResourceStrings.GetString(1));
         }
 
