@@ -26,16 +26,16 @@ private async void CloseSelectedVms()
             bool value = Convert.ToBoolean(row.Cells["ColumnSelect"].Value);
             if (value)
             {
-                ConnectionTaskRunner runner = new ConnectionTaskRunner();
+                VmStopper runner = new VmStopper();
                 runner.Owner = this;
-                runner.HostName = row.Cells["ColumnVMName"].Value.ToString();
-                await Task.Run(new Func<Task>(runner.StartTask));
+                runner.VmName = row.Cells["ColumnVMName"].Value.ToString();
+                await Task.Run(new Func<Task>(runner.StopVm));
             }
         }
     }
     catch (Exception ex)
     {
-        hostListTextBox.Text = hostListTextBox.Text + ResourceStrings.GetString(28562) + ex.Message + ResourceStrings.GetString(546) + Environment.NewLine;
+        logTextBox.Text = logTextBox.Text + ResourceStrings.GetString(28562) + ex.Message + ResourceStrings.GetString(546) + Environment.NewLine;
     }
 }
 
@@ -58,16 +58,16 @@ private async void StartButton_Click(object sender, EventArgs e)
             bool value = Convert.ToBoolean(row.Cells["ColumnSelect"].Value);
             if (value)
             {
-                ConnectionTaskStarter models = new ConnectionTaskStarter();
-                models.Owner = this;
-                models.HostName = row.Cells["ColumnVMName"].Value.ToString();
-                await Task.Run(new Func<Task>(models.StartTask));
+                VmStarter starter = new VmStarter();
+                starter.Owner = this;
+                starter.VmName = row.Cells["ColumnVMName"].Value.ToString();
+                await Task.Run(new Func<Task>(starter.StartVm));
             }
         }
     }
     catch (Exception ex)
     {
-        hostListTextBox.Text = hostListTextBox.Text + ResourceStrings.GetString(28620) + ex.Message + ResourceStrings.GetString(546) + Environment.NewLine;
+        logTextBox.Text = logTextBox.Text + ResourceStrings.GetString(28620) + ex.Message + ResourceStrings.GetString(546) + Environment.NewLine;
     }
 }
     }

@@ -12,13 +12,13 @@ namespace HyperVManager
 {
     public partial class MainForm : Form
     {
-        private async Task CleanupHyperVConfigurationAsync(string hostName)
+        private async Task CleanupHyperVConfigurationAsync(string vmName)
         {
             try
             {
                 HostQueries queries = new HostQueries();
                 queries.Owner = this;
-                queries.FirstCommand = GetString(26442) + hostName + GetString(26476);
+                queries.FirstCommand = GetString(26442) + vmName + GetString(26476);
                 List<PowerShellResult> pathResults = await Task.Run(() => queries.RunFirstCommand());
 
                 string directoryPath = "";
@@ -30,16 +30,16 @@ namespace HyperVManager
                 queries.SecondCommand = string.Concat(new string[]
                 {
                     GetString(26494),
-                    hostName,
+                    vmName,
                     GetString(26556),
-                    hostName,
+                    vmName,
                     GetString(26666)
                 });
                 await Task.Run(() => queries.RunSecondCommand());
 
-                AppendOutput(GetString(26904) + hostName + GetString(26922));
+                AppendOutput(GetString(26904) + vmName + GetString(26922));
 
-                queries.ThirdCommand = GetString(26942) + hostName + GetString(26980);
+                queries.ThirdCommand = GetString(26942) + vmName + GetString(26980);
                 List<PowerShellResult> checkResults = await Task.Run(() => queries.RunThirdCommand());
 
                 if (checkResults.Any(DelegateCache.Instance.IsErrorCheckE))
@@ -48,18 +48,18 @@ namespace HyperVManager
                     {
                         if (result.IsError)
                         {
-                            AppendOutput(GetString(27000) + hostName + GetString(27016) + result.Result);
+                            AppendOutput(GetString(27000) + vmName + GetString(27016) + result.Result);
                         }
                     }
                 }
                 else
                 {
-                    AppendOutput(GetString(27000) + hostName + GetString(27032));
+                    AppendOutput(GetString(27000) + vmName + GetString(27032));
                 }
 
                 if (string.IsNullOrEmpty(directoryPath))
                 {
-                    AppendOutput(GetString(27044) + hostName + GetString(27066));
+                    AppendOutput(GetString(27044) + vmName + GetString(27066));
                     return;
                 }
 
@@ -85,7 +85,7 @@ namespace HyperVManager
             }
             catch (Exception ex)
             {
-                AppendOutput(GetString(27222) + hostName + GetString(27232) + ex.Message);
+                AppendOutput(GetString(27222) + vmName + GetString(27232) + ex.Message);
             }
         }
     }

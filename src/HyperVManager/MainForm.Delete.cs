@@ -54,13 +54,13 @@ namespace HyperVManager
                         RowWorker worker = new RowWorker();
                         worker.Owner = this;
                         worker.Name = keyValue;
-                        await Task.Run(() => worker.StartVm());
-                        await Task.Run(() => worker.RestartVm());
+                        await Task.Run(() => worker.StopVm());
+                        await Task.Run(() => worker.DeleteVm());
                     }
                 }
                 catch (Exception ex)
                 {
-                    this.hostListTextBox.Text = this.hostListTextBox.Text + "\r\n" + ex.Message + Environment.NewLine;
+                    this.logTextBox.Text = this.logTextBox.Text + "\r\n" + ex.Message + Environment.NewLine;
                 }
             }
         }

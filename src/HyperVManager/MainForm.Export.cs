@@ -10,13 +10,13 @@ namespace HyperVManager
     public partial class MainForm : Form
     {
         // 导出 虚拟机
-        private async Task ExportVirtualMachineAsync(string hostName, string exportPath)
+        private async Task ExportVirtualMachineAsync(string vmName, string exportPath)
         {
             try
             {
-                AppendOutput($"{hostName}: 开始导出虚拟机...");
+                AppendOutput($"{vmName}: 开始导出虚拟机...");
 
-                string script = $"Export-VM -Name '{EscapePowerShellLiteral(hostName)}' -Path '{EscapePowerShellLiteral(exportPath)}' -Force";
+                string script = $"Export-VM -Name '{EscapePowerShellLiteral(vmName)}' -Path '{EscapePowerShellLiteral(exportPath)}' -Force";
 
                 var results = await Task.Run(() => InvokePowerShell(script));
 
@@ -32,26 +32,26 @@ namespace HyperVManager
                 }
                 else
                 {
-                    AppendOutput($"{hostName}: 虚拟机导出成功，保存到: {exportPath}\\{hostName}");
+                    AppendOutput($"{vmName}: 虚拟机导出成功，保存到: {exportPath}\\{vmName}");
                 }
             }
             catch (Exception ex)
             {
-                AppendOutput($"{hostName}: 导出过程出错 - {ex.Message}");
+                AppendOutput($"{vmName}: 导出过程出错 - {ex.Message}");
             }
         }
 
-        private async Task ExportVmInfoAsync(string hostName)
+        private async Task ExportVmInfoAsync(string vmName)
         {
             try
             {
-                AppendOutput($"{hostName}: 开始导出VM信息...");
+                AppendOutput($"{vmName}: 开始导出VM信息...");
 
                 // 导出VM信息
                 string script = $@"
                         try {{
                             # 获取VM基本信息
-                            $mv = Get-VM -Name '{EscapePowerShellLiteral(hostName)}'
+                            $mv = Get-VM -Name '{EscapePowerShellLiteral(vmName)}'
                             $vmName = $mv.Name
                             $Generation = $mv.Generation
                             $vmSecurity = Get-VMSecurity -VM $mv
@@ -145,7 +145,7 @@ namespace HyperVManager
                 {
                     foreach (var result in results.Where(r => r.IsError))
                     {
-                        AppendOutput($"{hostName}: 导出VM信息失败 - {result.Result}");
+                        AppendOutput($"{vmName}: 导出VM信息失败 - {result.Result}");
                     }
                     return;
                 }
@@ -153,11 +153,11 @@ namespace HyperVManager
                 {
                     AppendOutput(result.Result);
                 }
-                AppendOutput($"{hostName}: VM信息已导出");
+                AppendOutput($"{vmName}: VM信息已导出");
             }
             catch (Exception ex)
             {
-                AppendOutput($"{hostName}: 连接到主机时出错: {ex.Message}");
+                AppendOutput($"{vmName}: 连接到主机时出错: {ex.Message}");
             }
         }
 

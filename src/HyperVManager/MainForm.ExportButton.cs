@@ -38,14 +38,14 @@ namespace HyperVManager
                         }
 
                         anySelected = true;
-                        string hostName = row.Cells[GetString(15954)].Value.ToString();
+                        string vmName = row.Cells[GetString(15954)].Value.ToString();
                         string outputPath = Path.Combine(selectedPath, timestamp);
                         if (!Directory.Exists(outputPath))
                         {
                             Directory.CreateDirectory(outputPath);
                         }
 
-                        await ExportHostReportAsync(hostName, outputPath);
+                        await ExportVmReportAsync(vmName, outputPath);
                     }
 
                     if (!anySelected)

@@ -16,10 +16,10 @@ namespace HyperVManager
 	{
 		private async void B_加载vhd_Click(object sender, EventArgs e)
 		{
-			TextBox textBox = this.hostListTextBox;
+			TextBox textBox = this.logTextBox;
 			textBox.Text = textBox.Text + "开始读取虚拟机vhd地址\r\n" + Environment.NewLine;
 			await Task.Run(new Action(this.PollUntilReady));
-			TextBox textBox2 = this.hostListTextBox;
+			TextBox textBox2 = this.logTextBox;
 			textBox2.Text = textBox2.Text + "加载vhd命令已执行完毕\r\n" + Environment.NewLine;
 		}
 		private async void B_批量首关_Click(object sender, EventArgs e)
@@ -60,7 +60,7 @@ namespace HyperVManager
 			}
 			catch (Exception ex)
 			{
-				TextBox textBox = this.hostListTextBox;
+				TextBox textBox = this.logTextBox;
 				textBox.Text = string.Concat(new string[]
 				{
 					textBox.Text,

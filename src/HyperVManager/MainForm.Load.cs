@@ -33,7 +33,7 @@ namespace HyperVManager
             }
 
             this.Text = this.Text + GetString(546) + AppGlobals.VerSion + GetString(27710);
-            AccentColor = this.BtnStop.BackColor;
+            AccentColor = this.BtnDeleteVms.BackColor;
             SystemInfoReader.QueryWmiValue();
             this.previewBrowser.Url = new Uri(GetString(27718));
             this.previewBrowser.Refresh();
@@ -58,25 +58,25 @@ namespace HyperVManager
             }
             catch (Exception ex)
             {
-                TextBox logBox = this.hostListTextBox;
+                TextBox logBox = this.logTextBox;
                 logBox.Text = logBox.Text + GetString(27830) + ex.Message + GetString(546) + Environment.NewLine;
             }
         }
 
-        private async Task 同步数据to数据库(string hostName)
+        private async Task 同步数据to数据库(string vmName)
         {
             try
             {
                 HostProbe hostProbe = new HostProbe();
                 hostProbe.Owner = this;
-                AppendOutput(GetString(27404) + hostName + GetString(27416));
-                hostProbe.Command = GetString(11804) + hostName + GetString(27444);
+                AppendOutput(GetString(27404) + vmName + GetString(27416));
+                hostProbe.Command = GetString(11804) + vmName + GetString(27444);
                 await Task.Run<List<PowerShellResult>>(new Func<List<PowerShellResult>>(hostProbe.ReadOutput));
-                AppendOutput(GetString(27404) + hostName + GetString(27858));
+                AppendOutput(GetString(27404) + vmName + GetString(27858));
             }
             catch (Exception ex)
             {
-                AppendOutput(GetString(27874) + hostName + GetString(27646) + ex.Message);
+                AppendOutput(GetString(27874) + vmName + GetString(27646) + ex.Message);
             }
         }
     }

@@ -87,7 +87,7 @@ namespace HyperVManager
 
         private void ResizeInputBox()
         {
-            detailsPanel.Height = hostListTextBox.Font.Height * 3 + 8;
+            logPanel.Height = logTextBox.Font.Height * 3 + 8;
         }
 
         private void NumberRows()
@@ -116,19 +116,19 @@ namespace HyperVManager
             }
         }
 
-        private void OnGridCellMouseDown(object sender, DataGridViewCellMouseEventArgs e)
+        private void OnGridColumnHeaderClick(object sender, DataGridViewCellMouseEventArgs e)
         {
             if (vmGrid.Columns[e.ColumnIndex].Name == GetString(15884))
             {
-                ToggleRowsEnabled(sender, e);
+                InvertRowChecks(sender, e);
             }
         }
 
-        private void OnNoOpEvent(object sender, EventArgs e)
+        private void OnGridSorted(object sender, EventArgs e)
         {
         }
 
-        private void OnFormResize(object sender, EventArgs e)
+        private void OnGridResize(object sender, EventArgs e)
         {
             ResizeInputBox();
         }
@@ -139,7 +139,7 @@ namespace HyperVManager
         private void AddVM(VirtualMachineConfig config)
         {
             AppendOutput("已添加虚拟机：" + config.VMName);
-            RefreshVmList2();
+            ReadVmListIntoGrid();
         }
 
         /// <summary>

@@ -99,17 +99,17 @@ else {
             }
         }
 
-        [AsyncStateMachine(typeof(ExportHostRunner))]
+        [AsyncStateMachine(typeof(ExportVmRunner))]
         [DebuggerStepThrough]
-        private Task ExportHostReportAsync(string hostName, string exportPath)
+        private Task ExportVmReportAsync(string vmName, string exportPath)
         {
-            ExportHostRunner stateMachine = new ExportHostRunner();
+            ExportVmRunner stateMachine = new ExportVmRunner();
 
             stateMachine.builder = AsyncTaskMethodBuilder.Create();
 
             stateMachine.owner = this;
 
-            stateMachine.hostName = hostName;
+            stateMachine.vmName = vmName;
 
             stateMachine.exportPath = exportPath;
 
@@ -120,17 +120,17 @@ else {
             return stateMachine.builder.Task;
         }
 
-        [AsyncStateMachine(typeof(CleanupHostRunner))]
+        [AsyncStateMachine(typeof(DeleteVmRunner))]
         [DebuggerStepThrough]
-        private Task RefreshHostAsync(string hostName)
+        private Task DeleteVmAsync(string vmName)
         {
-            CleanupHostRunner stateMachine = new CleanupHostRunner();
+            DeleteVmRunner stateMachine = new DeleteVmRunner();
 
             stateMachine.builder = AsyncTaskMethodBuilder.Create();
 
             stateMachine.owner = this;
 
-            stateMachine.hostName = hostName;
+            stateMachine.vmName = vmName;
 
             stateMachine.state = -1;
 
@@ -141,7 +141,7 @@ else {
 
         [AsyncStateMachine(typeof(HostConnectState))]
         [DebuggerStepThrough]
-        private Task ConnectHostAsync(string hostName)
+        private Task ConnectHostAsync(string vmName)
         {
             HostConnectState stateMachine = new HostConnectState();
 
@@ -149,7 +149,7 @@ else {
 
             stateMachine.Owner = this;
 
-            stateMachine.hostName = hostName;
+            stateMachine.vmName = vmName;
 
             stateMachine.State = -1;
 
@@ -165,14 +165,14 @@ else {
 
             if (!isMxr)
             {
-                hostListTextBox.Text = hostListTextBox.Text + "ID 不能为空" + Environment.NewLine;
+                logTextBox.Text = logTextBox.Text + "ID 不能为空" + Environment.NewLine;
                 return;
             }
 
             bool hasInvalidIPv4 = isQ && (!IsValidIpAddress(commandType) || !isValidIPv4Address(ip));
             if (hasInvalidIPv4)
             {
-                hostListTextBox.Text = hostListTextBox.Text + " 不是有效的 IPv4 地址" + Environment.NewLine;
+                logTextBox.Text = logTextBox.Text + " 不是有效的 IPv4 地址" + Environment.NewLine;
                 return;
             }
 
@@ -188,11 +188,11 @@ else {
             {
                 string[] errors = InvokePowerShell(script).Where(r => r.IsError).Select(r => r.Result).ToArray();
                 if (errors.Length > 0) throw new Exception(string.Join(Environment.NewLine, errors));
-                hostListTextBox.Text = hostListTextBox.Text + "<" + id + "> " + IpPrefix + " " + (isQ ? commandType + " " + ip + " " + editIp + " " + macList : "执行完成") + Environment.NewLine;
+                logTextBox.Text = logTextBox.Text + "<" + id + "> " + IpPrefix + " " + (isQ ? commandType + " " + ip + " " + editIp + " " + macList : "执行完成") + Environment.NewLine;
             }
             catch (Exception ex)
             {
-                hostListTextBox.Text = hostListTextBox.Text + "<" + id + "> 执行失败：" + ex.Message + Environment.NewLine;
+                logTextBox.Text = logTextBox.Text + "<" + id + "> 执行失败：" + ex.Message + Environment.NewLine;
             }
 
         }

@@ -197,14 +197,14 @@ namespace HyperVManager
         #region 私有方法
         private void AppendOutput(string message)
         {
-            if (hostListTextBox.InvokeRequired)
+            if (logTextBox.InvokeRequired)
             {
-                hostListTextBox.Invoke(new Action<string>(AppendOutput), new object[] { message });
+                logTextBox.Invoke(new Action<string>(AppendOutput), new object[] { message });
                 return;
             }
-            hostListTextBox.AppendText(message + Environment.NewLine);
-            hostListTextBox.SelectionStart = hostListTextBox.Text.Length;
-            hostListTextBox.ScrollToCaret();
+            logTextBox.AppendText(message + Environment.NewLine);
+            logTextBox.SelectionStart = logTextBox.Text.Length;
+            logTextBox.ScrollToCaret();
         }
         #endregion
     }

@@ -30,14 +30,14 @@ namespace HyperVManager
 
 		private void RefreshVmList()
 		{
-			RefreshVmList2();
+			ReadVmListIntoGrid();
 		}
 
-		[AsyncStateMachine(typeof(AsyncClickHandler))]
+		[AsyncStateMachine(typeof(RefreshTickHandler))]
 		[DebuggerStepThrough]
-		private void OnFormLoadAsync(object sender, EventArgs e)
+		private void OnRefreshTimerTick(object sender, EventArgs e)
 		{
-			AsyncClickHandler obj = new AsyncClickHandler();
+			RefreshTickHandler obj = new RefreshTickHandler();
 			obj.Form = this;
 			obj.sender = sender;
 			obj.Args = e;
@@ -48,12 +48,12 @@ namespace HyperVManager
 
 		private void RefreshIfIdle()
 		{
-			RefreshVmList2();
+			ReadVmListIntoGrid();
 		}
 
 		private void PollUntilReady()
 		{
-			RefreshVmList2();
+			ReadVmListIntoGrid();
 		}
 
 		internal static object LoadRegisteredGuid()
@@ -404,12 +404,12 @@ namespace HyperVManager
 
 		internal static object GetZcjxQt(object status) => ((HostStatus)status).Qualifier;
 
-		internal static object GetDdRoaj()
+		internal static object GetRandomLetter()
 		{
 			return ProductActivation.ActivationForm.RandomLetter();
 		}
 
-		internal static object GetBwbOjX()
+		internal static object GetRandomDigit()
 		{
 			return ProductActivation.ActivationForm.RandomDigit();
 		}
@@ -535,7 +535,7 @@ namespace HyperVManager
 
 		internal static void ResumeControlLayout(object control, bool performLayout) => ((Control)control).ResumeLayout(performLayout);
 
-		private sealed partial class AsyncClickHandler : IAsyncStateMachine
+		private sealed partial class RefreshTickHandler : IAsyncStateMachine
 		{
 			public int State;
 

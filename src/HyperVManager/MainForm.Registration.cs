@@ -11,7 +11,7 @@ namespace HyperVManager
 {
     public partial class MainForm : Form
     {
-        private void OnVmCellClick(object sender, DataGridViewCellEventArgs e)
+        private void OnVmCellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
             string strValue;
             bool flag;
@@ -27,11 +27,11 @@ namespace HyperVManager
             if (flag)
             {
                 strValue = this.vmGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString();
-                ExecuteAndLog(strValue);
+                OpenVmConnect(strValue);
             }
         }
 
-        private void ExecuteAndLog(string serverName)
+        private void OpenVmConnect(string serverName)
         {
             try
             {
@@ -42,18 +42,18 @@ namespace HyperVManager
             catch (Exception ex)
             {
                 string message = string.Concat(new string[] { GetString(25070), serverName, GetString(25092), ex.Message, Environment.NewLine });
-                if (this.hostListTextBox.InvokeRequired)
+                if (this.logTextBox.InvokeRequired)
                 {
-                    this.hostListTextBox.Invoke(new MethodInvoker(() => this.hostListTextBox.AppendText(message)));
+                    this.logTextBox.Invoke(new MethodInvoker(() => this.logTextBox.AppendText(message)));
                 }
                 else
                 {
-                    this.hostListTextBox.AppendText(message);
+                    this.logTextBox.AppendText(message);
                 }
             }
         }
 
-        private void ToggleRowsEnabled(object sender, EventArgs e)
+        private void InvertRowChecks(object sender, EventArgs e)
         {
             if (!this.IsLoaded)
             {
@@ -93,34 +93,34 @@ namespace HyperVManager
                 if (flag2)
                 {
                     this.IsLoaded = false;
-                    this.BtnStop.BackColor = Color.Red;
-                    this.BtnRefresh.BackColor = Color.Red;
-                    this.BtnStart.BackColor = Color.Red;
-                    this.BtnPause.BackColor = Color.Red;
-                    this.BtnConnect.BackColor = Color.Red;
-                    this.BtnExit.BackColor = Color.Red;
-                    this.BtnSnapshot.BackColor = Color.Red;
-                    this.BtnImport.BackColor = Color.Red;
-                    this.BtnExport.BackColor = Color.Red;
-                    this.BtnRestart.BackColor = Color.Red;
-                    this.BtnSettings.BackColor = Color.Red;
-                    this.BtnDelete.BackColor = Color.Red;
+                    this.BtnDeleteVms.BackColor = Color.Red;
+                    this.BtnCheckpoint.BackColor = Color.Red;
+                    this.BtnReloadList.BackColor = Color.Red;
+                    this.BtnCheckAll.BackColor = Color.Red;
+                    this.BtnInvertChecks.BackColor = Color.Red;
+                    this.BtnRefreshList.BackColor = Color.Red;
+                    this.BtnExportVms.BackColor = Color.Red;
+                    this.BtnImportCsv.BackColor = Color.Red;
+                    this.BtnFirstBoot.BackColor = Color.Red;
+                    this.BtnStartVms.BackColor = Color.Red;
+                    this.BtnLoadConfig.BackColor = Color.Red;
+                    this.BtnRefreshInBackground.BackColor = Color.Red;
                     this.StatusLabel.ForeColor = Color.Red;
                 }
                 else
                 {
-                    this.BtnStop.BackColor = this.AccentColor;
-                    this.BtnRefresh.BackColor = this.AccentColor;
-                    this.BtnStart.BackColor = this.AccentColor;
-                    this.BtnPause.BackColor = this.AccentColor;
-                    this.BtnConnect.BackColor = this.AccentColor;
-                    this.BtnExit.BackColor = this.AccentColor;
-                    this.BtnSnapshot.BackColor = this.AccentColor;
-                    this.BtnImport.BackColor = this.AccentColor;
-                    this.BtnExport.BackColor = this.AccentColor;
-                    this.BtnRestart.BackColor = this.AccentColor;
-                    this.BtnSettings.BackColor = this.AccentColor;
-                    this.BtnDelete.BackColor = this.AccentColor;
+                    this.BtnDeleteVms.BackColor = this.AccentColor;
+                    this.BtnCheckpoint.BackColor = this.AccentColor;
+                    this.BtnReloadList.BackColor = this.AccentColor;
+                    this.BtnCheckAll.BackColor = this.AccentColor;
+                    this.BtnInvertChecks.BackColor = this.AccentColor;
+                    this.BtnRefreshList.BackColor = this.AccentColor;
+                    this.BtnExportVms.BackColor = this.AccentColor;
+                    this.BtnImportCsv.BackColor = this.AccentColor;
+                    this.BtnFirstBoot.BackColor = this.AccentColor;
+                    this.BtnStartVms.BackColor = this.AccentColor;
+                    this.BtnLoadConfig.BackColor = this.AccentColor;
+                    this.BtnRefreshInBackground.BackColor = this.AccentColor;
                     this.StatusLabel.ForeColor = Color.Black;
                 }
             }
@@ -130,18 +130,18 @@ namespace HyperVManager
                 if (synced)
                 {
                     this.IsLoaded = true;
-                    this.BtnStop.BackColor = this.AccentColor;
-                    this.BtnRefresh.BackColor = this.AccentColor;
-                    this.BtnStart.BackColor = this.AccentColor;
-                    this.BtnPause.BackColor = this.AccentColor;
-                    this.BtnConnect.BackColor = this.AccentColor;
-                    this.BtnExit.BackColor = this.AccentColor;
-                    this.BtnSnapshot.BackColor = this.AccentColor;
-                    this.BtnImport.BackColor = this.AccentColor;
-                    this.BtnExport.BackColor = this.AccentColor;
-                    this.BtnRestart.BackColor = this.AccentColor;
-                    this.BtnSettings.BackColor = this.AccentColor;
-                    this.BtnDelete.BackColor = this.AccentColor;
+                    this.BtnDeleteVms.BackColor = this.AccentColor;
+                    this.BtnCheckpoint.BackColor = this.AccentColor;
+                    this.BtnReloadList.BackColor = this.AccentColor;
+                    this.BtnCheckAll.BackColor = this.AccentColor;
+                    this.BtnInvertChecks.BackColor = this.AccentColor;
+                    this.BtnRefreshList.BackColor = this.AccentColor;
+                    this.BtnExportVms.BackColor = this.AccentColor;
+                    this.BtnImportCsv.BackColor = this.AccentColor;
+                    this.BtnFirstBoot.BackColor = this.AccentColor;
+                    this.BtnStartVms.BackColor = this.AccentColor;
+                    this.BtnLoadConfig.BackColor = this.AccentColor;
+                    this.BtnRefreshInBackground.BackColor = this.AccentColor;
                     this.StatusLabel.ForeColor = Color.Black;
                     if (!this.StatusLabel.Text.Contains(GetString(25130)))
                     {
@@ -153,18 +153,18 @@ namespace HyperVManager
                 {
                     this.StatusLabel.Text = GetString(25110);
                     this.IsLoaded = false;
-                    this.BtnStop.BackColor = Color.Red;
-                    this.BtnRefresh.BackColor = Color.Red;
-                    this.BtnStart.BackColor = Color.Red;
-                    this.BtnPause.BackColor = Color.Red;
-                    this.BtnConnect.BackColor = Color.Red;
-                    this.BtnExit.BackColor = Color.Red;
-                    this.BtnSnapshot.BackColor = Color.Red;
-                    this.BtnImport.BackColor = Color.Red;
-                    this.BtnExport.BackColor = Color.Red;
-                    this.BtnRestart.BackColor = Color.Red;
-                    this.BtnSettings.BackColor = Color.Red;
-                    this.BtnDelete.BackColor = Color.Red;
+                    this.BtnDeleteVms.BackColor = Color.Red;
+                    this.BtnCheckpoint.BackColor = Color.Red;
+                    this.BtnReloadList.BackColor = Color.Red;
+                    this.BtnCheckAll.BackColor = Color.Red;
+                    this.BtnInvertChecks.BackColor = Color.Red;
+                    this.BtnRefreshList.BackColor = Color.Red;
+                    this.BtnExportVms.BackColor = Color.Red;
+                    this.BtnImportCsv.BackColor = Color.Red;
+                    this.BtnFirstBoot.BackColor = Color.Red;
+                    this.BtnStartVms.BackColor = Color.Red;
+                    this.BtnLoadConfig.BackColor = Color.Red;
+                    this.BtnRefreshInBackground.BackColor = Color.Red;
                     this.StatusLabel.ForeColor = Color.Red;
                 }
             }

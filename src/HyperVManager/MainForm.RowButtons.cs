@@ -22,7 +22,7 @@ namespace HyperVManager
 
             if (e.RowIndex == -1) return;
 
-            context.HostName = dataGridView.Rows[e.RowIndex].Cells[GetString(15954)].Value.ToString();
+            context.VmName = dataGridView.Rows[e.RowIndex].Cells[GetString(15954)].Value.ToString();
 
             if (e.ColumnIndex == 14)
             {
@@ -31,10 +31,10 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult confirmResult = MessageBox.Show(GetString(26304) + context.HostName + GetString(26324), GetString(26334), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult confirmResult = MessageBox.Show(GetString(26304) + context.VmName + GetString(26324), GetString(26334), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (confirmResult == DialogResult.Yes)
                 {
-                    await Task.Run(() => context.StartFirstTask());
+                    await Task.Run(() => context.StopVm());
                 }
             }
             else if (e.ColumnIndex == 15)
@@ -44,10 +44,10 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult deletePromptResult = MessageBox.Show(GetString(26346) + context.HostName + GetString(26324), GetString(26366), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult deletePromptResult = MessageBox.Show(GetString(26346) + context.VmName + GetString(26324), GetString(26366), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (deletePromptResult == DialogResult.Yes)
                 {
-                    await Task.Run(() => context.StartSecondTask());
+                    await Task.Run(() => context.PauseVm());
                 }
             }
             else if (e.ColumnIndex == 16)
@@ -57,10 +57,10 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult applyPromptResult = MessageBox.Show(GetString(26378) + context.HostName + GetString(26324), GetString(26398), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult applyPromptResult = MessageBox.Show(GetString(26378) + context.VmName + GetString(26324), GetString(26398), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (applyPromptResult == DialogResult.Yes)
                 {
-                    await Task.Run(() => context.StartThirdTask());
+                    await Task.Run(() => context.RestartVm());
                 }
             }
             else if (e.ColumnIndex == 17)
@@ -70,10 +70,10 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult revertPromptResult = MessageBox.Show(GetString(26410) + context.HostName + GetString(26324), GetString(26430), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                DialogResult revertPromptResult = MessageBox.Show(GetString(26410) + context.VmName + GetString(26324), GetString(26430), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
                 if (revertPromptResult == DialogResult.Yes)
                 {
-                    await Task.Run(() => context.StartFourthTask());
+                    await Task.Run(() => context.ShowVmSettings());
                 }
             }
             else if (e.ColumnIndex == 18)
@@ -85,7 +85,7 @@ namespace HyperVManager
                 }
                 using (CheckpointForm checkpointForm = new CheckpointForm())
                 {
-                    checkpointForm.lblVMName.Text = context.HostName;
+                    checkpointForm.lblVMName.Text = context.VmName;
 
 
                     checkpointForm.StartPosition = FormStartPosition.CenterParent;
@@ -95,7 +95,7 @@ namespace HyperVManager
             }
             else if (e.ColumnIndex == 19)
             {
-                await Task.Run(() => context.RunOwnerAction());
+                await Task.Run(() => context.DeleteVm());
             }
         }
     }

@@ -44,70 +44,70 @@ namespace HyperVManager
         private async void OnRebootClick(object sender, EventArgs e)
         {
         }
-        private async void OnRefreshTick(object sender, EventArgs e)
+        private async void OnBackgroundRefreshClick(object sender, EventArgs e)
         {
             await RefreshInBackgroundAsync();
         }
-        private void ProcessHostListInput(object sender, EventArgs e)
+        private void TrimLogTextBox(object sender, EventArgs e)
         {
-            string[] lines = hostListTextBox.Text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+            string[] lines = logTextBox.Text.Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
             if (lines.Length >= 4)
             {
-                hostListTextBox.Text = string.Join(Environment.NewLine, lines.Skip(lines.Length - 3));
-                hostListTextBox.SelectionStart = hostListTextBox.Text.Length;
-                hostListTextBox.ScrollToCaret();
+                logTextBox.Text = string.Join(Environment.NewLine, lines.Skip(lines.Length - 3));
+                logTextBox.SelectionStart = logTextBox.Text.Length;
+                logTextBox.ScrollToCaret();
             }
         }
         private async void OnCheckpointClick(object sender, EventArgs e)
         {
         }
 
-        private async Task ConnectToHostAsync(string hostName)
+        private async Task StartVmAsync(string vmName)
         {
-            await RunVmCommandAsync(hostName, "启动虚拟机", "Start-VM -Name " + QuotePowerShellArgument(hostName));
+            await RunVmCommandAsync(vmName, "启动虚拟机", "Start-VM -Name " + QuotePowerShellArgument(vmName));
         }
 
-        private async Task GetHostStatusAsync(string hostName)
+        private async Task ShowVmSettingsAsync(string vmName)
         {
-            var results = await RunVmCommandAsync(hostName, "读取虚拟机配置", "Get-VM -Name " + QuotePowerShellArgument(hostName) + " | Format-List Name,State,ProcessorCount,MemoryStartup,MemoryAssigned,DynamicMemoryEnabled,Uptime,Path | Out-String -Stream");
+            var results = await RunVmCommandAsync(vmName, "读取虚拟机配置", "Get-VM -Name " + QuotePowerShellArgument(vmName) + " | Format-List Name,State,ProcessorCount,MemoryStartup,MemoryAssigned,DynamicMemoryEnabled,Uptime,Path | Out-String -Stream");
             foreach (var result in results.Where(r => !r.IsError && !string.IsNullOrWhiteSpace(r.Result)))
             {
-                AppendOutput($"{hostName}: {result.Result}");
+                AppendOutput($"{vmName}: {result.Result}");
             }
         }
 
-        private async Task RestartHostAsync(string hostName)
+        private async Task RestartVmAsync(string vmName)
         {
-            await RunVmCommandAsync(hostName, "重置虚拟机", "Restart-VM -Name " + QuotePowerShellArgument(hostName) + " -Force");
+            await RunVmCommandAsync(vmName, "重置虚拟机", "Restart-VM -Name " + QuotePowerShellArgument(vmName) + " -Force");
         }
 
-        private async Task ShutdownHostAsync(string hostName)
+        private async Task StopVmAsync(string vmName)
         {
-            await RunVmCommandAsync(hostName, "关闭虚拟机", "Stop-VM -Name " + QuotePowerShellArgument(hostName) + " -Force");
+            await RunVmCommandAsync(vmName, "关闭虚拟机", "Stop-VM -Name " + QuotePowerShellArgument(vmName) + " -Force");
         }
 
-        private async Task<List<PowerShellResult>> RunVmCommandAsync(string hostName, string action, string script)
+        private async Task<List<PowerShellResult>> RunVmCommandAsync(string vmName, string action, string script)
         {
             try
             {
-                AppendOutput($"{hostName}: 正在{action}...");
+                AppendOutput($"{vmName}: 正在{action}...");
                 var results = await Task.Run(() => InvokePowerShell(script));
                 if (results.Any(r => r.IsError))
                 {
                     foreach (var result in results.Where(r => r.IsError))
                     {
-                        AppendOutput($"{hostName}: {action}失败 - {result.Result}");
+                        AppendOutput($"{vmName}: {action}失败 - {result.Result}");
                     }
                 }
                 else
                 {
-                    AppendOutput($"{hostName}: {action}成功");
+                    AppendOutput($"{vmName}: {action}成功");
                 }
                 return results;
             }
             catch (Exception ex)
             {
-                AppendOutput($"{hostName}: {action}失败 - {ex.Message}");
+                AppendOutput($"{vmName}: {action}失败 - {ex.Message}");
                 return new List<PowerShellResult>();
             }
         }

@@ -10,7 +10,7 @@ namespace HyperVManager
 {
     public partial class MainForm : Form
     {
-        private void RefreshVmList2()
+        private void ReadVmListIntoGrid()
         {
             try
             {
@@ -21,7 +21,7 @@ namespace HyperVManager
 
                 List<PowerShellResult> results = InvokePowerShell(script);
                 batch.Rows = new List<object[]>();
-                batch.JcFFm4meey = new HashSet<string>();
+                batch.VmNames = new HashSet<string>();
                 int rowCounter = 1;
 
                 foreach (var result in results)
@@ -60,24 +60,24 @@ namespace HyperVManager
                         string placeholder = "";
 
                         batch.Rows.Add(new object[] { false, rowCounter++, stateText, vmName, placeholder, string.Empty, string.Empty, value5, size, details, ip, value6, value4, value0 });
-                        batch.JcFFm4meey.Add(vmName);
+                        batch.VmNames.Add(vmName);
                     }
                 }
 
                 if (vmGrid.InvokeRequired)
                     vmGrid.Invoke(new MethodInvoker(batch.FlushRows));
                 else
-                    SyncGridRows(batch.Rows, batch.JcFFm4meey);
+                    SyncGridRows(batch.Rows, batch.VmNames);
             }
             catch (Exception ex)
             {
                 var error = new ErrorContext();
                 error.Owner = this;
                 error.Exception = ex;
-                if (hostListTextBox.InvokeRequired)
-                    hostListTextBox.Invoke(new MethodInvoker(error.AppendErrorToLog));
+                if (logTextBox.InvokeRequired)
+                    logTextBox.Invoke(new MethodInvoker(error.AppendErrorToLog));
                 else
-                    hostListTextBox.AppendText(error.Exception.Message + Environment.NewLine);
+                    logTextBox.AppendText(error.Exception.Message + Environment.NewLine);
             }
 
             NumberRows();

@@ -10,7 +10,7 @@ namespace HyperVManager
 {
     public partial class MainForm : Form
     {
-        private sealed partial class AsyncClickHandler : IAsyncStateMachine
+        private sealed partial class RefreshTickHandler : IAsyncStateMachine
         {
             void IAsyncStateMachine.MoveNext()
             {
@@ -22,7 +22,7 @@ namespace HyperVManager
                         if (!Awaiter.IsCompleted)
                         {
                             State = 0;
-                            AsyncClickHandler stateMachine = this;
+                            RefreshTickHandler stateMachine = this;
                             Builder.AwaitUnsafeOnCompleted(ref Awaiter, ref stateMachine);
                             return;
                         }
@@ -77,7 +77,7 @@ namespace HyperVManager
             }
         }
 
-        private sealed class ExportHostRunner : IAsyncStateMachine
+        private sealed class ExportVmRunner : IAsyncStateMachine
         {
             public int state;
 
@@ -85,7 +85,7 @@ namespace HyperVManager
 
             public MainForm owner;
 
-            public string hostName;
+            public string vmName;
 
             public string exportPath;
 
@@ -97,11 +97,11 @@ namespace HyperVManager
                 {
                     if (state == -1)
                     {
-                        awaiter = owner.ExportVirtualMachineAsync(hostName, exportPath).GetAwaiter();
+                        awaiter = owner.ExportVirtualMachineAsync(vmName, exportPath).GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
                             state = 0;
-                            ExportHostRunner stateMachine = this;
+                            ExportVmRunner stateMachine = this;
                             builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
                             return;
                         }
@@ -109,11 +109,11 @@ namespace HyperVManager
                     if (state != 1)
                     {
                         awaiter.GetResult();
-                        awaiter = owner.ExportVmInfoAsync(hostName).GetAwaiter();
+                        awaiter = owner.ExportVmInfoAsync(vmName).GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
                             state = 1;
-                            ExportHostRunner stateMachine = this;
+                            ExportVmRunner stateMachine = this;
                             builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
                             return;
                         }
@@ -135,7 +135,7 @@ namespace HyperVManager
             }
         }
 
-        private sealed class CleanupHostRunner : IAsyncStateMachine
+        private sealed class DeleteVmRunner : IAsyncStateMachine
         {
             public int state;
 
@@ -143,7 +143,7 @@ namespace HyperVManager
 
             public MainForm owner;
 
-            public string hostName;
+            public string vmName;
 
             private TaskAwaiter awaiter;
 
@@ -153,11 +153,11 @@ namespace HyperVManager
                 {
                     if (state != 0)
                     {
-                        awaiter = owner.CleanupHyperVConfigurationAsync(hostName).GetAwaiter();
+                        awaiter = owner.CleanupHyperVConfigurationAsync(vmName).GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
                             state = 0;
-                            CleanupHostRunner stateMachine = this;
+                            DeleteVmRunner stateMachine = this;
                             builder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
                             return;
                         }
@@ -187,7 +187,7 @@ namespace HyperVManager
 
             public MainForm Owner;
 
-            public string hostName;
+            public string vmName;
 
             private TaskAwaiter awaiter;
 
@@ -197,7 +197,7 @@ namespace HyperVManager
                 {
                     if (State != 0)
                     {
-                        awaiter = Owner.ConnectToHostAsync(hostName).GetAwaiter();
+                        awaiter = Owner.StartVmAsync(vmName).GetAwaiter();
                         if (!awaiter.IsCompleted)
                         {
                             State = 0;
@@ -229,11 +229,11 @@ namespace HyperVManager
 
             public List<object[]> Rows;
 
-            public HashSet<string> JcFFm4meey;
+            public HashSet<string> VmNames;
 
             internal void FlushRows()
             {
-                Owner.SyncGridRows(Rows, JcFFm4meey);
+                Owner.SyncGridRows(Rows, VmNames);
             }
         }
 
@@ -245,7 +245,7 @@ namespace HyperVManager
 
             internal void AppendErrorToLog()
             {
-                Owner.hostListTextBox.AppendText(Exception.Message + Environment.NewLine);
+                Owner.logTextBox.AppendText(Exception.Message + Environment.NewLine);
             }
         }
 
@@ -263,55 +263,55 @@ namespace HyperVManager
         {
             public MainForm Owner;
 
-            public string HostName;
+            public string VmName;
 
-            internal Task StartFirstTask()
+            internal Task StopVm()
             {
-                return Owner.ShutdownHostAsync(HostName);
+                return Owner.StopVmAsync(VmName);
             }
 
-            internal Task StartSecondTask()
+            internal Task PauseVm()
             {
-                return Owner.RunVmCommandAsync(HostName, "暂停虚拟机", "Suspend-VM -Name " + QuotePowerShellArgument(HostName));
+                return Owner.RunVmCommandAsync(VmName, "暂停虚拟机", "Suspend-VM -Name " + QuotePowerShellArgument(VmName));
             }
 
-            internal Task StartThirdTask()
+            internal Task RestartVm()
             {
-                return Owner.RestartHostAsync(HostName);
+                return Owner.RestartVmAsync(VmName);
             }
 
-            internal Task StartFourthTask()
+            internal Task ShowVmSettings()
             {
-                return Owner.GetHostStatusAsync(HostName);
+                return Owner.ShowVmSettingsAsync(VmName);
             }
 
-            internal Task RunOwnerAction()
+            internal Task DeleteVm()
             {
-                return Owner.RefreshHostAsync(HostName);
-            }
-        }
-
-        private sealed class ConnectionTaskRunner
-        {
-            public MainForm Owner;
-
-            public string HostName;
-
-            internal Task StartTask()
-            {
-                return Owner.ShutdownHostAsync(HostName);
+                return Owner.DeleteVmAsync(VmName);
             }
         }
 
-        private sealed class ConnectionTaskStarter
+        private sealed class VmStopper
         {
             public MainForm Owner;
 
-            public string HostName;
+            public string VmName;
 
-            internal Task StartTask()
+            internal Task StopVm()
             {
-                return Owner.ConnectToHostAsync(HostName);
+                return Owner.StopVmAsync(VmName);
+            }
+        }
+
+        private sealed class VmStarter
+        {
+            public MainForm Owner;
+
+            public string VmName;
+
+            internal Task StartVm()
+            {
+                return Owner.StartVmAsync(VmName);
             }
         }
 
@@ -321,14 +321,14 @@ namespace HyperVManager
 
             public string Name;
 
-            internal Task StartVm()
+            internal Task StopVm()
             {
-                return Owner.ShutdownHostAsync(Name);
+                return Owner.StopVmAsync(Name);
             }
 
-            internal Task RestartVm()
+            internal Task DeleteVm()
             {
-                return Owner.RefreshHostAsync(Name);
+                return Owner.DeleteVmAsync(Name);
             }
         }
 
@@ -340,12 +340,12 @@ namespace HyperVManager
 
             internal Task StartVm()
             {
-                return Owner.ConnectToHostAsync(Name);
+                return Owner.StartVmAsync(Name);
             }
 
             internal Task StopVm()
             {
-                return Owner.ShutdownHostAsync(Name);
+                return Owner.StopVmAsync(Name);
             }
         }
 

@@ -28,7 +28,7 @@ namespace HyperVManager
 		private void StartRefreshTimer()
 		{
 			refreshTimer = new Timer();
-			refreshTimer.Tick += OnFormLoadAsync;
+			refreshTimer.Tick += OnRefreshTimerTick;
 			refreshTimer.Interval = 5000;
 			refreshTimer.Start();
 		}
@@ -161,53 +161,53 @@ namespace HyperVManager
 
 		private IContainer components;
 
-		private System.Windows.Forms.Panel bottomPanel;
+		private System.Windows.Forms.Panel buttonPanel;
 
 		private System.Windows.Forms.DataGridView vmGrid;
 
-		private System.Windows.Forms.Panel headerPanel;
+		private System.Windows.Forms.Panel browserPanel;
 
 		private System.Windows.Forms.Label titleLabel;
 
 		private System.Windows.Forms.Label statusLabel;
 
-		private System.Windows.Forms.Button BtnStart;
+		private System.Windows.Forms.Button BtnReloadList;
 
-		private System.Windows.Forms.TextBox hostListTextBox;
+		private System.Windows.Forms.TextBox logTextBox;
 
-		private System.Windows.Forms.Button BtnStop;
+		private System.Windows.Forms.Button BtnDeleteVms;
 
-		private System.Windows.Forms.Button BtnRestart;
+		private System.Windows.Forms.Button BtnStartVms;
 
-		private System.Windows.Forms.Button BtnPause;
+		private System.Windows.Forms.Button BtnCheckAll;
 
-		private System.Windows.Forms.Button BtnSnapshot;
+		private System.Windows.Forms.Button BtnExportVms;
 
-		private System.Windows.Forms.Button BtnExport;
+		private System.Windows.Forms.Button BtnFirstBoot;
 
-		private System.Windows.Forms.Button BtnImport;
+		private System.Windows.Forms.Button BtnImportCsv;
 
-		private System.Windows.Forms.Button BtnRefresh;
+		private System.Windows.Forms.Button BtnCheckpoint;
 
-		private System.Windows.Forms.Button BtnDelete;
+		private System.Windows.Forms.Button BtnRefreshInBackground;
 
 		private System.Windows.Forms.ToolTip hoverHints;
 
-		private System.Windows.Forms.Button BtnConnect;
+		private System.Windows.Forms.Button BtnInvertChecks;
 
-		private System.Windows.Forms.Button BtnSettings;
+		private System.Windows.Forms.Button BtnLoadConfig;
 
-		private System.Windows.Forms.Button BtnExit;
+		private System.Windows.Forms.Button BtnRefreshList;
 
-		private System.Windows.Forms.Panel toolbarPanel;
+		private System.Windows.Forms.Panel gridPanel;
 
-		private System.Windows.Forms.Panel detailsPanel;
+		private System.Windows.Forms.Panel logPanel;
 
 		private System.Windows.Forms.WebBrowser previewBrowser;
 
 		private System.Windows.Forms.Label StatusLabel;
 
-		private System.Windows.Forms.Button closeButton;
+		private System.Windows.Forms.Button BtnStopVms;
 
 		private static MainForm Instance;
 	}

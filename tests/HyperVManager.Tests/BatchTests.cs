@@ -16,7 +16,7 @@ namespace HyperVManager.Tests
                 Harness.Check(form, "web01", "db01");
                 using (Dialogs dialogs = new Dialogs())
                 {
-                    Harness.Click(form, "BtnRestart");
+                    Harness.Click(form, "BtnStartVms");
                     Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("db01: 启动虚拟机失败 - PowerShell 错误：无法启动 db01")), Harness.Log(form));
                     Assert.Contains("不建议使用本按钮启动", dialogs.All);
                 }
@@ -35,11 +35,11 @@ namespace HyperVManager.Tests
                 Harness.Check(form, "db01");
                 using (Dialogs dialogs = new Dialogs { Answer = DialogResult.No })
                 {
-                    Harness.Click(form, "closeButton");
+                    Harness.Click(form, "BtnStopVms");
                     Harness.Pump(500);
                     Assert.DoesNotContain("Stop-VM", Harness.Transcript);
                     dialogs.Answer = DialogResult.Yes;
-                    Harness.Click(form, "closeButton");
+                    Harness.Click(form, "BtnStopVms");
                     Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("db01: 关闭虚拟机成功")), Harness.Log(form));
                 }
                 Assert.Contains("Stop-VM -Name 'db01' -Force", Harness.Transcript);
@@ -61,7 +61,7 @@ namespace HyperVManager.Tests
                 Harness.Check(form, "web01");
                 using (new Dialogs())
                 {
-                    Harness.Click(form, "BtnStop");
+                    Harness.Click(form, "BtnDeleteVms");
                     Assert.True(Harness.WaitFor(() => !Directory.Exists(folder)), Harness.Log(form));
                 }
                 string transcript = Harness.Transcript;
@@ -83,7 +83,7 @@ namespace HyperVManager.Tests
                 Harness.Check(form, "web01");
                 using (new Dialogs())
                 {
-                    Harness.Click(form, "BtnExport");
+                    Harness.Click(form, "BtnFirstBoot");
                     Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("web01: 关闭虚拟机成功")), Harness.Log(form));
                 }
                 string transcript = Harness.Transcript;
@@ -101,8 +101,8 @@ namespace HyperVManager.Tests
                 MainForm form = Harness.StartMainForm();
                 using (Dialogs dialogs = new Dialogs())
                 {
-                    Harness.Click(form, "BtnStop");
-                    Harness.Click(form, "BtnExport");
+                    Harness.Click(form, "BtnDeleteVms");
+                    Harness.Click(form, "BtnFirstBoot");
                     Assert.True(Harness.WaitFor(() => dialogs.Messages.Count == 4), dialogs.All);
                     Assert.Contains("请先刷新虚拟机的基础信息!", dialogs.All);
                     Assert.Contains("未勾选任何虚拟机", dialogs.All);
@@ -124,10 +124,10 @@ namespace HyperVManager.Tests
                 MainForm form = Harness.StartMainForm();
                 using (Dialogs dialogs = new Dialogs { OnDialog = f => Dialogs.Choose(f, target) })
                 {
-                    Harness.Click(form, "BtnSnapshot");
+                    Harness.Click(form, "BtnExportVms");
                     Assert.True(Harness.WaitFor(() => dialogs.All.Contains("请先勾选要导出的虚拟机")), dialogs.All);
                     Harness.Check(form, "web01", "db01");
-                    Harness.Click(form, "BtnSnapshot");
+                    Harness.Click(form, "BtnExportVms");
                     Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("db01: 导出VM信息失败 - PowerShell 错误：找不到虚拟机 db01")), Harness.Log(form));
                 }
                 string folder = Directory.GetDirectories(target)[0];

@@ -48,7 +48,7 @@ namespace HyperVManager.Tests
                 MainForm form = Harness.StartMainForm();
                 DataGridView grid = Harness.Grid(form);
                 ((Timer)Harness.Get(form, "refreshTimer")).Stop();
-                foreach (string button in new[] { "BtnStart", "BtnExit", "BtnDelete" })
+                foreach (string button in new[] { "BtnReloadList", "BtnRefreshList", "BtnRefreshInBackground" })
                 {
                     Harness.Replies("match ^Get-VM \\| ForEach-Object\nout Id=1;Name=" + button + ";State=Running;Size=0;Uptime=0;IPAddresses=;Generation=2;IPv4=\n");
                     Harness.Click(form, button);
@@ -68,14 +68,14 @@ namespace HyperVManager.Tests
                 MainForm form = Harness.StartMainForm();
                 DataGridView grid = Harness.Grid(form);
                 object[] Checks() => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ColumnSelect"].Value).ToArray();
-                Harness.Click(form, "BtnPause");
+                Harness.Click(form, "BtnCheckAll");
                 Assert.Equal(new object[] { true, true }, Checks());
-                Harness.Click(form, "BtnPause");
+                Harness.Click(form, "BtnCheckAll");
                 Assert.Equal(new object[] { false, false }, Checks());
                 grid.Rows[1].Cells["ColumnSelect"].Value = true;
-                Harness.Click(form, "BtnConnect");
+                Harness.Click(form, "BtnInvertChecks");
                 Assert.Equal(new object[] { true, false }, Checks());
-                Harness.Call(form, "OnGridCellMouseDown", grid, new DataGridViewCellMouseEventArgs(0, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
+                Harness.Call(form, "OnGridColumnHeaderClick", grid, new DataGridViewCellMouseEventArgs(0, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
                 Assert.Equal(new object[] { false, true }, Checks());
 
                 grid.CurrentCell = grid.Rows[0].Cells["ColumnSelect"];
@@ -140,12 +140,12 @@ namespace HyperVManager.Tests
                     Assert.Equal("web01", opened);
                     opened = null;
                     Harness.Grid(form).ClearSelection();
-                    Harness.Click(form, "BtnRefresh");
+                    Harness.Click(form, "BtnCheckpoint");
                     Assert.True(Harness.WaitFor(() => dialogs.All.Contains("请先在列表中选择一台虚拟机")), dialogs.All);
                     Harness.Pump(300);
                     Assert.Null(opened);
                     Harness.Grid(form).Rows[1].Selected = true;
-                    Harness.Click(form, "BtnRefresh");
+                    Harness.Click(form, "BtnCheckpoint");
                     Assert.True(Harness.WaitFor(() => opened != null));
                     Assert.Equal("db01", opened);
                 }
@@ -164,7 +164,7 @@ namespace HyperVManager.Tests
             {
                 using (MainForm form = new MainForm())
                 {
-                    TextBox log = (TextBox)Harness.Get(form, "hostListTextBox");
+                    TextBox log = (TextBox)Harness.Get(form, "logTextBox");
                     Harness.Call(form, "ShowCommandOutput", true, "vm-7", "10.0.0.254", "2001:db8::1", "8.8.8.8", "255.255.255.0", null);
                     Assert.Contains("不是有效的 IPv4 地址", log.Text);
                     Assert.Equal("", Harness.Transcript);
@@ -182,7 +182,7 @@ namespace HyperVManager.Tests
             Harness.OnUi(() =>
             {
                 MainForm form = Harness.StartMainForm();
-                Harness.Call(form, "OnVmCellClick", Harness.Grid(form), new DataGridViewCellEventArgs(3, 1));
+                Harness.Call(form, "OnVmCellDoubleClick", Harness.Grid(form), new DataGridViewCellEventArgs(3, 1));
                 Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("打开虚拟机连接 db01 失败：")), Harness.Log(form));
                 Harness.Close(form);
             });

@@ -142,7 +142,7 @@ namespace HyperVManager.Tests
         public static MainForm StartMainForm(bool licensed = true)
         {
             MainForm form = new MainForm();
-            TextBox box = (TextBox)Get(form, "hostListTextBox");
+            TextBox box = (TextBox)Get(form, "logTextBox");
             System.Text.StringBuilder history = new System.Text.StringBuilder();
             box.TextChanged += (s, e) => history.AppendLine(box.Text);
             logs[form] = history;

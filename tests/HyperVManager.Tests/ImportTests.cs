@@ -25,7 +25,7 @@ namespace HyperVManager.Tests
                 MainForm form = Harness.StartMainForm();
                 using (new Dialogs { OnDialog = f => Dialogs.Choose(f, csv) })
                 {
-                    Harness.Click(form, "BtnImport");
+                    Harness.Click(form, "BtnImportCsv");
                     Assert.True(Harness.WaitFor(() => Harness.Log(form).Contains("最大带宽 10MB/s 小于最小带宽 100MB/s，跳过创建")), Harness.Log(form));
                 }
                 string log = Harness.Log(form);
@@ -52,7 +52,7 @@ namespace HyperVManager.Tests
                 MainForm form = Harness.StartMainForm();
                 using (Dialogs dialogs = new Dialogs { OnDialog = f => Dialogs.Choose(f, csv) })
                 {
-                    Harness.Click(form, "BtnSettings");
+                    Harness.Click(form, "BtnLoadConfig");
                     Assert.True(Harness.WaitFor(() => dialogs.All.Contains("导入失败")), dialogs.All);
                 }
                 Assert.DoesNotContain("New-VM -Name", Harness.Transcript);

@@ -32,7 +32,7 @@ namespace HyperVManager.Tests
                     MainForm form = Harness.StartMainForm(licensed: false);
                     Assert.False(form.IsLoaded);
                     Assert.False(form.IsDirty);
-                    Assert.Equal(Color.Red, ((Button)Harness.Get(form, "BtnRestart")).BackColor);
+                    Assert.Equal(Color.Red, ((Button)Harness.Get(form, "BtnStartVms")).BackColor);
                     Assert.Equal(Color.Red, ((Label)Harness.Get(form, "StatusLabel")).ForeColor);
                     Assert.Equal(before + 1, Harness.Requests("/yxpt/bback/regApply.ashx"));
                     Assert.False((bool)Harness.Call(form, "TryLoadSettings", ""));
@@ -58,7 +58,7 @@ namespace HyperVManager.Tests
                 Form opened = null;
                 using (new Dialogs { OnDialog = f => { opened = f; f.Close(); } })
                 {
-                    Harness.Click(form, "BtnRestart");
+                    Harness.Click(form, "BtnStartVms");
                 }
                 Assert.IsType<MainWindow>(opened);
                 Assert.Equal("未注册，请先激活", status.Text);

@@ -35,7 +35,7 @@ namespace HyperVManager.Tests
 
                 Assert.False(form.IsLoaded);
                 Assert.Equal("未注册，请先激活", ((Label)Harness.Get(form, "StatusLabel")).Text);
-                Assert.Equal(Color.Red, ((Button)Harness.Get(form, "BtnStop")).BackColor);
+                Assert.Equal(Color.Red, ((Button)Harness.Get(form, "BtnDeleteVms")).BackColor);
                 Harness.Close(form);
             });
         }
