@@ -36,8 +36,7 @@ namespace HyperVManager
                         return;
                     }
 
-                    bool flag = createVMForm.ButtonState == "新建虚拟机并启动";
-                    if (flag)
+                    if (createVMForm.ButtonState == "新建虚拟机并启动")
                     {
                         VirtualMachineConfig virtualMachineConfig = createVMForm.VMConfig;
                         LoadingDialog loadingDialog = new LoadingDialog("正在创建虚拟机并自动启动...");
@@ -56,7 +55,7 @@ namespace HyperVManager
                                 }
                                 Task.Delay(3000).Wait();
                                 AddVM(virtualMachineConfig);
-                                bool num = vmAutomationHelper.StartVMAsync(virtualMachineConfig.VMName).GetAwaiter().GetResult();
+                                vmAutomationHelper.StartVMAsync(virtualMachineConfig.VMName).GetAwaiter().GetResult();
                                 if (isLogShow)
                                 {
                                     Invoke(new Action(() => statusLabel.Text = "正在检测 IP（静默）..."));
@@ -127,8 +126,7 @@ namespace HyperVManager
             }
             catch (Exception ex)
             {
-                Exception ex2 = ex;
-                MessageBox.Show("创建虚拟机失败：" + ex2.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show("创建虚拟机失败：" + ex.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
         }
     }

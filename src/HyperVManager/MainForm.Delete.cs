@@ -19,8 +19,7 @@ namespace HyperVManager
             }
 
             System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show("确定是否现在进行虚拟机的删除操作？", "删除虚拟机", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Exclamation);
-            bool isNo = (result == System.Windows.Forms.DialogResult.No);
-            if (isNo == true)
+            if (result == System.Windows.Forms.DialogResult.No)
             {
                 return;
             }
@@ -32,13 +31,9 @@ namespace HyperVManager
                     //将勾选的虚拟机存贮到vmdist列表
                     foreach (System.Windows.Forms.DataGridViewRow dataGridViewRow in this.vmGrid.Rows)
                     {
-                        Boolean bol;
-                        String bh;
-                        bol = Convert.ToBoolean(dataGridViewRow.Cells["ColumnSelect"].Value);
-                        if (bol) //判断是否选中
+                        if (Convert.ToBoolean(dataGridViewRow.Cells["ColumnSelect"].Value)) //判断是否选中
                         {
-                            bh = dataGridViewRow.Cells["ColumnVMName"].Value.ToString();
-                            vmdist.Add(bh);
+                            vmdist.Add(dataGridViewRow.Cells["ColumnVMName"].Value.ToString());
                         }
                     }
 

@@ -16,36 +16,30 @@ namespace HyperVManager
 	{
 		private async void B_加载vhd_Click(object sender, EventArgs e)
 		{
-			TextBox textBox = this.logTextBox;
-			textBox.Text = textBox.Text + "开始读取虚拟机vhd地址\r\n" + Environment.NewLine;
+			this.logTextBox.Text = this.logTextBox.Text + "开始读取虚拟机vhd地址\r\n" + Environment.NewLine;
 			await Task.Run(new Action(this.PollUntilReady));
-			TextBox textBox2 = this.logTextBox;
-			textBox2.Text = textBox2.Text + "加载vhd命令已执行完毕\r\n" + Environment.NewLine;
+			this.logTextBox.Text = this.logTextBox.Text + "加载vhd命令已执行完毕\r\n" + Environment.NewLine;
 		}
 		private async void B_批量首关_Click(object sender, EventArgs e)
 		{
-			bool flag = this.IsLoaded;
-			if (!flag)
+			if (!this.IsLoaded)
 			{
 				this.RefreshStatus();
 				return;
 			}
 			DialogResult dialogResult = MessageBox.Show("是否清空文本框数据？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation);
-			bool flag2 = dialogResult == DialogResult.No;
-			if (flag2)
+			if (dialogResult == DialogResult.No)
 			{
 				return;
 			}
 			try
 			{
 				bool found = false;
-				foreach (object obj in this.vmGrid.Rows)
+				foreach (DataGridViewRow dataGridViewRow in this.vmGrid.Rows)
 				{
-					DataGridViewRow dataGridViewRow = (DataGridViewRow)obj;
-					bool flag3 = Convert.ToBoolean(dataGridViewRow.Cells["ColumnSelect"].Value);
-					if (flag3)
+					if (Convert.ToBoolean(dataGridViewRow.Cells["ColumnSelect"].Value))
 					{
-						MainForm.ClickContext clickContext = new MainForm.ClickContext();
+						ClickContext clickContext = new ClickContext();
 						clickContext.Owner = this;
 						found = true;
 						clickContext.Name = dataGridViewRow.Cells["ColumnVMName"].Value.ToString();
@@ -60,10 +54,9 @@ namespace HyperVManager
 			}
 			catch (Exception ex)
 			{
-				TextBox textBox = this.logTextBox;
-				textBox.Text = string.Concat(new string[]
+				this.logTextBox.Text = string.Concat(new string[]
 				{
-					textBox.Text,
+					this.logTextBox.Text,
 					"出现异常：",
 					ex.Message,
 					Environment.NewLine,

@@ -58,8 +58,7 @@ namespace HyperVManager
             }
             catch (Exception ex)
             {
-                TextBox logBox = this.logTextBox;
-                logBox.Text = logBox.Text + GetString(27830) + ex.Message + GetString(546) + Environment.NewLine;
+                this.logTextBox.Text = this.logTextBox.Text + GetString(27830) + ex.Message + GetString(546) + Environment.NewLine;
             }
         }
 

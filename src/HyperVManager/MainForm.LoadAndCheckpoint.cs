@@ -81,7 +81,7 @@ namespace HyperVManager
                 }
 
                 checkpointForm.StartPosition = FormStartPosition.CenterParent;
-                var result = checkpointForm.ShowDialog(this);
+                checkpointForm.ShowDialog(this);
             }
         }
         #endregion

@@ -159,17 +159,15 @@ else {
         }
 
 
-        private void ShowCommandOutput(bool isQ, string id, string commandType, string ip, string editIp = null, string IpPrefix = null, string[] macs = null)
+        private void ChangeNicIpAddress(bool isStaticIp, string id, string gateway, string ip, string dns = null, string subnetMask = null, string[] macs = null)
         {
-            bool isMxr = !string.IsNullOrEmpty(id);
-
-            if (!isMxr)
+            if (string.IsNullOrEmpty(id))
             {
                 logTextBox.Text = logTextBox.Text + "ID 不能为空" + Environment.NewLine;
                 return;
             }
 
-            bool hasInvalidIPv4 = isQ && (!IsValidIpAddress(commandType) || !isValidIPv4Address(ip));
+            bool hasInvalidIPv4 = isStaticIp && (!IsValidIpAddress(gateway) || !isValidIPv4Address(ip));
             if (hasInvalidIPv4)
             {
                 logTextBox.Text = logTextBox.Text + " 不是有效的 IPv4 地址" + Environment.NewLine;
@@ -181,14 +179,14 @@ else {
 
             string script = CommandPatterns.Commands.FormatCommand(
                 "virtual_machine_nic_change_ip_address",
-                id, IpPrefix, IpPrefix, IpPrefix, isQ.ToString(), commandType, ip, editIp, macList
+                id, subnetMask, subnetMask, subnetMask, isStaticIp.ToString(), gateway, ip, dns, macList
             );
 
             try
             {
                 string[] errors = InvokePowerShell(script).Where(r => r.IsError).Select(r => r.Result).ToArray();
                 if (errors.Length > 0) throw new Exception(string.Join(Environment.NewLine, errors));
-                logTextBox.Text = logTextBox.Text + "<" + id + "> " + IpPrefix + " " + (isQ ? commandType + " " + ip + " " + editIp + " " + macList : "执行完成") + Environment.NewLine;
+                logTextBox.Text = logTextBox.Text + "<" + id + "> " + subnetMask + " " + (isStaticIp ? gateway + " " + ip + " " + dns + " " + macList : "执行完成") + Environment.NewLine;
             }
             catch (Exception ex)
             {
@@ -198,9 +196,9 @@ else {
         }
 
 
-        private int CountNetmaskBits(string host)
+        private int CountNetmaskBits(string netmask)
         {
-            string[] arrString = host.Split('.');
+            string[] arrString = netmask.Split('.');
             int num = 0;
             for (int i = 0; i < arrString.Length; i++)
             {

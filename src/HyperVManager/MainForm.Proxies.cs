@@ -37,13 +37,13 @@ namespace HyperVManager
 		[DebuggerStepThrough]
 		private void OnRefreshTimerTick(object sender, EventArgs e)
 		{
-			RefreshTickHandler obj = new RefreshTickHandler();
-			obj.Form = this;
-			obj.sender = sender;
-			obj.Args = e;
-			obj.Builder = AsyncVoidMethodBuilder.Create();
-			obj.State = -1;
-			obj.Builder.Start(ref obj);
+			RefreshTickHandler stateMachine = new RefreshTickHandler();
+			stateMachine.Form = this;
+			stateMachine.sender = sender;
+			stateMachine.Args = e;
+			stateMachine.Builder = AsyncVoidMethodBuilder.Create();
+			stateMachine.State = -1;
+			stateMachine.Builder.Start(ref stateMachine);
 		}
 
 		private void RefreshIfIdle()

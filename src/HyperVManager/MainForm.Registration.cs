@@ -13,35 +13,23 @@ namespace HyperVManager
     {
         private void OnVmCellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
-            string strValue;
-            bool flag;
             if (e.RowIndex >= 0 && (e.ColumnIndex == 3) && this.vmGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value != null)
             {
-                flag = true;
-            }
-            else
-            {
-                flag = false;
-            }
-
-            if (flag)
-            {
-                strValue = this.vmGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString();
-                OpenVmConnect(strValue);
+                OpenVmConnect(this.vmGrid.Rows[e.RowIndex].Cells[e.ColumnIndex].Value.ToString());
             }
         }
 
-        private void OpenVmConnect(string serverName)
+        private void OpenVmConnect(string vmName)
         {
             try
             {
                 string fileName = GetString(25014);
-                string arguments = GetString(25044) + (serverName ?? string.Empty).Replace("\"", string.Empty) + GetString(4908);
+                string arguments = GetString(25044) + (vmName ?? string.Empty).Replace("\"", string.Empty) + GetString(4908);
                 Process.Start(fileName, arguments);
             }
             catch (Exception ex)
             {
-                string message = string.Concat(new string[] { GetString(25070), serverName, GetString(25092), ex.Message, Environment.NewLine });
+                string message = string.Concat(new string[] { GetString(25070), vmName, GetString(25092), ex.Message, Environment.NewLine });
                 if (this.logTextBox.InvokeRequired)
                 {
                     this.logTextBox.Invoke(new MethodInvoker(() => this.logTextBox.AppendText(message)));

@@ -18,11 +18,9 @@ namespace HyperVManager
             CellEditContext context = new CellEditContext();
             context.Owner = this;
 
-            DataGridView dataGridView = vmGrid;
-
             if (e.RowIndex == -1) return;
 
-            context.VmName = dataGridView.Rows[e.RowIndex].Cells[GetString(15954)].Value.ToString();
+            context.VmName = vmGrid.Rows[e.RowIndex].Cells[GetString(15954)].Value.ToString();
 
             if (e.ColumnIndex == 14)
             {
@@ -31,8 +29,8 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult confirmResult = MessageBox.Show(GetString(26304) + context.VmName + GetString(26324), GetString(26334), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                if (confirmResult == DialogResult.Yes)
+                DialogResult stopPromptResult = MessageBox.Show(GetString(26304) + context.VmName + GetString(26324), GetString(26334), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (stopPromptResult == DialogResult.Yes)
                 {
                     await Task.Run(() => context.StopVm());
                 }
@@ -44,8 +42,8 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult deletePromptResult = MessageBox.Show(GetString(26346) + context.VmName + GetString(26324), GetString(26366), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                if (deletePromptResult == DialogResult.Yes)
+                DialogResult pausePromptResult = MessageBox.Show(GetString(26346) + context.VmName + GetString(26324), GetString(26366), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (pausePromptResult == DialogResult.Yes)
                 {
                     await Task.Run(() => context.PauseVm());
                 }
@@ -57,8 +55,8 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult applyPromptResult = MessageBox.Show(GetString(26378) + context.VmName + GetString(26324), GetString(26398), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                if (applyPromptResult == DialogResult.Yes)
+                DialogResult resetPromptResult = MessageBox.Show(GetString(26378) + context.VmName + GetString(26324), GetString(26398), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (resetPromptResult == DialogResult.Yes)
                 {
                     await Task.Run(() => context.RestartVm());
                 }
@@ -70,8 +68,8 @@ namespace HyperVManager
                     RefreshStatus();
                     return;
                 }
-                DialogResult revertPromptResult = MessageBox.Show(GetString(26410) + context.VmName + GetString(26324), GetString(26430), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                if (revertPromptResult == DialogResult.Yes)
+                DialogResult settingsPromptResult = MessageBox.Show(GetString(26410) + context.VmName + GetString(26324), GetString(26430), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+                if (settingsPromptResult == DialogResult.Yes)
                 {
                     await Task.Run(() => context.ShowVmSettings());
                 }
@@ -90,7 +88,7 @@ namespace HyperVManager
 
                     checkpointForm.StartPosition = FormStartPosition.CenterParent;
 
-                    DialogResult result = checkpointForm.ShowDialog(this);
+                    checkpointForm.ShowDialog(this);
                 }
             }
             else if (e.ColumnIndex == 19)

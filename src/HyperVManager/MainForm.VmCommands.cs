@@ -16,8 +16,7 @@ namespace HyperVManager
 
         private void ToggleAllRows(object sender, EventArgs e)
         {
-            bool notLoaded = !IsLoaded;
-            if (notLoaded)
+            if (!IsLoaded)
             {
                 RefreshStatus();
                 return;

@@ -52,14 +52,14 @@ namespace HyperVManager
 
                         string details = QueryVmDetails(vmName);
                         string stateText = DescribeState(ExtractValue(parts[2]));
-                        string value5 = ExtractValue(parts[5]);
+                        string ipAddresses = ExtractValue(parts[5]);
                         string ip = FirstIPv4Address(ExtractValue(parts[7]));
-                        string value6 = ExtractValue(parts[6]);
-                        string value4 = CutAtFirstDelimiter(ExtractValue(parts[4]));
-                        string value0 = ExtractValue(parts[0]);
+                        string extraValue = ExtractValue(parts[6]);
+                        string uptime = CutAtLastDelimiter(ExtractValue(parts[4]));
+                        string vmId = ExtractValue(parts[0]);
                         string placeholder = "";
 
-                        batch.Rows.Add(new object[] { false, rowCounter++, stateText, vmName, placeholder, string.Empty, string.Empty, value5, size, details, ip, value6, value4, value0 });
+                        batch.Rows.Add(new object[] { false, rowCounter++, stateText, vmName, placeholder, string.Empty, string.Empty, ipAddresses, size, details, ip, extraValue, uptime, vmId });
                         batch.VmNames.Add(vmName);
                     }
                 }
@@ -162,7 +162,7 @@ namespace HyperVManager
             return Color.Black;
         }
 
-        private string CutAtFirstDelimiter(string text)
+        private string CutAtLastDelimiter(string text)
         {
             if (IsEmptyText(text)) return text;
             int index = LastIndexOfText(text, GetString(4272));

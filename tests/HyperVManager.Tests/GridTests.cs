@@ -165,10 +165,10 @@ namespace HyperVManager.Tests
                 using (MainForm form = new MainForm())
                 {
                     TextBox log = (TextBox)Harness.Get(form, "logTextBox");
-                    Harness.Call(form, "ShowCommandOutput", true, "vm-7", "10.0.0.254", "2001:db8::1", "8.8.8.8", "255.255.255.0", null);
+                    Harness.Call(form, "ChangeNicIpAddress", true, "vm-7", "10.0.0.254", "2001:db8::1", "8.8.8.8", "255.255.255.0", null);
                     Assert.Contains("不是有效的 IPv4 地址", log.Text);
                     Assert.Equal("", Harness.Transcript);
-                    Harness.Call(form, "ShowCommandOutput", true, "vm-7", "10.0.0.254", "10.0.0.230", "8.8.8.8", "255.255.255.0", null);
+                    Harness.Call(form, "ChangeNicIpAddress", true, "vm-7", "10.0.0.254", "10.0.0.230", "8.8.8.8", "255.255.255.0", null);
                     Assert.Contains("<vm-7> 执行失败：PowerShell 错误：找不到网卡", log.Text);
                     Assert.Contains("@('10.0.0.230')", Harness.Transcript);
                 }
