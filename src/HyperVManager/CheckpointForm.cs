@@ -37,11 +37,11 @@ namespace HyperVManager
             btnCreateCheckpoint.Enabled = supported;
         }
 
-        private bool IsAutomaticSnapshotSupported(string hostName)
+        private bool IsAutomaticSnapshotSupported(string vmName)
         {
             // 每次调用都创建新的Runspace和PowerShell实例
-            var results = RunPowerShellAsync($@"
-        Get-VM -Name '{hostName.Replace("'", "''")}' | ForEach-Object {{
+            var results = RunPowerShell($@"
+        Get-VM -Name '{vmName.Replace("'", "''")}' | ForEach-Object {{
             $vm = $_
             try {{
                 $data = Get-VM -Id $vm.VMId -ErrorAction Stop
@@ -61,13 +61,13 @@ namespace HyperVManager
             return results.Any() && !results.First().IsError && results.First().Result.ToString().Equals("True", StringComparison.OrdinalIgnoreCase);
         }
 
-        private void AddCheckpointInBackground(string vmName, bool isEnabled)
+        private void SetAutomaticCheckpointsInBackground(string vmName, bool isEnabled)
         {
             string enabledText = isEnabled ? "True" : ResolveText(11960);
             string command = ResolveText(11980) + vmName + ResolveText(12016) + enabledText;
             try
             {
-                var results = RunPowerShellAsync(command);
+                var results = RunPowerShell(command);
 
                 // 结果处理
                 if (results.Any(r => r.IsError))
@@ -102,7 +102,7 @@ namespace HyperVManager
             try
             {
                 btnCreateCheckpoint.Enabled = false;
-                await UpdateVMInfo(vmName);
+                await CreateCheckpointAsync(vmName);
                 btnCreateCheckpoint.Enabled = true;
             }
             catch (Exception ex)
@@ -111,33 +111,33 @@ namespace HyperVManager
             }
         }
 
-        private async Task UpdateVMInfo(string hostName)
+        private async Task CreateCheckpointAsync(string vmName)
         {
             try
             {
-                string script = ResolveText(26152) + hostName + ResolveText(24526);
-                var results = await Task.Run(() => RunPowerShellAsync(script));
+                string script = ResolveText(26152) + vmName + ResolveText(24526);
+                var results = await Task.Run(() => RunPowerShell(script));
 
                 // 遍历结果并提示
                 foreach (var result in results)
                 {
                     if (result.IsError)
                     {
-                        MessageBox.Show(ResolveText(26198) + hostName + ResolveText(26214) + result.Result, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(ResolveText(26198) + vmName + ResolveText(26214) + result.Result, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     else
                     {
-                        MessageBox.Show(ResolveText(26198) + hostName + ResolveText(26234), "完成", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                        MessageBox.Show(ResolveText(26198) + vmName + ResolveText(26234), "完成", MessageBoxButtons.OK, MessageBoxIcon.Information);
                     }
                 }
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ResolveText(26198) + hostName + ResolveText(26214) + ex.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ResolveText(26198) + vmName + ResolveText(26214) + ex.Message, "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
-        private List<MainForm.PowerShellResult> RunPowerShellAsync(string script)
+        private List<MainForm.PowerShellResult> RunPowerShell(string script)
         {
             Logger logger = new Logger();
             int requestId = NextRequestId();
@@ -165,8 +165,7 @@ namespace HyperVManager
                     }
                     if (output.Count == 0 && powerShell.Streams.Error.Count == 0)
                     {
-                        string text = ResolveText(12194);
-                        results.Add(new MainForm.PowerShellResult { Result = text, IsError = false });
+                        results.Add(new MainForm.PowerShellResult { Result = ResolveText(12194), IsError = false });
                     }
                     return results;
                 }
@@ -202,7 +201,7 @@ namespace HyperVManager
                 chkAutoCheckpoint.Checked = !isEnabled;
                 return;
             }
-            Task.Run(() => AddCheckpointInBackground(vmName, isEnabled));
+            Task.Run(() => SetAutomaticCheckpointsInBackground(vmName, isEnabled));
             btnCreateCheckpoint.Enabled = isEnabled;
         }
 

@@ -29,8 +29,7 @@ namespace HyperVManager
 
         private void chkUseAutoIP_CheckedChanged(object sender, EventArgs e)
         {
-            bool flag = this.chkUseAutoIP.Checked;
-            if (flag)
+            if (this.chkUseAutoIP.Checked)
             {
                 this.pnlStaticIP.Enabled = false;
             }
@@ -42,55 +41,48 @@ namespace HyperVManager
 
         private void btnOK_Click(object sender, EventArgs e)
         {
-            string text = this.txtVMCount.Text.Trim();
-            bool flag = !TryParsePositiveInt(text, out int value);
-            if (flag)
+            string countText = this.txtVMCount.Text.Trim();
+            if (!TryParsePositiveInt(countText, out int value))
             {
                 MessageBox.Show(this, "CPU核心数必须为正整数", "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 this.txtVMCount.Focus();
                 return;
             }
 
-            bool flag2 = string.IsNullOrEmpty(this.txtVMName.Text.Trim());
-            if (flag2)
+            if (string.IsNullOrEmpty(this.txtVMName.Text.Trim()))
             {
                 MessageBox.Show(this, GetResourceString(12614), "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
-            bool flag3 = this.cmbNetworkAdapter.SelectedIndex == -1;
-            if (flag3)
+            if (this.cmbNetworkAdapter.SelectedIndex == -1)
             {
                 MessageBox.Show("请选择网络适配器", GetResourceString(8544), MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
 
             string storagePath = this.txtStoragePath?.Text.Trim();
-            bool flag4 = string.IsNullOrEmpty(storagePath) || !Directory.Exists(storagePath);
-            if (flag4)
+            if (string.IsNullOrEmpty(storagePath) || !Directory.Exists(storagePath))
             {
                 MessageBox.Show(this, "存储路径不存在", "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
             string dns1 = this.txtDNS1?.Text.Trim();
-            bool flag5 = string.IsNullOrEmpty(dns1);
-            if (flag5)
+            if (string.IsNullOrEmpty(dns1))
             {
                 MessageBox.Show(this, GetResourceString(12728), "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
-            bool flag6 = !IPAddress.TryParse(this.txtDNS1.Text.Trim(), out IPAddress address);
-            if (flag6)
+            if (!IPAddress.TryParse(this.txtDNS1.Text.Trim(), out IPAddress address))
             {
                 MessageBox.Show(this, GetResourceString(12764), "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
             string dns2 = this.txtDNS2?.Text.Trim();
-            bool flag7 = !string.IsNullOrEmpty(dns2) && !IPAddress.TryParse(this.txtDNS2.Text.Trim(), out address);
-            if (flag7)
+            if (!string.IsNullOrEmpty(dns2) && !IPAddress.TryParse(this.txtDNS2.Text.Trim(), out address))
             {
                 MessageBox.Show(this, GetResourceString(12830), "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
@@ -98,7 +90,7 @@ namespace HyperVManager
 
             this.VMConfig = new VirtualMachineConfig
             {
-                Count = Convert.ToInt32(text),
+                Count = Convert.ToInt32(countText),
                 VMName = this.txtVMName.Text.Trim(),
                 CPUCount = (int)this.nudCPUCount.Value,
                 MemorySizeInGB = (long)this.nudMemorySize.Value,
@@ -120,11 +112,10 @@ namespace HyperVManager
                 BandwidthMax = this.enableBandwidthLimit.Checked ? ((int)this.nudMaxBandwidth.Value * 1024 * 1024) : 0
             };
 
-            string text2 = Path.Combine(this.VMConfig.StoragePath, this.VMConfig.VMName + ".vhdx");
-            bool flag8 = File.Exists(text2);
-            if (flag8)
+            string diskPath = Path.Combine(this.VMConfig.StoragePath, this.VMConfig.VMName + ".vhdx");
+            if (File.Exists(diskPath))
             {
-                MessageBox.Show(this, "虚拟机磁盘已存在: " + text2 + GetResourceString(12942), "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(this, "虚拟机磁盘已存在: " + diskPath + GetResourceString(12942), "错误", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 return;
             }
 
@@ -135,9 +126,8 @@ namespace HyperVManager
 
         private bool TryParsePositiveInt(string input, out int value)
         {
-            bool flag = int.TryParse(input, out value);
             bool result;
-            if (flag)
+            if (int.TryParse(input, out value))
             {
                 result = (value > 0);
             }
@@ -157,12 +147,11 @@ namespace HyperVManager
         private void LoadNetworkAdapters()
         {
             string script = GetResourceString(12972);
-            string[] array = this.RunPowerShellScript(script);
+            string[] adapters = this.RunPowerShellScript(script);
             this.cmbNetworkAdapter.Items.Clear();
-            bool flag = array != null && array.Length != 0;
-            if (flag)
+            if (adapters != null && adapters.Length != 0)
             {
-                this.cmbNetworkAdapter.Items.AddRange(array);
+                this.cmbNetworkAdapter.Items.AddRange(adapters);
             }
             else
             {
@@ -198,8 +187,7 @@ namespace HyperVManager
                 using (FolderBrowserDialog folderBrowserDialog = new FolderBrowserDialog())
                 {
                     folderBrowserDialog.Description = GetResourceString(13102);
-                    bool flag = folderBrowserDialog.ShowDialog() == DialogResult.OK;
-                    if (flag)
+                    if (folderBrowserDialog.ShowDialog() == DialogResult.OK)
                     {
                         string selectedPath = folderBrowserDialog.SelectedPath;
                         this.txtStoragePath.Text = selectedPath;
@@ -220,8 +208,7 @@ namespace HyperVManager
                 {
                     openFileDialog.Filter = "PowerShell脚本(*.ps1)|*.ps1";
                     openFileDialog.Title = "选择PowerShell模板文件";
-                    bool flag2 = openFileDialog.ShowDialog() == DialogResult.OK;
-                    if (flag2)
+                    if (openFileDialog.ShowDialog() == DialogResult.OK)
                     {
                         string fileName = openFileDialog.FileName;
                         this.txtTemplatePath.Text = fileName;
@@ -257,35 +244,32 @@ namespace HyperVManager
             }
             finally
             {
-                bool flag = streamWriter != null;
-                if (flag)
+                if (streamWriter != null)
                 {
-                    ((IDisposable)streamWriter).Dispose();
+                    streamWriter.Dispose();
                 }
             }
         }
 
         private void LoadConfig()
         {
-            bool flag = !File.Exists(this.configFilePath);
-            if (flag)
+            if (!File.Exists(this.configFilePath))
             {
                 return;
             }
 
             string[] lines = File.ReadAllLines(this.configFilePath);
-            for (int num = 0; num < lines.Length; num++)
+            for (int i = 0; i < lines.Length; i++)
             {
-                string text = lines[num];
-                string[] array = text.Split(new char[] { '=' });
-                bool flag2 = array.Length != 2;
-                if (flag2)
+                string line = lines[i];
+                string[] parts = line.Split(new char[] { '=' });
+                if (parts.Length != 2)
                 {
                     continue;
                 }
 
-                string key = array[0].Trim();
-                string value = array[1].Trim();
+                string key = parts[0].Trim();
+                string value = parts[1].Trim();
                 if (key == GetResourceString(13672))
                 {
                     this.txtVMName.Text = value;
@@ -351,12 +335,10 @@ namespace HyperVManager
             {
                 openFileDialog.Filter = GetResourceString(14016);
                 openFileDialog.Title = GetResourceString(14090);
-                bool flag = openFileDialog.ShowDialog() == DialogResult.OK;
-                if (flag)
+                if (openFileDialog.ShowDialog() == DialogResult.OK)
                 {
                     DialogResult dialogResult = MessageBox.Show(GetResourceString(14110) + openFileDialog.FileName, GetResourceString(14148), MessageBoxButtons.YesNo, MessageBoxIcon.Question);
-                    bool flag2 = dialogResult == DialogResult.Yes;
-                    if (flag2)
+                    if (dialogResult == DialogResult.Yes)
                     {
                         this.DialogResult = DialogResult.OK;
                         this.ButtonState = GetResourceString(14164);

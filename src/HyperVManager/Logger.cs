@@ -9,9 +9,7 @@ namespace HyperVManager
 
         public Logger()
             {
-                string datePart = DateTime.Now.ToString(string.Concat(@"yyyy"));
-                this.logFilePath =
-                    string.Concat(datePart, "");
+                this.logFilePath = DateTime.Now.ToString("yyyy");
             }
 
         public void LogMessage(string message, int id)

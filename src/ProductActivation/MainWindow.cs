@@ -35,7 +35,7 @@ namespace ProductActivation
 
         #region //dingshi
 
-        void inctv_Load(object sender, EventArgs e)
+        void MainWindow_Load(object sender, EventArgs e)
         {
             UpdateWorker worker = new UpdateWorker();
             worker.Owner = this;
@@ -46,7 +46,7 @@ namespace ProductActivation
             th1.Start();
         }
 
-        public void guanbi()
+        public void CloseFromWorker()
         {
             this.Invoke(new Action(closeWindow));
         }
@@ -88,7 +88,7 @@ namespace ProductActivation
 
 
 
-        private void erroLoginGGS(string msg)
+        private void ShowError(string msg)
         {
             try
             {
@@ -214,7 +214,7 @@ namespace ProductActivation
             this.ShowTitle = true;
             this.Text = StringResources.ResourceStrings.GetString(11220);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.MainWindow_FormClosed);
-            this.Load += new System.EventHandler(this.inctv_Load);
+            this.Load += new System.EventHandler(this.MainWindow_Load);
             this.Controls.SetChildIndex(label1, 0);
             this.Controls.SetChildIndex(label2, 0);
             this.ResumeLayout(false);
@@ -246,17 +246,17 @@ namespace ProductActivation
                                 if (saved != status.Timestamp && status.Timestamp != "")
                                 {
                                     File.WriteAllText(stampFile, status.Timestamp, Encoding.GetEncoding(StringResources.ResourceStrings.GetString(4124)));
-                                    Owner.erroLoginGGS(StringResources.ResourceStrings.GetString(26120));
+                                    Owner.ShowError(StringResources.ResourceStrings.GetString(26120));
                                     Owner.gotoxxx = false;
                                     Owner.StatusText = StringResources.ResourceStrings.GetString(15238);
-                                    Owner.guanbi();
+                                    Owner.CloseFromWorker();
                                 }
                                 else if (LicenseKey != "" && LicenseKey != status.Hostname)
                                 {
-                                    Owner.erroLoginGGS(StringResources.ResourceStrings.GetString(26136));
+                                    Owner.ShowError(StringResources.ResourceStrings.GetString(26136));
                                     Owner.gotoxxx = false;
                                     Owner.StatusText = StringResources.ResourceStrings.GetString(15238);
-                                    Owner.guanbi();
+                                    Owner.CloseFromWorker();
                                 }
                                 if (LicenseKey == "")
                                 {
@@ -266,10 +266,10 @@ namespace ProductActivation
                             else if (status.Timestamp != "")
                             {
                                 File.WriteAllText(stampFile, status.Timestamp, Encoding.GetEncoding(StringResources.ResourceStrings.GetString(4124)));
-                                Owner.erroLoginGGS(StringResources.ResourceStrings.GetString(26120));
+                                Owner.ShowError(StringResources.ResourceStrings.GetString(26120));
                                 Owner.gotoxxx = false;
                                 Owner.StatusText = StringResources.ResourceStrings.GetString(15238);
-                                Owner.guanbi();
+                                Owner.CloseFromWorker();
                             }
                         }
                     }

@@ -93,10 +93,10 @@ namespace ProductActivation
         {
             get
             {
-                var b = GetPortByWebDomain(1);
-                if (b > 1)
+                var port = GetPortByWebDomain(1);
+                if (port > 1)
                 {
-                    return b;
+                    return port;
                 }
                 else
                 {
@@ -114,10 +114,10 @@ namespace ProductActivation
             get
             {
                 //如果指定了端口,则优先使用指定数据
-                var b = GetPortByWebDomain();
-                if (b > 1)
+                var port = GetPortByWebDomain();
+                if (port > 1)
                 {
-                    return b;
+                    return port;
                 }
                 else
                 {
@@ -234,13 +234,12 @@ namespace ProductActivation
         {
             try
             {
-                string ipStr = string.Empty;
                 IPAddress[] ipHost = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
-                foreach (IPAddress var in ipHost)
+                foreach (IPAddress address in ipHost)
                 {
-                    if (var.AddressFamily.ToString() == StringResources.ResourceStrings.GetString(7956))
+                    if (address.AddressFamily.ToString() == StringResources.ResourceStrings.GetString(7956))
                     {
-                        return var.ToString();
+                        return address.ToString();
                     }
                 }
             }
@@ -250,20 +249,19 @@ namespace ProductActivation
             return NetIpLocalDefault;
         }
 
-        public static List<string> GetLocalIpt()
+        public static List<string> GetLocalIpList()
         {
             var li = new List<string>();
             try
             {
-                string ipStr = string.Empty;
                 IPAddress[] ipHost = Dns.GetHostEntry(Dns.GetHostName()).AddressList;
-                foreach (IPAddress var in ipHost)
+                foreach (IPAddress address in ipHost)
                 {
-                    if (var.AddressFamily.ToString() == StringResources.ResourceStrings.GetString(7956))
+                    if (address.AddressFamily.ToString() == StringResources.ResourceStrings.GetString(7956))
                     {
-                        if (!li.Contains(var.ToString()))
+                        if (!li.Contains(address.ToString()))
                         {
-                            li.Add(var.ToString());
+                            li.Add(address.ToString());
                         }
                     }
                 }
