@@ -67,8 +67,7 @@ namespace SELDABEX {
                 SaveFile(BatFn, nr, Encoding.GetEncoding("GB2312"), false);
             }
 
-            bool dedir = workDirectory == "";
-            if (dedir) {
+            if (workDirectory == "") {
                 return "";
             }
             try {
@@ -84,10 +83,10 @@ namespace SELDABEX {
                 }
                 p.Start();
                 Thread.Sleep(200);
-                Thread thrad = new Thread(() => {
+                Thread waitThread = new Thread(() => {
                     p.WaitForExit(300000);
                 });
-                thrad.Start();
+                waitThread.Start();
 
                 int count = 0;
                 while (count < 10) {
@@ -123,16 +122,15 @@ namespace SELDABEX {
                 }
                 p1.Start();
                 p1.StandardInput.AutoFlush = true;
-                bool fm = addExit;
-                if (fm) {
+                if (addExit) {
                     nr = nr + "";
                 }
                 p1.StandardInput.WriteLine(nr);
                 Thread.Sleep(100);
-                Thread thrad = new Thread(() => {
+                Thread waitThread = new Thread(() => {
                     p1.WaitForExit();
                 });
-                thrad.Start();
+                waitThread.Start();
                 int count = 0;
                 while (count < 10) {
                     DealyTime(20);
@@ -141,8 +139,8 @@ namespace SELDABEX {
                     }
                     count++;
                 }
-                if (thrad.IsAlive) {
-                    thrad.Abort();
+                if (waitThread.IsAlive) {
+                    waitThread.Abort();
                 }
 
             } catch (Exception ex) {

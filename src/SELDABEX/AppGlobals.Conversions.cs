@@ -31,8 +31,8 @@ namespace SELDABEX
         /// <returns></returns>
         public static string GetStartMenuShortcutPath(string RootName, string ChildName)
         {
-            string GetFolderPath = System.Environment.GetFolderPath(Environment.SpecialFolder.Programs);
-            string linkPath = GetFolderPath + @"\" + RootName;
+            string programsPath = System.Environment.GetFolderPath(Environment.SpecialFolder.Programs);
+            string linkPath = programsPath + @"\" + RootName;
             linkPath = Path.Combine(linkPath, ChildName);
             return linkPath;
         }
@@ -51,9 +51,9 @@ namespace SELDABEX
         }
         public static string MD5(string input)
         {
-            string MildString;
-            MildString = MD5(Encoding.UTF8.GetBytes(input));
-            return MildString;
+            string hash;
+            hash = MD5(Encoding.UTF8.GetBytes(input));
+            return hash;
         }
 
         #endregion

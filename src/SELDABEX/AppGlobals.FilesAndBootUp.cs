@@ -79,7 +79,6 @@ namespace SELDABEX
         {
             try
             {
-                string FP = FileName;
                 RegistryKey rgkLocalMachine = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", RegistryKeyPermissionCheck.ReadWriteSubTree);
                 if (rgkLocalMachine == null)
                 {
@@ -131,12 +130,10 @@ namespace SELDABEX
             string FN = Application.ProductName;
             string r = "";
 
-            bool rKeyNull = false;
             try
             {
                 RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run" + appDisplayName, true);
-                rKeyNull = (rk == null);
-                if (rKeyNull == true)
+                if (rk == null)
                 {
                     rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run");
                 }
@@ -144,11 +141,10 @@ namespace SELDABEX
                 for (int i = 0; i < AppNames.Length; i++)
                 {
                     string k = AppNames[i];
-                    bool found = FN == k;
-                    if (found == true)
+                    if (FN == k)
                     {
-                        string iis = rk.GetValue(k).ToString().Replace(" startup", "").Trim();//开启启动
-                        if (iis.StartsWith(Application.ExecutablePath) == true) r = iis;
+                        string bootCommand = rk.GetValue(k).ToString().Replace(" startup", "").Trim();//开启启动
+                        if (bootCommand.StartsWith(Application.ExecutablePath) == true) r = bootCommand;
                         break;
                     }
                 }
@@ -166,28 +162,24 @@ namespace SELDABEX
         /// </summary>
         public static void ResetFont(Form fm)
         {
-            float fFWidthRadio = fm.DeviceDpi / 96f;
-            if (fFWidthRadio == 1) return;
+            float dpiScale = fm.DeviceDpi / 96f;
+            if (dpiScale == 1) return;
 
             foreach (Control item in fm.Controls)
             {
-                var r = (item is System.Windows.Forms.UserControl);
-                if (r == true) continue;
+                if (item is System.Windows.Forms.UserControl) continue;
 
                 if ((item is System.Windows.Forms.Panel) || (item is GroupBox))
                 {
-                    var ssc = AppGlobals.GetAllCotrol(item);
-                    foreach (Control i in ssc)
+                    var children = AppGlobals.GetAllCotrol(item);
+                    foreach (Control child in children)
                     {
-                        bool b3 = (i is TextBox) || (i is ComboBox) || (i is GroupBox) || (i is Label);
-
-                        if (b3 == true) i.Font = new System.Drawing.Font(i.Font.FontFamily, i.Font.Size / fFWidthRadio);
+                        if ((child is TextBox) || (child is ComboBox) || (child is GroupBox) || (child is Label)) child.Font = new System.Drawing.Font(child.Font.FontFamily, child.Font.Size / dpiScale);
                     }
                 }
 
-                bool b4 = (item is TextBox) || (item is ComboBox) || (item is GroupBox) || (item is Label);
-                if (b4 == true)
-                    item.Font = new System.Drawing.Font(item.Font.FontFamily, item.Font.Size / fFWidthRadio);
+                if ((item is TextBox) || (item is ComboBox) || (item is GroupBox) || (item is Label))
+                    item.Font = new System.Drawing.Font(item.Font.FontFamily, item.Font.Size / dpiScale);
             }
         }
 

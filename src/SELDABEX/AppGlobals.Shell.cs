@@ -41,7 +41,7 @@ namespace SELDABEX
         #endregion
 
         #region 无返回值的执行cmd命令
-        public static void d(string nr)
+        public static void DoCmdNoReturn(string nr)
         {
             try
             {
@@ -137,11 +137,11 @@ namespace SELDABEX
         {
             try
             {
-                Process[] myproc = Process.GetProcessesByName(strProcName);
-                int copnum = Process.GetCurrentProcess().Id;
-                foreach (Process thisproc in myproc)
+                Process[] processes = Process.GetProcessesByName(strProcName);
+                int currentId = Process.GetCurrentProcess().Id;
+                foreach (Process thisproc in processes)
                 {
-                    if (thisproc.Id == copnum)//如果是的本身进程 跳过
+                    if (thisproc.Id == currentId)//如果是的本身进程 跳过
                     {
                         continue;
                     }

@@ -23,8 +23,8 @@ namespace SELDABEX
             string NewVersion = NetHelper.GetWebAppVersion(AppName, ref sErr);
             if (IsNewVersion(NewVersion, VerSion))
             {
-                string testd = "自动更新" + NewVersion + "-" + VerSion;
-                AddLog(testd, true);
+                string updateLog = "自动更新" + NewVersion + "-" + VerSion;
+                AddLog(updateLog, true);
                 string sPar = GetNetAppUpdatePar();
                 if (ReleaseFile(UpdateExeSource, sUpdateFileName, "lib", true))
                 {
@@ -192,18 +192,18 @@ namespace SELDABEX
         public static System.Drawing.Point GetControlScreenLocation(Control t)
         {
             System.Drawing.Point pRet;
-            Control pcntFinpar;
+            Control parent;
             pRet = t.Location;
-            pcntFinpar = t;
+            parent = t;
 
             while (true)
             {
-                pcntFinpar = pcntFinpar.Parent;
-                if (pcntFinpar is System.Windows.Forms.Form)
+                parent = parent.Parent;
+                if (parent is System.Windows.Forms.Form)
                     break;
-                pRet.Offset(pcntFinpar.Location);
+                pRet.Offset(parent.Location);
             }
-            pRet = pcntFinpar.PointToScreen(pRet);
+            pRet = parent.PointToScreen(pRet);
             return pRet;
         }
         public static void ExitApp()
@@ -247,21 +247,21 @@ namespace SELDABEX
 
     public static List<string> GetProcessSName()
         {
-            List<string> sPR = new List<string>();
+            List<string> names = new List<string>();
             Process[] localAll = Process.GetProcesses();
             foreach (Process item in localAll)
             {
                 try
                 {
                     string pr = item.ProcessName;
-                    sPR.Add(pr);
+                    names.Add(pr);
                 }
                 catch (Exception ex)
                 {
                   
                 }
             }
-            return sPR;
+            return names;
         }
         /// <summary>
         /// 路径拼接
@@ -293,8 +293,8 @@ namespace SELDABEX
         public static string GetExeVersion( string FileName)
         {
             string sReturn = "";
-            FileVersionInfo versionText = FileVersionInfo.GetVersionInfo(FileName);
-            sReturn = versionText.FileVersion;
+            FileVersionInfo versionInfo = FileVersionInfo.GetVersionInfo(FileName);
+            sReturn = versionInfo.FileVersion;
            
             return sReturn;
         }
@@ -305,9 +305,8 @@ namespace SELDABEX
         /// <returns></returns>
         public static string BoolToYesNo(bool bValue)
         {
-            bool b = bValue;
             string sReturn = "否";
-            if (b)
+            if (bValue)
             {
                 sReturn = "是";
             }
@@ -322,8 +321,7 @@ namespace SELDABEX
         public static bool BoolFromString(string YesNo)
         {
             bool bReturn;
-            bool b = YesNo == "是";
-            if (b)
+            if (YesNo == "是")
             {
                 bReturn = true;
             }

@@ -65,8 +65,7 @@ namespace SELDABEX
 		{
 			get
 			{
-				string text = Application.ExecutablePath;
-				return text.Replace(".exe", ".exe");
+				return Application.ExecutablePath.Replace(".exe", ".exe");
 			}
 		}
 
@@ -101,8 +100,7 @@ namespace SELDABEX
 		{
 			if (!IsForbidAddLog)
 			{
-				object obj = logLock;
-				lock (obj)
+				lock (logLock)
 				{
 					if (AddTime)
 					{
@@ -131,9 +129,8 @@ namespace SELDABEX
 		{
 			get
 			{
-				bool flag = Application.ProductName.Contains("zenmezo");
 				string runLog = null;
-				if (flag)
+				if (Application.ProductName.Contains("zenmezo"))
 				{
 					runLog = Application.StartupPath + "\\zenmezo.net hyper_V_Vm_Station_Batch_Manager_" + DateTime.Now.ToString("yyyyMMddHH") + ".log";
 				}
@@ -155,8 +152,7 @@ namespace SELDABEX
 			}
 			else
 			{
-				string logBody = GetFile(runLog, null);
-				result = logBody;
+				result = GetFile(runLog, null);
 			}
 			return result;
 		}
@@ -190,12 +186,11 @@ namespace SELDABEX
 		{
 			get
 			{
-				bool flag = systemStartTime == default(DateTime);
 				DateTime dateTime;
-				if (flag)
+				if (systemStartTime == default(DateTime))
 				{
 					DateTime now = DateTime.Now;
-					dateTime = now.AddMilliseconds(-(double)(uint)Environment.TickCount);
+					dateTime = now.AddMilliseconds(-(uint)Environment.TickCount);
 					systemStartTime = dateTime;
 				}
 				dateTime = systemStartTime;
@@ -219,8 +214,7 @@ namespace SELDABEX
 			try
 			{
 				System.Resources.ResourceManager resourceManager = new System.Resources.ResourceManager(MainDirectory, Assembly.GetExecutingAssembly());
-				object @object = resourceManager.GetObject(SourceName);
-				result = (@object as Image);
+				result = resourceManager.GetObject(SourceName) as Image;
 			}
 			catch (Exception)
 			{
@@ -234,11 +228,9 @@ namespace SELDABEX
 			Image result;
 			try
 			{
-				string name = SourceName;
 				System.Reflection.Assembly executingAssembly = System.Reflection.Assembly.GetExecutingAssembly();
-				System.IO.Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(name);
-				bool flag = manifestResourceStream == null;
-				if (flag)
+				System.IO.Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(SourceName);
+				if (manifestResourceStream == null)
 				{
 					result = null;
 				}
@@ -259,12 +251,10 @@ namespace SELDABEX
 			byte[] result;
 			try
 			{
-				string name = SourceName;
-				Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(name);
+				Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(SourceName);
 				try
 				{
-					bool flag = manifestResourceStream != null;
-					if (flag)
+					if (manifestResourceStream != null)
 					{
 						byte[] array = new byte[manifestResourceStream.Length];
 						manifestResourceStream.Read(array, 0, array.Length);
@@ -277,8 +267,7 @@ namespace SELDABEX
 				}
 				finally
 				{
-					bool flag2 = manifestResourceStream != null;
-					if (flag2)
+					if (manifestResourceStream != null)
 					{
 						manifestResourceStream.Dispose();
 					}
@@ -297,8 +286,7 @@ namespace SELDABEX
 			try
 			{
 				string name = NameSpace + "." + SourceName;
-				bool flag = ParentDirtory != "";
-				if (flag)
+				if (ParentDirtory != "")
 				{
 					name = string.Concat(new string[]
 					{
@@ -312,8 +300,7 @@ namespace SELDABEX
 				System.IO.Stream manifestResourceStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(name);
 				try
 				{
-					bool flag2 = manifestResourceStream != null;
-					if (flag2)
+					if (manifestResourceStream != null)
 					{
 						byte[] array = new byte[manifestResourceStream.Length];
 						manifestResourceStream.Read(array, 0, array.Length);
@@ -326,8 +313,7 @@ namespace SELDABEX
 				}
 				finally
 				{
-					bool flag3 = manifestResourceStream != null;
-					if (flag3)
+					if (manifestResourceStream != null)
 					{
 						manifestResourceStream.Dispose();
 					}

@@ -65,12 +65,10 @@ namespace SELDABEX
 
         private void SoueceChange(object obj, System.IO.FileSystemEventArgs arg)
         {
-            bool bChange;
             if (evDbChange == null)
                 return;
             iEvent = 1 - iEvent;
-            bChange = (iEvent == 1);
-            if (bChange)
+            if (iEvent == 1)
             {
                 evDbChange(obj, arg);
             }
@@ -294,9 +292,7 @@ namespace SELDABEX
             XmlNode Node;
 
             bool result;
-            bool isEmptyXml;
-            isEmptyXml = xml.ChildNodes.Count < 1;
-            if (isEmptyXml)
+            if (xml.ChildNodes.Count < 1)
                 LoadRoot();
             Node = GetNode(nodeName, RootName);
             if ((Node == null) & AutoAdd == true)
@@ -327,14 +323,14 @@ namespace SELDABEX
         }
         public void Save()
         {
-            string ss1;
-            ss1 = (DbPath + DbSuffix).Replace("#", @"/");
+            string dbFile;
+            dbFile = (DbPath + DbSuffix).Replace("#", @"/");
             lock (syncObject)
             {
                 string ss;
                 bool writeit = true;
                 ss = xml.OuterXml;
-                if (sSourcedoc == xml.OuterXml && File.Exists(ss1))
+                if (sSourcedoc == xml.OuterXml && File.Exists(dbFile))
                 {
                     writeit = false;
                 }
@@ -349,7 +345,7 @@ namespace SELDABEX
 
                 try
                 {
-                    File.WriteAllText(ss1, ss, mEncoding);
+                    File.WriteAllText(dbFile, ss, mEncoding);
                     sSourcedoc = xml.OuterXml;
                 }
                 catch

@@ -35,14 +35,14 @@ namespace SELDABEX
 
 		public static DateTime TimeStampToDateTime(string timeStamp)
 		{
-			return unixEpoch.AddMilliseconds((double)Convert.ToInt64(timeStamp));
+			return unixEpoch.AddMilliseconds(Convert.ToInt64(timeStamp));
 		}
 
 		public static DateTime TimeStampToDateTime(long timeStamp)
 		{
 			if (timeStamp > 0L)
 			{
-				return unixEpoch.AddMilliseconds((double)timeStamp);
+				return unixEpoch.AddMilliseconds(timeStamp);
 			}
 			return DateTime.MinValue;
 		}

@@ -22,7 +22,7 @@ namespace SELDABEX
         public static bool IsTesting = false;
 
         public static string ResolvedUrl = "";
-        private static bool ClickCuont;
+        private static bool IsTestingFastest;
         public NetHelper()
         {
         }
@@ -32,7 +32,7 @@ namespace SELDABEX
             _dicUrls = new Dictionary<string, string>();
             _site = "|";
             ResolvedUrl = "";
-            ClickCuont = false;
+            IsTestingFastest = false;
         }
         #endregion
         #region 给csurl添加默认检测链接
@@ -162,11 +162,11 @@ namespace SELDABEX
                 }
         }
 
-        public static void TestZKWZ()
+        public static void TestFastestUrl()
         {
-            bool chcf = ClickCuont;
-            if (!chcf) {
-            ClickCuont = true;
+            bool running = IsTestingFastest;
+            if (!running) {
+            IsTestingFastest = true;
             if (csurl.Count < 1)
             {
                 AddDefaultTestUrl();
@@ -179,7 +179,7 @@ namespace SELDABEX
                 i--;
                 if (i < 0) break;
             }
-                ClickCuont = false;
+                IsTestingFastest = false;
             }
         }
         #endregion
@@ -190,23 +190,23 @@ namespace SELDABEX
         /// 结果为返回协议和主机名
         /// </summary>
         /// <returns></returns>
-        public static string TestResult(List<string> csurla = null,string tz="")
+        public static string TestResult(List<string> urls = null,string expectedText="")
         {
-            String SearchText = tz;
+            String SearchText = expectedText;
             if (SearchText == "")
             {
                 SearchText = "3333";
             }
-            if (csurla == null){ csurla = csurl; }
+            if (urls == null){ urls = csurl; }
             double BestTime = 2147483647.0;
             string FoundUrl = "";
             int PendingCount = 0;
-            int num2 = 0;
+            int waitCount = 0;
             if (IsTesting)
             {
-                while (ResolvedUrl == "" &&num2<15)
+                while (ResolvedUrl == "" &&waitCount<15)
                 {
-                    num2++;
+                    waitCount++;
                     Thread.Sleep(300);
                 }
                 Console.WriteLine(ResolvedUrl);
@@ -218,27 +218,27 @@ namespace SELDABEX
                 PendingCount = 0;
                 try
                 {
-                    foreach (string oxx in csurla)
+                    foreach (string candidate in urls)
                     {
                         Interlocked.Increment(ref PendingCount);
-                        Thread thread = new Thread(new ParameterizedThreadStart(delegate (object xx)
+                        Thread thread = new Thread(new ParameterizedThreadStart(delegate (object candidateUrl)
                         {
-                            int num3 = 0;
+                            int attempt = 0;
                             try
                             {
                                 do
                                 {
-                                    num3++;
+                                    attempt++;
                                     Stopwatch stopwatch = new Stopwatch();
                                     stopwatch.Start();
-                                    string text = HttpGet(xx.ToString());
+                                    string text = HttpGet(candidateUrl.ToString());
                                     Console.WriteLine(text);
                                     if (text.Contains(SearchText))
                                     {
                                         stopwatch.Stop();
                                         TimeSpan elapsed = stopwatch.Elapsed;
                                         double totalMilliseconds = elapsed.TotalMilliseconds;
-                                        lock (csurla)
+                                        lock (urls)
                                         {
                                             if (FoundUrl == "")
                                             {
@@ -246,8 +246,8 @@ namespace SELDABEX
                                                 {
                                                     BestTime = totalMilliseconds;
                                                 }
-                                                FoundUrl = xx.ToString();
-                                                Uri url1 = new Uri(xx.ToString());
+                                                FoundUrl = candidateUrl.ToString();
+                                                Uri url1 = new Uri(candidateUrl.ToString());
                                                 ResolvedUrl = url1.Scheme + "://" + url1.Host;
                                                 Console.WriteLine(ResolvedUrl + "|" + BestTime.ToString());
                                                 Console.WriteLine("");
@@ -255,16 +255,16 @@ namespace SELDABEX
                                             else if (BestTime > totalMilliseconds)
                                             {
                                                 BestTime = totalMilliseconds;
-                                                Uri url1 = new Uri(xx.ToString());
+                                                Uri url1 = new Uri(candidateUrl.ToString());
                                                 ResolvedUrl = url1.Scheme + "://" + url1.Host;
-                                                Console.WriteLine(xx.ToString());
+                                                Console.WriteLine(candidateUrl.ToString());
                                                 Console.WriteLine("");
                                             }
                                         }
                                         break;
                                     }
                                 }
-                                while (num3 < 4);
+                                while (attempt < 4);
                             }
                             catch
                             {
@@ -272,17 +272,17 @@ namespace SELDABEX
                             Interlocked.Decrement(ref PendingCount);
                         }));
                         thread.IsBackground = true;
-                        thread.Start(oxx);
+                        thread.Start(candidate);
                     }
                 }
                 catch
                 {
                 }
-                int num4 = 0;
+                int waitRounds = 0;
                 while (PendingCount > 0 && FoundUrl == "")
                 {
-                    num4++;
-                    if (num4 < 10)
+                    waitRounds++;
+                    if (waitRounds < 10)
                     {
                         Thread.Sleep(300);
                     }
@@ -614,7 +614,7 @@ namespace SELDABEX
             byte[] result;
             System.Net.WebRequest webRequest = WebRequest.Create(FileSourceUrl);
             System.Net.WebResponse webResponse = webRequest.GetResponse();
-            System.IO.Stream stream2 = webResponse.GetResponseStream();
+            System.IO.Stream responseStream = webResponse.GetResponseStream();
             System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
             bool flag;
             try
@@ -623,7 +623,7 @@ namespace SELDABEX
                 int num;
                 do
                 {
-                    num = stream2.Read(array, 0, array.Length);
+                    num = responseStream.Read(array, 0, array.Length);
                     flag = (num > 0);
                     if (flag)
                     {
@@ -633,8 +633,8 @@ namespace SELDABEX
                 while (flag);
                 memoryStream.Close();
                 memoryStream.Dispose();
-                stream2.Close();
-                stream2.Dispose();
+                responseStream.Close();
+                responseStream.Dispose();
                 webResponse.Close();
             }
             catch
@@ -643,20 +643,17 @@ namespace SELDABEX
             }
             finally
             {
-                bool flag3 = memoryStream != null;
-                if (flag3)
+                if (memoryStream != null)
                 {
                     memoryStream.Close();
                     memoryStream.Dispose();
                 }
-                bool flag2 = stream2 != null;
-                if (flag2)
+                if (responseStream != null)
                 {
-                    stream2.Close();
-                    stream2.Dispose();
+                    responseStream.Close();
+                    responseStream.Dispose();
                 }
-                bool flag4 = webResponse != null;
-                if (flag4)
+                if (webResponse != null)
                 {
                     webResponse.Close();
                 }
@@ -708,14 +705,12 @@ namespace SELDABEX
                 }
                 finally
                 {
-                    bool flag2 = fileStream != null;
-                    if (flag2)
+                    if (fileStream != null)
                     {
                         fileStream.Close();
                         fileStream.Dispose();
                     }
-                    bool flag3 = stream != null;
-                    if (flag3)
+                    if (stream != null)
                     {
                         stream.Close();
                         stream.Dispose();
@@ -947,14 +942,14 @@ namespace SELDABEX
             string result = "";
                 string res = HttpGet(UpdateUriAddress);
               
-                string[] yxzxpt = res.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
-                if (yxzxpt.Length < 2)
+                string[] versionLines = res.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                if (versionLines.Length < 2)
                 {
                     return result;
                 }
-                for (int i = 0; i < yxzxpt.Length; i++)
+                for (int i = 0; i < versionLines.Length; i++)
                 {
-                    String ss =yxzxpt[i].Trim();
+                    String ss =versionLines[i].Trim();
                     if (!ss.StartsWith(AppName + "&"))
                     {
                         continue;
@@ -980,17 +975,17 @@ namespace SELDABEX
         {
             get
             {
-                List<string> iplisthd = new List<string>();
+                List<string> localIps = new List<string>();
                 String hostName = string.Empty;
                 foreach (IPAddress _ipAddress in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
                 {
                     if(_ipAddress.AddressFamily.ToString() == "InterNetwork")
                     {
-                        iplisthd.Add(_ipAddress.ToString());
+                        localIps.Add(_ipAddress.ToString());
                     }
                 }
-                if (iplisthd.Count < 1) iplisthd.Add("127.0.0.1");
-                return iplisthd;
+                if (localIps.Count < 1) localIps.Add("127.0.0.1");
+                return localIps;
             }
         }
         /// <summary>
@@ -1013,12 +1008,12 @@ namespace SELDABEX
             System.Net.NetworkInformation.IPGlobalProperties iPGlobalProperties = System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties();
 
             System.Net.IPEndPoint[] endPoints = iPGlobalProperties.GetActiveTcpListeners();
-            List<int> lsitport = new List<int>();
+            List<int> portList = new List<int>();
             foreach (System.Net.IPEndPoint endPoint in endPoints)
             {
-                if (!lsitport.Contains(endPoint.Port)) lsitport.Add(endPoint.Port);
+                if (!portList.Contains(endPoint.Port)) portList.Add(endPoint.Port);
             }
-            return lsitport;
+            return portList;
         }
 
         // 获取活动的 TCP 连接
@@ -1031,12 +1026,12 @@ namespace SELDABEX
             System.Net.NetworkInformation.IPGlobalProperties iPGlobalProperties = System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties();
 
             System.Net.NetworkInformation.TcpConnectionInformation[] tcpConnections = iPGlobalProperties.GetActiveTcpConnections();
-            List<int> lsitport = new List<int>();
+            List<int> portList = new List<int>();
             foreach (System.Net.NetworkInformation.TcpConnectionInformation tcpConnection in tcpConnections)
             {
-                if (!lsitport.Contains(tcpConnection.LocalEndPoint.Port)) lsitport.Add(tcpConnection.LocalEndPoint.Port);
+                if (!portList.Contains(tcpConnection.LocalEndPoint.Port)) portList.Add(tcpConnection.LocalEndPoint.Port);
             }
-            return lsitport;
+            return portList;
         }
 
         // 获取活动的 UDP 侦听器
@@ -1049,12 +1044,12 @@ namespace SELDABEX
             System.Net.NetworkInformation.IPGlobalProperties iPGlobalProperties = System.Net.NetworkInformation.IPGlobalProperties.GetIPGlobalProperties();
 
             System.Net.IPEndPoint[] endPoints = iPGlobalProperties.GetActiveUdpListeners();
-            List<int> lsitport = new List<int>();
+            List<int> portList = new List<int>();
             foreach (System.Net.IPEndPoint endPoint in endPoints)
             {
-                if (!lsitport.Contains(endPoint.Port)) lsitport.Add(endPoint.Port);
+                if (!portList.Contains(endPoint.Port)) portList.Add(endPoint.Port);
             }
-            return lsitport;
+            return portList;
         }
 
         // 获取活动的 TCP 和 UDP 连接数
@@ -1068,10 +1063,10 @@ namespace SELDABEX
             System.Net.IPEndPoint[] tcpendPoints = iPGlobalProperties.GetActiveTcpListeners();
             System.Net.IPEndPoint[] udpendPoints = iPGlobalProperties.GetActiveUdpListeners();
             System.Net.NetworkInformation.TcpConnectionInformation[] tcpConnections = iPGlobalProperties.GetActiveTcpConnections();
-            List<int> lsitport = GetTcpConnectPortIsUsed();
-            lsitport.AddRange(GetTcpListenersPortIsUsed());
-            lsitport.AddRange(GetUdpPortIsUsed());
-            return lsitport;
+            List<int> portList = GetTcpConnectPortIsUsed();
+            portList.AddRange(GetTcpListenersPortIsUsed());
+            portList.AddRange(GetUdpPortIsUsed());
+            return portList;
         }
 
         /// <summary>
@@ -1084,23 +1079,23 @@ namespace SELDABEX
             System.Net.IPEndPoint[] tcpendPoints = iPGlobalProperties.GetActiveTcpListeners();
             System.Net.IPEndPoint[] udpendPoints = iPGlobalProperties.GetActiveUdpListeners();
             System.Net.NetworkInformation.TcpConnectionInformation[] tcpConnections = iPGlobalProperties.GetActiveTcpConnections();
-            List<int> lsitport = new List<int>();
+            List<int> portList = new List<int>();
 
             foreach (System.Net.IPEndPoint endPoint in tcpendPoints)
             {
-                lsitport.Add(endPoint.Port);
+                portList.Add(endPoint.Port);
             }
 
             foreach (System.Net.IPEndPoint endPoint in udpendPoints)
             {
-                lsitport.Add(endPoint.Port);
+                portList.Add(endPoint.Port);
             }
 
             foreach (System.Net.NetworkInformation.TcpConnectionInformation tcpConnection in tcpConnections)
             {
-                lsitport.Add(tcpConnection.LocalEndPoint.Port);
+                portList.Add(tcpConnection.LocalEndPoint.Port);
             }
-            return lsitport;
+            return portList;
         }
         #endregion
     }

@@ -9,8 +9,8 @@ namespace SELDABEX
 {
     public class RoundLabel : Label
     {
-        private Color BorderColorA = Color.FromArgb(240, 240, 240);
-        private int Radiana = 10;
+        private Color borderColor = Color.FromArgb(240, 240, 240);
+        private int radian = 10;
         private IContainer components = null;
 
         public RoundLabel(IContainer container)
@@ -24,11 +24,11 @@ namespace SELDABEX
         {
             get
             {
-                return BorderColorA;
+                return borderColor;
             }
             set
             {
-                BorderColorA = value;
+                borderColor = value;
                 this.Invalidate();
             }
         }
@@ -38,11 +38,11 @@ namespace SELDABEX
         {
             get
             {
-                return Radiana;
+                return radian;
             }
             set
             {
-                Radiana = value;
+                radian = value;
                 this.Invalidate();
             }
         }
@@ -61,7 +61,7 @@ namespace SELDABEX
         {
             GraphicsPath mypath;
             Rectangle myarc = new Rectangle(0, 0, this.Width, this.Height);
-            using (mypath = DrawRoundRect(myarc, this.Radiana))
+            using (mypath = DrawRoundRect(myarc, this.radian))
             {
                 Region oldRegion = this.Region;
                 this.Region = new Region(mypath);
@@ -104,8 +104,8 @@ namespace SELDABEX
                 rect.Width -= 1;
                 rect.Height -= 1;
 
-                using (Pen pen = new Pen(BorderColorA))
-                using (GraphicsPath path = GetRoundRectPath(rect, this.Radiana, false))
+                using (Pen pen = new Pen(borderColor))
+                using (GraphicsPath path = GetRoundRectPath(rect, this.radian, false))
                 {
                     e.Graphics.DrawPath(pen, path);
                 }
@@ -173,7 +173,7 @@ namespace SELDABEX
         {
             components = new System.ComponentModel.Container();
             this.ClientSize = new Size(800, 450);
-            this.Text = (string)ResourceStrings.GetString(8018);
+            this.Text = ResourceStrings.GetString(8018);
         }
     }
 }

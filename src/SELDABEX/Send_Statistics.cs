@@ -15,8 +15,7 @@ namespace SELDABEX
 			task.ApplicationId = Product_ID;
 			task.Description = scription;
 			task.Type = tp;
-			bool flag = !useThread;
-			if (flag)
+			if (!useThread)
 			{
 				StatisticsModel nr = new StatisticsModel();
 				nr.Atotal = task.Total;
@@ -81,20 +80,19 @@ namespace SELDABEX
 
 		protected static string GetUnicode(string text)
 		{
-			string text2 = "";
+			string escaped = "";
 			for (int i = 0; i < text.Length; i++)
 			{
-				bool flag = text[i] > ' ' && text[i] < '\u007f';
-				if (flag)
+				if (text[i] > ' ' && text[i] < '\u007f')
 				{
-					text2 += text[i].ToString();
+					escaped += text[i].ToString();
 				}
 				else
 				{
-					text2 += string.Format("\\u{0:x4}", (int)text[i]);
+					escaped += string.Format("\\u{0:x4}", (int)text[i]);
 				}
 			}
-			return text2;
+			return escaped;
 		}
 
 		private sealed class SendTask

@@ -109,8 +109,7 @@ namespace SELDABEX
         public void AddDidSize(long value)
         {
             _didSize = _didSize + value;
-            bool b = timeWatch.IsRunning;
-            if (!b)
+            if (!timeWatch.IsRunning)
             {
                 timeWatch.Start();
                 return;
@@ -144,17 +143,14 @@ namespace SELDABEX
         {
             get {
                 string s;
-                bool bo = _speed > 1024 * 1024;
-                if (bo)
+                if (_speed > 1024 * 1024)
                 {
                     int b = _speed / 1024 / 1024;
                     s = b.ToString() + "M/s";
                 }
                 else
                 {
-                    bool so = _speed > 1024;
-
-                    if (so)
+                    if (_speed > 1024)
                     {
                         int b = _speed / 1024;
                         s = b.ToString() + "KB/s";
