@@ -16,7 +16,7 @@ namespace HyperVManager
         {
             try
             {
-                HostQueries queries = new HostQueries();
+                CleanupQueries queries = new CleanupQueries();
                 queries.Owner = this;
                 queries.FirstCommand = GetString(26442) + vmName + GetString(26476);
                 List<PowerShellResult> pathResults = await Task.Run(() => queries.RunFirstCommand());

@@ -54,7 +54,7 @@ namespace HyperVManager
         {
             try
             {
-                await Task.Run(new Action(RefreshIfIdle));
+                await Task.Run(new Action(RefreshVmList));
             }
             catch (Exception ex)
             {
@@ -66,11 +66,11 @@ namespace HyperVManager
         {
             try
             {
-                HostProbe hostProbe = new HostProbe();
-                hostProbe.Owner = this;
+                SyncQuery syncQuery = new SyncQuery();
+                syncQuery.Owner = this;
                 AppendOutput(GetString(27404) + vmName + GetString(27416));
-                hostProbe.Command = GetString(11804) + vmName + GetString(27444);
-                await Task.Run<List<PowerShellResult>>(new Func<List<PowerShellResult>>(hostProbe.ReadOutput));
+                syncQuery.Command = GetString(11804) + vmName + GetString(27444);
+                await Task.Run<List<PowerShellResult>>(new Func<List<PowerShellResult>>(syncQuery.ReadOutput));
                 AppendOutput(GetString(27404) + vmName + GetString(27858));
             }
             catch (Exception ex)

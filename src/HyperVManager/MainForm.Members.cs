@@ -139,7 +139,7 @@ namespace HyperVManager
         private void AddVM(VirtualMachineConfig config)
         {
             AppendOutput("已添加虚拟机：" + config.VMName);
-            ReadVmListIntoGrid();
+            RefreshVmList();
         }
 
         /// <summary>

@@ -139,11 +139,11 @@ else {
             return stateMachine.builder.Task;
         }
 
-        [AsyncStateMachine(typeof(HostConnectState))]
+        [AsyncStateMachine(typeof(StartVmRunner))]
         [DebuggerStepThrough]
-        private Task ConnectHostAsync(string vmName)
+        private Task RunStartVmAsync(string vmName)
         {
-            HostConnectState stateMachine = new HostConnectState();
+            StartVmRunner stateMachine = new StartVmRunner();
 
             stateMachine.MethodBuilder = AsyncTaskMethodBuilder.Create();
 

@@ -28,11 +28,6 @@ namespace HyperVManager
 
 		private static Random random2 = new Random();
 
-		private void RefreshVmList()
-		{
-			ReadVmListIntoGrid();
-		}
-
 		[AsyncStateMachine(typeof(RefreshTickHandler))]
 		[DebuggerStepThrough]
 		private void OnRefreshTimerTick(object sender, EventArgs e)
@@ -44,16 +39,6 @@ namespace HyperVManager
 			stateMachine.Builder = AsyncVoidMethodBuilder.Create();
 			stateMachine.State = -1;
 			stateMachine.Builder.Start(ref stateMachine);
-		}
-
-		private void RefreshIfIdle()
-		{
-			ReadVmListIntoGrid();
-		}
-
-		private void PollUntilReady()
-		{
-			ReadVmListIntoGrid();
 		}
 
 		internal static object LoadRegisteredGuid()

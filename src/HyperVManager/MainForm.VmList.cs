@@ -10,7 +10,7 @@ namespace HyperVManager
 {
     public partial class MainForm : Form
     {
-        private void ReadVmListIntoGrid()
+        private void RefreshVmList()
         {
             try
             {

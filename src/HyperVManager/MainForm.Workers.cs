@@ -179,7 +179,7 @@ namespace HyperVManager
             }
         }
 
-        private sealed class HostConnectState : IAsyncStateMachine
+        private sealed class StartVmRunner : IAsyncStateMachine
         {
             public int State;
 
@@ -201,7 +201,7 @@ namespace HyperVManager
                         if (!awaiter.IsCompleted)
                         {
                             State = 0;
-                            HostConnectState stateMachine = this;
+                            StartVmRunner stateMachine = this;
                             MethodBuilder.AwaitUnsafeOnCompleted(ref awaiter, ref stateMachine);
                             return;
                         }
@@ -349,7 +349,7 @@ namespace HyperVManager
             }
         }
 
-        private sealed class HostQueries
+        private sealed class CleanupQueries
         {
             public MainForm Owner;
 
@@ -375,7 +375,7 @@ namespace HyperVManager
             }
         }
 
-        private sealed class HostProbe
+        private sealed class SyncQuery
         {
             public MainForm Owner;
 

@@ -62,12 +62,12 @@ namespace HyperVManager.Tests
                 DataGridView grid = Harness.Grid(form);
                 Harness.Replies("match ^Get-VM \\| ForEach-Object\nout Id=9;Name=short;State=Off\nout 执行中;a;b;c;d;e;f;g\n" +
                     "out Id=7;Name=nat01;State=Running;Size=1536;Uptime=5.00:00:00;IPAddresses=10.1.1.1;Generation=1;IPv4=fe80::2,10.1.1.1,10.1.1.2\n");
-                Harness.Call(form, "ReadVmListIntoGrid");
+                Harness.Call(form, "RefreshVmList");
                 Assert.Equal(new[] { "nat01" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["ColumnVMName"].Value));
                 Assert.Equal("10.1.1.1", grid.Rows[0].Cells["ColumnExtra3"].Value);
                 Assert.Equal("1.5 KB", grid.Rows[0].Cells["ColumnExtra1"].Value);
                 Harness.Replies("");
-                Harness.Call(form, "ReadVmListIntoGrid");
+                Harness.Call(form, "RefreshVmList");
                 Assert.Equal(0, grid.Rows.Count);
                 Harness.Close(form);
             });
