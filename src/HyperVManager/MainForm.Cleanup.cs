@@ -42,7 +42,7 @@ namespace HyperVManager
                 queries.ThirdCommand = GetString(26942) + vmName + GetString(26980);
                 List<PowerShellResult> checkResults = await Task.Run(() => queries.RunThirdCommand());
 
-                if (checkResults.Any(DelegateCache.Instance.IsErrorCheckE))
+                if (checkResults.Any(DelegateCache.Instance.IsError))
                 {
                     foreach (PowerShellResult result in checkResults)
                     {

@@ -93,7 +93,7 @@ namespace HyperVManager
 			this.BtnLoadConfig.TabIndex = 15;
 			this.BtnLoadConfig.Text = "刷新";
 			this.BtnLoadConfig.UseVisualStyleBackColor = true;
-			this.BtnLoadConfig.Click += this.btnLoadPage_Click;
+			this.BtnLoadConfig.Click += this.btnLoadConfig_Click;
 			this.BtnInvertChecks.Location = new Point(1034, 9);
 			this.BtnInvertChecks.Name = "BtnInvertChecks";
 			this.BtnInvertChecks.Size = new Size(60, 35);
@@ -130,7 +130,7 @@ namespace HyperVManager
 			this.BtnImportCsv.TabIndex = 9;
 			this.BtnImportCsv.Text = "打开";
 			this.BtnImportCsv.UseVisualStyleBackColor = true;
-			this.BtnImportCsv.Click += this.ImportCsvMenuItem_Click;
+			this.BtnImportCsv.Click += this.ImportCsvButton_Click;
 			this.BtnExportVms.Location = new Point(770, 50);
 			this.BtnExportVms.Name = "BtnExportVms";
 			this.BtnExportVms.Size = new Size(60, 35);

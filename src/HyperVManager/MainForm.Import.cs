@@ -72,7 +72,7 @@ namespace HyperVManager
             }
         }
 
-        private async void ImportCsvMenuItem_Click(object sender, EventArgs e)
+        private async void ImportCsvButton_Click(object sender, EventArgs e)
         {
             using (OpenFileDialog openFileDialog = new OpenFileDialog())
             {

@@ -85,7 +85,7 @@ namespace HyperVManager
             Send_Statistics.SendData("启动", StatisticsType.OpenApply, AppGlobals.Product_ID);
         }
 
-        private void ResizeInputBox()
+        private void ResizeLogPanel()
         {
             logPanel.Height = logTextBox.Font.Height * 3 + 8;
         }
@@ -130,7 +130,7 @@ namespace HyperVManager
 
         private void OnGridResize(object sender, EventArgs e)
         {
-            ResizeInputBox();
+            ResizeLogPanel();
         }
 
         /// <summary>

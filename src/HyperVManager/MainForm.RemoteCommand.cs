@@ -58,7 +58,7 @@ namespace HyperVManager
             try
             {
                 await Task.Run(new Action(RefreshVmList));
-                ResizeInputBox();
+                ResizeLogPanel();
             }
             catch (Exception ex)
             {

@@ -387,15 +387,15 @@ namespace HyperVManager
             }
         }
 
-        private sealed class PageLoadRequest
+        private sealed class ConfigImportRequest
         {
             public MainForm Owner;
 
-            public string ScriptText;
+            public string FilePath;
 
             internal Task RunAsync()
             {
-                return Owner.ImportVirtualMachinesAsync(ScriptText);
+                return Owner.ImportVirtualMachinesAsync(FilePath);
             }
         }
 
@@ -403,7 +403,7 @@ namespace HyperVManager
         {
             public static readonly DelegateCache Instance = new DelegateCache();
 
-            internal bool IsErrorCheckE(PowerShellResult result)
+            internal bool IsError(PowerShellResult result)
             {
                 return result.IsError;
             }

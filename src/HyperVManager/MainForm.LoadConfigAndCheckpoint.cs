@@ -15,7 +15,7 @@ namespace HyperVManager
         /// <summary>
         /// 选择文件并在后台加载
         /// </summary>
-        private async void btnLoadPage_Click (object sender, EventArgs e)
+        private async void btnLoadConfig_Click (object sender, EventArgs e)
         {
             // 检查是否已加载
             if (!IsLoaded)
@@ -31,9 +31,9 @@ namespace HyperVManager
 
                 if (fileDialog.ShowDialog() == DialogResult.OK)
                 {
-                    PageLoadRequest request = new PageLoadRequest();
+                    ConfigImportRequest request = new ConfigImportRequest();
                     request.Owner = this;
-                    request.ScriptText = fileDialog.FileName;
+                    request.FilePath = fileDialog.FileName;
 
                     try
                     {
