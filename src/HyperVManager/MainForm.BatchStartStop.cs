@@ -29,7 +29,7 @@ private async void CloseSelectedVms()
                 VmStopper runner = new VmStopper();
                 runner.Owner = this;
                 runner.VmName = row.Cells["ColumnVMName"].Value.ToString();
-                await Task.Run(new Func<Task>(runner.StopVm));
+                await Task.Run(runner.StopVm);
             }
         }
     }
@@ -61,7 +61,7 @@ private async void StartButton_Click(object sender, EventArgs e)
                 VmStarter starter = new VmStarter();
                 starter.Owner = this;
                 starter.VmName = row.Cells["ColumnVMName"].Value.ToString();
-                await Task.Run(new Func<Task>(starter.StartVm));
+                await Task.Run(starter.StartVm);
             }
         }
     }

@@ -17,7 +17,7 @@ namespace HyperVManager
 		private async void B_加载vhd_Click(object sender, EventArgs e)
 		{
 			this.logTextBox.Text = this.logTextBox.Text + "开始读取虚拟机vhd地址\r\n" + Environment.NewLine;
-			await Task.Run(new Action(this.RefreshVmList));
+			await Task.Run(this.RefreshVmList);
 			this.logTextBox.Text = this.logTextBox.Text + "加载vhd命令已执行完毕\r\n" + Environment.NewLine;
 		}
 		private async void B_批量首关_Click(object sender, EventArgs e)
@@ -43,8 +43,8 @@ namespace HyperVManager
 						clickContext.Owner = this;
 						found = true;
 						clickContext.Name = dataGridViewRow.Cells["ColumnVMName"].Value.ToString();
-						await Task.Run(new Func<Task>(clickContext.StartVm));
-						await Task.Run(new Func<Task>(clickContext.StopVm));
+						await Task.Run(clickContext.StartVm);
+						await Task.Run(clickContext.StopVm);
 					}
 				}
 				if (!found)

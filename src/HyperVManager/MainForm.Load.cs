@@ -54,7 +54,7 @@ namespace HyperVManager
         {
             try
             {
-                await Task.Run(new Action(RefreshVmList));
+                await Task.Run(RefreshVmList);
             }
             catch (Exception ex)
             {
@@ -70,7 +70,7 @@ namespace HyperVManager
                 syncQuery.Owner = this;
                 AppendOutput(GetString(27404) + vmName + GetString(27416));
                 syncQuery.Command = GetString(11804) + vmName + GetString(27444);
-                await Task.Run<List<PowerShellResult>>(new Func<List<PowerShellResult>>(syncQuery.ReadOutput));
+                await Task.Run(syncQuery.ReadOutput);
                 AppendOutput(GetString(27404) + vmName + GetString(27858));
             }
             catch (Exception ex)

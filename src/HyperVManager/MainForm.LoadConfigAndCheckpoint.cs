@@ -41,7 +41,7 @@ namespace HyperVManager
                         using (LoadingDialog loadingDialog = new LoadingDialog(GetString(28180)))
                         {
                             loadingDialog.Show(this);
-                            await Task.Run(new Func<Task>(request.RunAsync));
+                            await Task.Run(request.RunAsync);
                             loadingDialog.Close();
                         }
                     }

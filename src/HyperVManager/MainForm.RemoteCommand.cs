@@ -57,7 +57,7 @@ namespace HyperVManager
         {
             try
             {
-                await Task.Run(new Action(RefreshVmList));
+                await Task.Run(RefreshVmList);
                 ResizeLogPanel();
             }
             catch (Exception ex)
